@@ -1,0 +1,42 @@
+/*
+ * Fills a duplicate-file entry from the JSON data kept by the base class: after the base
+ * deserializes, the file name, folder, size and time stamp are read dynamically, and the item is
+ * left unselected.
+ */
+using Newtonsoft.Json.Linq;
+
+namespace talnenia.SDKModels
+{
+    public class DuplicateFilesItem : BaseProblemItem
+    {
+        public DuplicateFilesItem(object item)
+            : base(item)
+        {
+        }
+
+        public string FileName { get; private set; }
+
+        public string Folder { get; private set; }
+
+        public long Size { get; set; }
+
+        public System.DateTime TimeStamp { get; private set; }
+
+        public override void Deserialize()
+        {
+            base.Deserialize();
+
+            // If the data is not a JObject, these properties stay unset.
+            if (ObjectData is JObject)
+            {
+                FileName = (ObjectData as dynamic).FileName;
+
+                Folder = (ObjectData as dynamic).Folder;
+
+                Size = (ObjectData as dynamic).Size;
+                TimeStamp = (ObjectData as dynamic).TimeStamp;
+                IsSelected = false;
+            }
+        }
+    }
+}

@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows;
+
+namespace talnenia.SDKModels
+{
+    public static class SDKModel
+    {
+        #region Private members
+        static Process talneniaToolService;
+        #endregion
+        #region Internal members
+        #region Constants
+        internal static string SessionIdentifier = SMCommon.SMConstants.RunningInstanceName;
+        #endregion
+        #region Fields
+
+        internal static readonly Dictionary<talnenia.SDK.Interop.ToolEnum, Type> JobDictionary = new Dictionary<talnenia.SDK.Interop.ToolEnum, Type>
+        {
+            {talnenia.SDK.Interop.ToolEnum.ACR, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Acr.ACRReport>)},
+            {talnenia.SDK.Interop.ToolEnum.DRAW, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Draw.DrawReport>)},
+            {talnenia.SDK.Interop.ToolEnum.IBU, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Ibu.IBUReport>)},
+            {talnenia.SDK.Interop.ToolEnum.UFA, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Ufa.UfaReport>)},
+            {talnenia.SDK.Interop.ToolEnum.MRT, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.MRT.MRTReport>)},
+            {talnenia.SDK.Interop.ToolEnum.CMD, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.CMD.CommandReport>)},
+            {talnenia.SDK.Interop.ToolEnum.ACRG, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.ACRG.ACRGReport>)},
+            {talnenia.SDK.Interop.ToolEnum.ASSET, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Asset.AssetReport>)},
+            {talnenia.SDK.Interop.ToolEnum.PND, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Pnd.PNDReport>)},
+            {talnenia.SDK.Interop.ToolEnum.BSM, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Bsm.BSMReport>)},
+            {talnenia.SDK.Interop.ToolEnum.JIL, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Jil.JILReport>)},
+            {talnenia.SDK.Interop.ToolEnum.ACRE, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Acre.ACREReport>)},
+            {talnenia.SDK.Interop.ToolEnum.CKDSK, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.CKDsk.CkDskReport>)},
+            {talnenia.SDK.Interop.ToolEnum.SAS, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Sas.SASReport>)},
+            {talnenia.SDK.Interop.ToolEnum.MUP, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Mup.MUPReport>)},
+            {talnenia.SDK.Interop.ToolEnum.SYNC095, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Sync095.Sync095Report>)},
+            {talnenia.SDK.Interop.ToolEnum.CKFIT, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.CkFit.CkFitReport>)},
+            {talnenia.SDK.Interop.ToolEnum.CKREG, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.CkReg.CkRegReport>)},
+            {talnenia.SDK.Interop.ToolEnum.JTRN, typeof (ToolJob <talnenia.SDK.Data.ToolReportSchema.v10.Jtrn.JtrnReport>)},
+            {talnenia.SDK.Interop.ToolEnum.MIGRCAFES, typeof (ToolJob<talnenia.SDK.Data.ToolReportSchema.v10.Migrate.MigrCafesReport>)},
+            {talnenia.SDK.Interop.ToolEnum.DTU, typeof (ToolJob<talnenia.SDK.Data.ToolReportSchema.v10.Dtu.DTUReport>)},
+            {talnenia.SDK.Interop.ToolEnum.PCScan, typeof (ToolJob<talnenia.SDK.Data.ToolReportSchema.v10.PCScan.PCScanReport>)},
+            {talnenia.SDK.Interop.ToolEnum.FBM, typeof (ToolJob<talnenia.SDK.Data.ToolReportSchema.v10.Fbm.FbmReport>)}
+        };
+        #endregion
+        private static talnenia.SDK.Interop.ToolManager _tim = null;
+        static ToolList tools;
+        static readonly object objLock = new object();
+        static int instanceCounter = 0;
+        #endregion
+        #region Constructors
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static SDKModel()
+        {
+            AppDomain.CurrentDomain.UnhandledException += (sender, eventArgs) => ReleaseInstance();
+            tools = new ToolList();
+            AppDomain.CurrentDomain.ProcessExit += ToolmanagerCleanup;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void ToolmanagerCleanup(object sender, EventArgs e)
+        {
+
+        }
+
+        #endregion
+        #region Properties
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static talnenia.SDK.Interop.ToolManager GetToolManagerInstance()
+        {
+            lock (objLock)
+            {
+                if (_tim == null)
+                {
+                    EventWaitHandle waitHandle = new EventWaitHandle(true, EventResetMode.ManualReset, SessionIdentifier);
+                    waitHandle.Set();
+                    try
+                    {
+                        _tim = new talnenia.SDK.Interop.ToolManagerClass();
+                    }
+                    catch (Exception)
+                    {
+#if DEBUG
+                        Debug.WriteLine("Toolservice re-registration (from SDKModel) in progress");
+#endif
+                        RegisterSDK();
+                        _tim = new talnenia.SDK.Interop.ToolManagerClass();
+#if DEBUG
+                        Debug.WriteLine("Toolservice re-registration (from SDKModel) complete");
+#endif
+                    }
+                    AddRefInstance();
+                    waitHandle.Reset();
+                    waitHandle.Close();
+                }
+            }
+            return _tim;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddRefInstance()
+        {
+            if (_tim != null)
+            {
+                Interlocked.Increment(ref instanceCounter);
+#if DEBUG
+            Trace.WriteLine(string.Format("plugin count: {0}", instanceCounter));
+#endif
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void ReleaseInstance()
+        {
+            try
+            {
+                lock (objLock)
+                {
+                    if (instanceCounter > 0)
+                    {
+                        Interlocked.Decrement(ref instanceCounter);
+#if DEBUG
+                    Trace.WriteLine(string.Format("plugin count: {0}", instanceCounter));
+#endif
+                        if (instanceCounter == 0)
+                        {
+                            Marshal.FinalReleaseComObject(_tim);
+                            tools = null;
+                            _tim = null;
+                        }
+                    }
+                }
+            }
+            catch { }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void SetLocale(string locale)
+        {
+            if (GetToolManagerInstance() != null)
+                GetToolManagerInstance().Locale = locale;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void SetProfile(byte[] profiles)
+        {
+
+        }
+        public static ToolList Tools
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                if (!tools.Initialized)
+                {
+                    tools.Init(GetToolManagerInstance().MetaData);
+                    tools.ParseProfiles();
+                }
+                return tools;
+            }
+        }
+        #endregion
+        #region Methods
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void RegisterSDK()
+        {
+            string exePath = SMCommon.SMConstants.TalneniaToolServiceExe;
+            if (!File.Exists(exePath))
+            {
+                string message = (talnenia.Resources.Resources.Resources.Missing_File_Info_String + " " + exePath);
+                string caption = talnenia.Resources.Resources.Resources.Missing_File_Info_Header;
+                MessageBox.Show(message, caption, MessageBoxButton.OK);
+                Environment.Exit(1);
+            }
+
+            talneniaToolService = Process.Start(exePath, SMCommon.SMConstants.TalneniaToolServiceArgs);
+
+            if (talneniaToolService.HasExited == false)
+            {
+                talneniaToolService.WaitForInputIdle();
+            }
+        }
+        #endregion
+    }
+}

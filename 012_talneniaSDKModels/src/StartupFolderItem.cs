@@ -1,0 +1,43 @@
+/*
+ * Extends the base deserialization of a startup entry by reading the enabled and running flags and
+ * the reference path from its JSON record; a failure is logged and leaves any later fields unset.
+ */
+using talnenia.Common;
+using Microsoft.Practices.Prism.Logging;
+using System;
+
+namespace talnenia.SDKModels
+{
+    public class StartupFolderItem : StartupFileItem
+    {
+        public string Reference { get; private set; }
+
+        public StartupFolderItem(object item) : base(item) { }
+
+        public override void Deserialize()
+        {
+            base.Deserialize();
+
+            try
+            {
+                if(originalItem is Newtonsoft.Json.Linq.JObject)
+                {
+                    // A missing key returns null, which fails this check, so Enabled keeps its
+                    // current value.
+                    if (((Newtonsoft.Json.Linq.JObject)originalItem)["enabled"] is Newtonsoft.Json.Linq.JValue)
+                        Enabled = (bool)((dynamic)originalItem)["enabled"];
+
+                    if (((Newtonsoft.Json.Linq.JObject) originalItem)["isRunning"] is Newtonsoft.Json.Linq.JValue)
+                        IsRunning = (bool)((dynamic)originalItem)["isRunning"];
+
+                    // Unchecked: a missing key sets Reference to null.
+                    Reference = ((dynamic)originalItem)["reference"];
+                }
+            }
+            catch(Exception ex)
+            {
+                Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Category.Exception | Category.Debug, Priority.Low, true);
+            }
+        }
+    }
+}
