@@ -80,7 +80,7 @@ namespace SystemMechanic
             {
                 // Repair uses the stored ActiveCare analysis result instead of running a new
                 // analysis, so an analyze run must come first.
-                HomePageToolResult AnalyzeResult = (HomePageToolResult)AnalayzeToolModel.ReadToolResult(ActionEnum.Analyze, ProfileEnum.ActiveCare.ToString());
+                HomePageToolResult AnalyzeResult = (HomePageToolResult)AnalayzeToolModel.ReadToolResult(ActionEnum.Analyze, ProfileEnum.activecare.ToString());
                 HomePageToolResult RepairResult = PerformRepair(AnalyzeResult);
 
                 if (!string.IsNullOrEmpty(outputFileName) && RepairResult != null)
@@ -101,7 +101,7 @@ namespace SystemMechanic
             if (AnalayzeToolModel == null)
                 return null;
 
-            HomePageToolResult toolresult = (HomePageToolResult)AnalayzeToolModel.PerformAnalysis(ProfileEnum.ActiveCare.ToString(), false, "");
+            HomePageToolResult toolresult = (HomePageToolResult)AnalayzeToolModel.PerformAnalysis(ProfileEnum.activecare.ToString(), false, "");
 
             return toolresult;
         }

@@ -503,7 +503,7 @@ namespace SM.Dashboard
 				}
 				else
 				{
-					context.IsBrowserProtectionRecommended = !CommonUtil.IsByePassInstalled(WebBrowsers.eIEBrowser);
+					context.IsBrowserProtectionRecommended = !CommonUtil.IsByePassInstalled(WebBrowsers.IExplore);
 				}
 				// Stored passwords are read only when protection is recommended; visibility is
 				// decided again after the try block.

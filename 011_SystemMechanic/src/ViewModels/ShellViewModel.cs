@@ -337,7 +337,7 @@ namespace SystemMechanic.ViewModels
         {
             if (CommonUtil.IsInternetAvailable())
             {
-                CommonUtil.StartBrowserProcess(EntitlementController.GetHelpLink(), WebBrowsers.Edge);
+                CommonUtil.StartBrowserProcess(EntitlementController.GetHelpLink(), WebBrowsers.MicrosoftEdge);
             }
             else
             {

@@ -181,7 +181,7 @@ namespace SM.InternetSecurity.ViewModels
         /// </summary>
         private void LearnFirewallInstalledClick()
         {
-            CommonUtil.StartBrowserProcess(EntitlementController.NoFirewallInstalled(), WebBrowsers.IE11);
+            CommonUtil.StartBrowserProcess(EntitlementController.NoFirewallInstalled(), WebBrowsers.IExplore);
         }
 
         #endregion

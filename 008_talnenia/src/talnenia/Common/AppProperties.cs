@@ -41,9 +41,8 @@ namespace talnenia.Common
         }
 
         /// <summary>
-        /// The name is lowercased before lookup, so "App.EXE" and "app.exe" select the same entry;
-        /// matching therefore needs lowercase keys in ApplicationIdList. An unknown name changes
-        /// nothing and leaves any earlier match in place.
+        /// ApplicationIdList ignores case, so "App.EXE" and "app.exe" select the same entry. An
+        /// unknown name changes nothing and leaves any earlier match in place.
         /// </summary>
         public void SetApplicationInfo(string executableName)
         {

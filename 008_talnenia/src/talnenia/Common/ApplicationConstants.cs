@@ -10,7 +10,6 @@
  */
 using System;
 using System.Collections.Generic;
-using talnenia.SmartUpdater.Service;
 
 namespace talnenia.Common
 {
@@ -231,7 +230,7 @@ namespace talnenia.Common
         /// <summary>
         /// Collection of Applications and information to launch them
         /// </summary>
-        public static Dictionary<string, ApplicationInfo> ApplicationIdList = new Dictionary<string, ApplicationInfo>
+        public static Dictionary<string, ApplicationInfo> ApplicationIdList = new Dictionary<string, ApplicationInfo>(StringComparer.OrdinalIgnoreCase)
             {
                 {
                     TalneniaFolderPaths.SelsarexUtilityExecutableName,

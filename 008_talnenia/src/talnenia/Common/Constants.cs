@@ -78,6 +78,15 @@ namespace talnenia.Common
         /// </summary>
         public static int EmailValidationFailed = 11;
         public static int EmailMismatchErrorCode = 21;
+
+        public static string BridgeExecutableName = "ActiveBridge.exe";
+        public static string SyncExecutableName = TalneniaFolderPaths.ActiveSyncExecutableName;
+        /// <summary>The engine's profile file and the Linux ISO sit in these folders under the SDK folder.</summary>
+        public static string RC2ProfileFolder = "Profiles";
+        public static string RC2ProfileName = "RC2Profiles.json";
+        public static string SDKLinuxISOFolder = "ISO";
+        public static string SDKLinuxISOFileName = "SDKLinux.iso";
+        public static string AppLogFile = "ActiveCare.log";
     };
 
 

@@ -84,6 +84,11 @@ namespace talnenia.Common
         /// </summary>
         activecare = 13,
 
+        ALL, AUTO_FIX, AcceleWrite, AcceleWriteEnable, AdmDefault, AdmPlusDefault, AdvancedUser, AllEntries,
+        BootTimeItems, DETECTION_ONLY, Dashboard, Default, DefaultPlus, Defaults, GuardianActiveCare, Home,
+        Optimized, Original, PROFILE_WINOPTIMIZEDDEFAULTS, Problems, Quick, SELECT_ALL, SlowStartup, System,
+        WindowsDefault, advanced, disk_defrag_is_up_to_date, easy, pagev2_diskdefrag, pagev3_programaccelerator,
+        program_accelerator_completed, typical
     };
 
     /// <summary>
@@ -111,7 +116,9 @@ namespace talnenia.Common
         Safari = 4,
         Opera = 5,
         MicrosoftEdge = 6,
-        IExplore = 7
+        IExplore = 7,
+        /// <summary>The browser Windows opens web links with.</summary>
+        Default = 8
     }
 
     /// <summary>
@@ -147,6 +154,34 @@ namespace talnenia.Common
     {
         Active = 1,
         Expired = 2,
-        NoKey = 3
+        NoKey = 3,
+        Unregistered = 4
+    }
+
+    /// <summary>The kind of an exclusion in the user's exclusion table.</summary>
+    public enum ExclusionType
+    {
+        Internet
+    }
+
+    /// <summary>Index of an hour range in the ActiveCare "don't run" time-frame lists.</summary>
+    public enum TimeFrameRanges
+    {
+        BeginDay
+    }
+
+    /// <summary>Index of the ActiveCare run frequency.</summary>
+    public enum TimeFrameFrequency
+    {
+        Week
+    }
+
+    /// <summary>The actions of the System Shield action lists, in their list order.</summary>
+    public enum SSActions
+    {
+        Pause,
+        Disinfect,
+        Quarantine,
+        Delete
     }
 }

@@ -5,7 +5,9 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using System.Management;
 using System.Security;
+using System.ServiceProcess;
 
 namespace talnenia.Resources
 {
@@ -63,5 +65,16 @@ namespace talnenia.Resources
         /// </summary>
         [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
         private static extern int Shell_NotifyIcon(int message, NativeMethods.NotifyIconData pnid);
+
+        /// <summary>
+        /// Sets how the service starts (Automatic, Manual, Disabled, ...) through its WMI object.
+        /// </summary>
+        public static void ChangeStartMode(ServiceController service, ServiceStartMode mode)
+        {
+            using (var wmiService = new ManagementObject("Win32_Service.Name='" + service.ServiceName + "'"))
+            {
+                wmiService.InvokeMethod("ChangeStartMode", new object[] { mode.ToString() });
+            }
+        }
     }
 }

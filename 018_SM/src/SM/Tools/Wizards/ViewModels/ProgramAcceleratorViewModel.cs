@@ -49,8 +49,8 @@ namespace SM.Tools.Wizards.ViewModels
         /// arrives, so the action methods depend on it having run first.
         /// </summary>
         private DiskDefragToolModel ToolModel;
-        private string _tool = ProfileEnum.DiskDefrag.ToString();
-        private string[] _actionResults = new string[] { ProfileEnum.program_accelerator_completed.ToString(), ProfileEnum.disk_defrag_is_up_to_date.ToString(), ProfileEnum.DiskDefrag.ToString() };
+        private string _tool = ProfileEnum.diskdefrag.ToString();
+        private string[] _actionResults = new string[] { ProfileEnum.program_accelerator_completed.ToString(), ProfileEnum.disk_defrag_is_up_to_date.ToString(), ProfileEnum.diskdefrag.ToString() };
         /// <summary>
         /// Chooses both the tool action (analyze or accelerate) in PerformToolAction and which
         /// collection ToolModel_ActionProgress writes progress to: Drives while analyzing, DrivesEx
