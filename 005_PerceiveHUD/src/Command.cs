@@ -62,7 +62,7 @@ namespace PerceiveHUD
             catch
             {
                 string name = Name.ToUpper();
-                if (name == "q")
+                if (name == "Q")
                 {
                     return CommandResponses.EXIT;
                 }

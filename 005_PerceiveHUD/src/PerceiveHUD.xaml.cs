@@ -128,7 +128,7 @@ namespace PerceiveHUD
                             }
                             else
                             {
-                                cmdOutput = "[##### CONNECTION ALREADY OPEN #####]";
+                                cmdOutput = "[##### CONNECTION ALREADY CLOSED #####]";
                             }
                             break;
                         case Command.CommandResponses.FLOAT:
