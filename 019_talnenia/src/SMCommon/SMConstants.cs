@@ -13,5 +13,6 @@ namespace SMCommon
         public static string RunningInstanceName = "SystemMechanic";
         public static string TalneniaToolServiceExe = Path.Combine(AppLocation, "talneniaToolService.exe");
         public static string TalneniaToolServiceArgs = "/" + RunningInstanceName;
+        public static string SystemShieldDefsExecutableName = "SystemShieldDefs.exe";
     }
 }

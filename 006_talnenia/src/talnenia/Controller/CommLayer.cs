@@ -1,3 +1,4 @@
+using ProtectionRuntime;
 using System;
 using System.Net;
 using System.IO;
@@ -68,7 +69,8 @@ namespace talnenia.Controller
 				// the process; this path leaves out TLS 1.0, which SendRequest enables again.
 				ServicePointManager.SecurityProtocol = (SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12);
 				ServicePointManager.Expect100Continue = false;
-				httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+				// A bare path (the renewal's) is on the licence service.
+				httpWebRequest = (HttpWebRequest)WebRequest.Create(Uri.IsWellFormedUriString(url, UriKind.Absolute) ? url : EntitlementLib.EntitlementClient.Instance.ServerUrl(url));
 				httpWebRequest.Accept = EncodedStrings.Get(9732);
 				httpWebRequest.ContentType = EncodedStrings.Get(6616);
 				httpWebRequest.UserAgent = EncodedStrings.Get(9812);

@@ -225,8 +225,13 @@ namespace talnenia.Controller
             {
                 StackTrace st = new StackTrace(ex, true);
                 // ReflectedType is null for module-level methods, so the method signature text
-                // names the source instead.
-                if (st.GetFrame(0).GetMethod().ReflectedType != null)
+                // names the source instead. An exception that was never thrown has no frame: its
+                // type names the source.
+                if (st.GetFrame(0) == null)
+                {
+                    ProductBugReport.CreateBugReport(ex, message, ex.GetType().FullName, isSilent);
+                }
+                else if (st.GetFrame(0).GetMethod().ReflectedType != null)
                 {
                     ProductBugReport.CreateBugReport(ex, message, st.GetFrame(0).GetMethod().ReflectedType.FullName, isSilent);
                 }

@@ -8,21 +8,17 @@ namespace talnenia.Controller {
     /// </summary>
     public static class ControllerConstants {
 
-        /// <summary>
-        /// These three begin with a backslash so they can be appended straight to a directory path
-        /// that has no trailing separator.
-        /// </summary>
-        public static string AppDatabaseName = @"\Database";
-        public static string UserDatabaseName = @"\UserDb";
-        public static string HistoryFileName = @"\UserHistory";
+        public static string AppDatabaseName = "Database";
+        public static string UserDatabaseName = "UserDb";
+        public static string HistoryFileName = "UserHistory";
         public static string UserHomePageFileName = "UserData";
         /// <summary>
         /// Used with the two arguments below, each of which is passed to netsh as a complete
         /// command line.
         /// </summary>
         public static string NetshExe = "netsh";
-        public static string Socket_Reset = @"int ip reset";
-        public static string Socket_IPReset = @"winsock reset";
+        public static string Socket_Reset = @"winsock reset";
+        public static string Socket_IPReset = @"int ip reset";
 
         public static string Background = @"Background";
         public static string BackgroundColor = @"BackgroundColor";
@@ -56,6 +52,8 @@ namespace talnenia.Controller {
         public static string ActivationErrorCode = "ActivationErrorCode";
 
         public static string HostUrl = "AppHost";
+        /// <summary>The licence host when the setting HostUrl names none: this machine.</summary>
+        public static string DefaultHost = "127.0.0.1";
         public static string IsSNValid = "IsSNValid";
         public static string MACAddress = "MACAddress";
 
@@ -88,6 +86,15 @@ namespace talnenia.Controller {
         public static string PeakPerformance = "PeakPerformance";
 
         public static int HistoryLimit = 200;
+        /// <summary>The item count of a history entry that the system made (an update).</summary>
+        public static string Generic_DB_Value_System = "System";
+
+        /// <summary>The processor's name: WMI query and property, and the environment variable read when WMI fails.</summary>
+        public static string SearchCPU = "SELECT * FROM Win32_Processor";
+        public static string CPUName = "Name";
+        public static string NumberOf = "NUMBER_OF_PROCESSORS";
+        /// <summary>A drive in a list: {0} its volume label, {1} its name.</summary>
+        public static string DriveInfo = "{0} ({1})";
 
         /// <summary>
         /// A full header line, including the name and the colon, not just the media type.

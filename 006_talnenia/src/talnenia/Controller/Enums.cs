@@ -35,6 +35,7 @@ namespace talnenia.Controller
         None,
         High,
         Medium,
-        Low
+        Low,
+        Critical
     }
 }

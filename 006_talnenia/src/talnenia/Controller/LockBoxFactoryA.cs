@@ -1,3 +1,4 @@
+using ProtectionRuntime;
 using talnenia.EntitlementDefinitions;
 
 namespace talnenia.Controller

@@ -1,6 +1,5 @@
 using talnenia.Common;
 using talnenia.Controller.SQLite;
-using talnenia.Entitlement;
 using Newtonsoft.Json;
 using System;
 using System.Diagnostics;

@@ -359,7 +359,7 @@ namespace talnenia.Controller
 
             try
             {
-                var compressedContent = ZipUtils.Compress(content);
+                var compressedContent = CompressionUtils.StringCompressor.Compress(content);
                 lock (fileLock)
                 {
                     File.WriteAllText(fileName, compressedContent);
@@ -379,7 +379,7 @@ namespace talnenia.Controller
                 string filecontent = File.ReadAllText(fileName);
 
                 if (string.IsNullOrEmpty(filecontent) == false)
-                    return ZipUtils.Decompress(filecontent);
+                    return CompressionUtils.StringCompressor.Decompress(filecontent);
             }
             catch (Exception ex)
             {
@@ -446,7 +446,8 @@ namespace talnenia.Controller
             {
                 if (size >= byteSizes[i])
                 {
-                    double value = Math.Round(((double)size.Value) / byteSizes[i], 2);
+                    // The last two sizes (2 and 1) only pick "Bytes" or "Byte": the count is not divided.
+                    double value = Math.Round(((double)size.Value) / (i < byteSizes.Length - 2 ? byteSizes[i] : 1L), 2);
                     result = String.Format("{0} {1}", value, ResourceUtil.ByteStringFormats[i]);
                     break;
                 }

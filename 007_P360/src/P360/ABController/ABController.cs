@@ -429,7 +429,7 @@ namespace P360.ABController
             {
                 ProcessStartInfo processWithParam = new ProcessStartInfo(appName, param);
                 processWithParam.CreateNoWindow = false;
-                processWithParam.UseShellExecute = false;
+                processWithParam.UseShellExecute = true;
                 // Runs the child in the core files folder from AppProperties, so relative paths it
                 // uses resolve against that folder.
                 processWithParam.WorkingDirectory = AppProperties.Instance.ActiveCoreFilesFolder;

@@ -93,7 +93,7 @@ namespace P360.ABController
         public bool ActivateKey(string serialNumber, string emailAddress)
         {
             // signal lock.
-            var _Lock = new EventWaitHandle(false, EventResetMode.ManualReset, CommonConstants.GLOBAL_ActiveBridgeLicensingEvent);
+            var _Lock = new EventWaitHandle(false, EventResetMode.AutoReset, CommonConstants.GLOBAL_ActiveBridgeLicensingEvent);
 
             // Result blocks the calling thread until the serial check finishes.
             var result = EntitlementController.Instance.CheckSerialNumber(serialNumber, emailAddress).Result;
@@ -125,7 +125,7 @@ namespace P360.ABController
             }
 
             // The code is written on both success and failure, overwriting any earlier value. The
-            // named manual-reset event is set only after this write, so a waiting process reads
+            // named auto-reset event is set only after this write, so a waiting process reads
             // the new code.
             UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable, ControllerConstants.ActivationErrorCode, errorCode, true);
 

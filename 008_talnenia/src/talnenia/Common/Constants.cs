@@ -52,6 +52,10 @@ namespace talnenia.Common
         /// trailing backslash lets a subkey or value name be appended directly.
         /// </summary>
         public static string UninstallRegPath = @"Software\Microsoft\Windows\CurrentVersion\Uninstall\";
+        /// <summary>Value of an uninstall entry that holds the product's folder.</summary>
+        public static string Reg_Inst_Location = "InstallLocation";
+        /// <summary>Uninstall entry of the legacy version 6 product.</summary>
+        public static string Talnenia_6_Key = "talnenia 6";
         public static string AutostartRegPath = @"Software\Microsoft\Windows\CurrentVersion\Run\";
         public static string BP_CHROME_LOCATION = @"Software\talnenia\Bypass";
 
@@ -71,6 +75,13 @@ namespace talnenia.Common
 
         public static string AppExecutableName = "ActiveCare";
         public static string IsFree = "SMF";
+        /// <summary>Separates the arguments of the bridge and sync command lines (ActiveSync reads them as Args[0..]).</summary>
+        public static string AppNameDelimiter = " ";
+        public static string VerbRunAsExecutable = "runas";
+        /// <summary>Command words of those command lines.</summary>
+        public static string NotifyUpdateStatus = "NotifyUpdateStatus";
+        public static string OpenLogInActivationPurchasePage = "OpenLogInActivationPurchasePage";
+        public static string OpenLoginDirectly = "OpenLoginDirectly";
 
         /// <summary>
         /// These are plain ints rather than an enum, so callers compare raw numbers: 11 for failed
@@ -80,7 +91,8 @@ namespace talnenia.Common
         public static int EmailMismatchErrorCode = 21;
 
         public static string BridgeExecutableName = "ActiveBridge.exe";
-        public static string SyncExecutableName = TalneniaFolderPaths.ActiveSyncExecutableName;
+        /// <summary>Read when used: TalneniaFolderPaths reads this class while it is initialised, so a copy taken here could be null.</summary>
+        public static string SyncExecutableName => TalneniaFolderPaths.ActiveSyncExecutableName;
         /// <summary>The engine's profile file and the Linux ISO sit in these folders under the SDK folder.</summary>
         public static string RC2ProfileFolder = "Profiles";
         public static string RC2ProfileName = "RC2Profiles.json";
@@ -205,6 +217,10 @@ namespace talnenia.Common
         /// Declared as double, so code needing an int or a TimeSpan must convert it.
         /// </summary>
         public static double UpdateWaitTime = 600000; //The expire time for the downloader
+        /// <summary>Value of the legacy uninstall entry that holds the uninstaller's command line.</summary>
+        public static string AltirisUninstaller = "UninstallString";
+        /// <summary>The forward slash that begins the arguments in that command line.</summary>
+        public static string RBLACK = "/";
     };
 
 

@@ -173,6 +173,7 @@ namespace talnenia.Common
     /// <summary>Index of the ActiveCare run frequency.</summary>
     public enum TimeFrameFrequency
     {
+        Never,
         Week
     }
 

@@ -9,15 +9,15 @@ namespace talnenia.Resources
         public static string DateTimeFormatStr => CultureManager.UICulture.DateTimeFormat.ShortDatePattern;
         public static string DateAndTimeFormatStr => CultureManager.UICulture.DateTimeFormat.ShortDatePattern + " " + CultureManager.UICulture.DateTimeFormat.ShortTimePattern;
 
-        /// <summary>Units from bytes up, one for each power of 1024.</summary>
-        public static string[] ByteStringFormats = { "Bytes", "KB", "MB", "GB", "TB" };
+        /// <summary>Units from the largest down, one for each size that Utils.FormatBytes tries (PB ... KB, bytes, byte).</summary>
+        public static string[] ByteStringFormats = { "PB", "TB", "GB", "MB", "KB", "Bytes", "Byte" };
 
         /// <summary>Strings that the code asks for by number; the number is the key.</summary>
         public static readonly StringTable IDStringTable = new StringTable();
 
         public static void UpdateBytesStringResource()
         {
-            ByteStringFormats = new[] { "Bytes", "KB", "MB", "GB", "TB" };
+            ByteStringFormats = new[] { "PB", "TB", "GB", "MB", "KB", "Bytes", "Byte" };
         }
 
         /// <summary>The string stored under the key, or the key itself when there is none.</summary>

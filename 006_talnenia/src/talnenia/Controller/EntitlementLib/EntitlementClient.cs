@@ -7,7 +7,6 @@ using talnenia.EntitlementDefinitions;
 using talnenia.EntitlementDefinitions.Constants;
 using talnenia.EntitlementDefinitions.Entitlements;
 using Newtonsoft.Json;
-using ACCommon;
 
 namespace talnenia.Controller.EntitlementLib
 {
@@ -35,6 +34,12 @@ namespace talnenia.Controller.EntitlementLib
         public void UseHost(String host)
         {
             _host = host;
+        }
+
+        /// <summary>The address of path on the service: port 19000 unless the host names its own.</summary>
+        public string ServerUrl(string path)
+        {
+            return string.Format(_host.Contains(":") ? "http://{0}/{1}" : "http://{0}:19000/{1}", _host, path);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -86,7 +91,7 @@ namespace talnenia.Controller.EntitlementLib
             ((IPayload)payload).Messages.Add(message);
 
 
-                var lockBoxApiUrl = string.Format("http://{0}:19000/api/process/transaction", _host);
+            var lockBoxApiUrl = ServerUrl("api/process/transaction");
             var rawData = LockBoxFactoryV3.EncodeString(JsonConvert.SerializeObject(payload));
 
             try

@@ -1,3 +1,4 @@
+using ProtectionRuntime;
 using System;
 using System.IO;
 using talnenia.Common;

@@ -657,6 +657,17 @@ namespace talnenia.Controller.SQLite
         #endregion
 
         #region InsertValue
+        /// <summary>InsertValue under the names other parts call it by.</summary>
+        public bool InsertUpdateValue(string tableName, string nameValue, object value)
+        {
+            return InsertValue(tableName, nameValue, value);
+        }
+
+        public bool InsertOrReplace(string tableName, string nameValue, object value)
+        {
+            return InsertValue(tableName, nameValue, value);
+        }
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool InsertValue(string tableName, string nameValue, object value, bool save = true)
         {

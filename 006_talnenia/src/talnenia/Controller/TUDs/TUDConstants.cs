@@ -1,3 +1,4 @@
+using ProtectionRuntime;
 using System.IO;
 
 namespace talnenia.Controller.TUDs
@@ -41,6 +42,15 @@ namespace talnenia.Controller.TUDs
 		public const string _COMMON_PROGRAMFILES_64_CORRECTIVE = "%commonprogramw6432%";
 
 		public static string TUDsFolderPath;
+
+		/// <summary>The section of the TUDs ini file and its entries for the cabinet's URL, size and SHA-256.</summary>
+		public const string talnenia_TUDs = nameof(talnenia_TUDs);
+
+		public const string TUD_CabURL_Entry = nameof(TUD_CabURL_Entry);
+
+		public const string TUD_CabFileSize_Entry = nameof(TUD_CabFileSize_Entry);
+
+		public const string TUD_CabSha_Entry = nameof(TUD_CabSha_Entry);
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public TUDConstants()
