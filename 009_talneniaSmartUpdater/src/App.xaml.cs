@@ -263,11 +263,7 @@ namespace talnenia.SmartUpdater
                             {
                                 //download and install the TUDs in remote deleted packages once the smart updater is started
                                 //we are opening the window and closing once the process is completed
-                                new TUDsDownloadWindow();
-                                string ticks = talnenia.Controller.Utils.DateTimeNow.Ticks.ToString();
-
-                                //get timestamp and insert into db
-                                talnenia.Controller.SQLite.UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable, UserDataTableColumns.TUDsDownloadDate, ticks, true);
+                                new TUDsDownloadWindow().Show();
                             }
                         }
                         else if (isPGInstallerUpdate | isMKInstallerUpdate | isSMInstallerUpdate)
@@ -315,7 +311,7 @@ namespace talnenia.SmartUpdater
                                 };
                             }
 
-                            new ProductDownloadWindow(productParams, tool);
+                            new ProductDownloadWindow(productParams, tool).Show();
                         }
                         else if (forceCheckForUpdate | appCheckForUpdate)
                         {
@@ -381,7 +377,7 @@ namespace talnenia.SmartUpdater
             {
                 // Unregister with backend and get the product guids list
                 string[] guidLists = EntitlementController.Instance.UnRegisterApplication(executableName);
-                UpdaterUtil.Log(SmartUpdater.Resources.Resources.Unregister_Response + guidLists.Length);
+                UpdaterUtil.Log(SmartUpdater.Resources.Resources.Unregister_Response + guidLists?.Length);
 
                 TaskScheduleUtils.InstallerRemoveScheduledTasks();
 
@@ -439,7 +435,7 @@ namespace talnenia.SmartUpdater
                 decremntPacket.SerialNumber = serialNumber;
                 decremntPacket.MACAddress = macAddress;
                 string packet = Controller.Utils.EncryptString(JsonConvert.SerializeObject(decremntPacket));
-                Controller.Utils.PostToURL(BackendConstants.Uninstall_Record_URL, packet, SmartUpdater.Resources.Resources.Uninstall_Record_Title);
+                Controller.Utils.PostToURL(BackendConstants.Uninstall_Record_URL, packet, "application/octet-stream");
             }
         }
     }

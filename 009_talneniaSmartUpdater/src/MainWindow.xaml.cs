@@ -17,7 +17,6 @@ using Microsoft.Win32;
 using System.Windows.Threading;
 using talnenia.Resources;
 using talnenia.Resources.Resources;
-using talnenia.UIResources;
 
 namespace talnenia.SmartUpdater
 {
@@ -200,9 +199,9 @@ namespace talnenia.SmartUpdater
                                 {
                                     UpdateStatusInfo(info);
                                     SetViewState(ViewState.UpdateErrorState);
+                                    ErrorMessage.Text = serror.Message;
                                 }));
                 
-                ErrorMessage.Text = serror.Message;
                 UpdaterUtil.Log("Something went went wrong, aborting update", serror, 0, 0);
             }
 

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using talnenia.Controller;
-using talnenia.Controller.Utils;
+using static talnenia.Controller.Utils;
 using System.Runtime.CompilerServices;
 
 

@@ -5,7 +5,7 @@ using System.Threading;
 using talnenia.Common;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
-using talnenia.Controller.Utils;
+using static talnenia.Controller.Utils;
 using System.Runtime.CompilerServices;
 
 namespace talnenia.SmartUpdater
@@ -156,7 +156,7 @@ namespace talnenia.SmartUpdater
             try
             {
                 string modificationTime = DateTimeNow.Ticks.ToString();
-                UserDBController.Instance.InsertHistory(ControllerConstants.PrivacyGuardianToolId, talnenia.Resources.Resources.Resources.History_Template_PG_Installed, "0", talnenia.Resources.Resources.Resources.Update, modificationTime, talnenia.Resources.Resources.Resources.Update);
+                UserDBController.Instance.InsertHistory(productParameters.ProductToolId, productParameters.HistoryTxt, "0", talnenia.Resources.Resources.Resources.Update, modificationTime, talnenia.Resources.Resources.Resources.Update);
                 CommonUtil.ResponseToPipeRequest(message);
             }
             catch (Exception ex)

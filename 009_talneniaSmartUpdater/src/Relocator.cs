@@ -19,6 +19,7 @@ namespace talnenia.SmartUpdater
 {
     public partial class Relocator
     {
+        private const string Prefix = "Relocator: ";
         private bool _isForceInstall;
 
         public Relocator(bool isForceInstall)

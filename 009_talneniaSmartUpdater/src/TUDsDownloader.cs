@@ -71,6 +71,8 @@ namespace talnenia.SmartUpdater
 						DownloadTuds(tudCabinetFileURL, tudCabFile, fileSize, tudSHA);
 					}
                 }                
+                //get timestamp and insert into db
+                UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable, UserDataTableColumns.TUDsDownloadDate, Utils.DateTimeNow.Ticks.ToString(), true);
             }
             catch(Exception ex)
             {
@@ -155,7 +157,7 @@ namespace talnenia.SmartUpdater
                 t.SortOrder = 1;
                 string jsonString = JsonConvert.SerializeObject(t);
 
-                Utils.PostToURL(BackendConstants.TUD_Upload_URL, jsonString, "Tuds");
+                Utils.PostToURL(BackendConstants.TUD_Upload_URL, jsonString, "application/json");
                 // The archive is deleted once PostToURL returns without throwing. If the post
                 // throws, the file stays and the empty catch swallows the error.
                 CommonUtil.DeleteFile(tudsSizeZipPath);

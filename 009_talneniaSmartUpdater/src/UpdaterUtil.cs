@@ -25,7 +25,7 @@ namespace talnenia.SmartUpdater
             string updaterAppFile = Path.Combine(AppProperties.Instance.SmartUpdaterFolder, SmartUpdaterConstants.talneniaUpdaterAppFile);
 
             if (!string.IsNullOrEmpty(updateUrl)) {
-                string appUrl = Path.Combine(updateUrl.Substring(0, updateUrl.LastIndexOf('/') + 1), SmartUpdaterConstants.talneniaUpdaterAppFile);
+                string appUrl = updateUrl.Substring(0, updateUrl.LastIndexOf('/') + 1) + SmartUpdaterConstants.talneniaUpdaterAppFile.Substring(SmartUpdaterConstants.talneniaUpdaterAppFile.LastIndexOf('\\') + 1);
 
                 try
                 {
@@ -52,6 +52,7 @@ namespace talnenia.SmartUpdater
             if (!string.IsNullOrEmpty(updateUrl))
             {
                 CommonUtil.DeleteFile(updaterFile);
+                Directory.CreateDirectory(Path.GetDirectoryName(updaterFile));
                 return DownloadClientFile(updateUrl, updaterFile);
             }
             return false;

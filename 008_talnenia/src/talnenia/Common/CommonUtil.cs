@@ -224,5 +224,29 @@ namespace talnenia.Common
         {
             return System.Diagnostics.Process.GetProcessesByName("TiWorker").Length > 0;
         }
+
+        /// <summary>True while a screen saver runs (SPI_GETSCREENSAVERRUNNING).</summary>
+        public static bool IsScreenSaverRunning()
+        {
+            bool running = false;
+            NativeMethods.SystemParametersInfo(0x0072, 0, ref running, 0);
+            return running;
+        }
+
+        /// <summary>Starts the program after the given number of seconds, from a hidden command shell.</summary>
+        public static void ExecuteDelayed(string fileName, int seconds)
+        {
+            Process.Start(new ProcessStartInfo("cmd.exe", $"/c timeout /t {seconds} /nobreak >nul & start \"\" \"{fileName}\"") { CreateNoWindow = true, UseShellExecute = false });
+        }
+
+        /// <summary>Ends every process of that name; one that can't be ended is logged.</summary>
+        public static void KillProcess(string processName)
+        {
+            foreach (var process in Process.GetProcessesByName(processName))
+            {
+                try { process.Kill(); }
+                catch (Exception ex) { Log("KillProcess failed: " + processName, ex); }
+            }
+        }
     }
 }

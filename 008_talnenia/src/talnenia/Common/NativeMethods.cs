@@ -40,5 +40,8 @@ namespace talnenia.Common
 
         [DllImport("user32.dll")]
         internal static extern int GetSystemMetrics(int index);
+
+        [DllImport("user32.dll")]
+        internal static extern bool SystemParametersInfo(int action, int param, ref bool result, int winIni);
     }
 }
