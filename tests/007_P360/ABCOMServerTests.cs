@@ -64,7 +64,11 @@ namespace talnenia.Tests.ABController
         [Fact]
         public void ARefusedKeyIsReportedOnceToTheHostWithItsErrorCode()
         {
-            Thread.Sleep(3500);
+            // The server handles a signal a second after it arrives; a second signal would come a
+            // second after the first.
+            for (int i = 0; i < 150 && host.EntitlementChanges == 0; i++)
+                Thread.Sleep(100);
+            Thread.Sleep(2500);
 
             Assert.False(host.KeyAccepted);
             Assert.Equal(1, host.EntitlementChanges);
