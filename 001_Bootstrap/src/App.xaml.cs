@@ -35,6 +35,9 @@ namespace Bootstrap
             System.Windows.Application.Current.DispatcherUnhandledException += new DispatcherUnhandledExceptionEventHandler(DispatcherUnhandledExceptionCallback);
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(ExceptionHandler);
 
+            BootstrapPlugin Locale = new BootstrapPlugin("Locale");
+            Command.Locale=Locale.invoke_Locale_Initialize(null);
+
             // Rejects anything older than 6.1; a major version above 6 passes with no minor check.
             // Bootstrap_Exit never returns.
             if (Command.OSVersion.Major <= 6)
@@ -45,9 +48,6 @@ namespace Bootstrap
                     Bootstrap_Exit(-1);
                 }
             }
-
-            BootstrapPlugin Locale = new BootstrapPlugin("Locale");
-            Command.Locale=Locale.invoke_Locale_Initialize(null);
 
             // Without .NET 4.6.2 support, only the .NET installer window opens; Perceive and the
             // single-copy check are skipped.

@@ -231,12 +231,12 @@ namespace Bootstrap
 				// Find the installer language
 				try
 				{
-					string UninstallPath = @"Software\Microsoft\Windows\CurrentVersion\Uninstall";
+					string UninstallPath = @"Software\Microsoft\Windows\CurrentVersion\Uninstall\{36896A40-D958-486B-8A43-31A41E129FE2}";
 					// Opening the key for writing needs write access. Any failure is caught and
 					// leaves LanguageCode null, so the current culture is used.
 					using ( Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.RegistryKey.OpenBaseKey( Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Default ).OpenSubKey( UninstallPath, true ) )
 					{
-						Command.LanguageCode = registryKey.GetValue( "InstallLanguage" )?.ToString();
+						Command.LanguageCode = registryKey?.GetValue( "InstallLanguage" )?.ToString();
 					}
 
 					// Find the installed product language
@@ -249,7 +249,7 @@ namespace Bootstrap
 					}
 
 					// This key is read after the one above, so its value wins when both exist.
-					using ( Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.RegistryKey.OpenBaseKey( Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Default ).OpenSubKey( @"Software\talnenia technologies", true ) )
+					using ( Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.RegistryKey.OpenBaseKey( Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry32 ).OpenSubKey( @"Software\Selsarex", true ) )
 					{
 						if ( registryKey != null )
 						{

@@ -78,7 +78,7 @@ namespace Bootstrap
         {
             originalArgs = ArgList;
             bool printHelp = false;
-            Cleanup.Control cleanup = new Control();
+            Control cleanup = new Control();
             cleanup.ControlEvent += (sender, e) => ControlEventCallback(sender, e);
             // Each mode switch overwrites Mode, so the last one on the line wins; switches that
             // take a value advance i themselves.
@@ -278,11 +278,8 @@ namespace Bootstrap
                         }
                     }
                     // Otherwise, it uses a single dash
-                    if (ArgList[i].Length == 2)
+                    else if (ArgList[i].Length == 2)
                     {
-                        // This also runs after a double-dash switch, and if that switch consumed a
-                        // value, i now points at the value, so a two-character value is matched
-                        // against these cases as well.
                         switch (ArgList[i].Substring(1).ToUpper())
                         {
                             case "G":
@@ -401,11 +398,12 @@ namespace Bootstrap
             {
                 case "AUDIT":
                 case "AUDITPATH":
+                case "AUDITREG":
                 case "INSTALL":
                 case "UNINSTALL":
                 case "UPGRADE":
                     {
-                        Cleanup.Control cleanup = new Control();
+                        Control cleanup = new Control();
                         cleanup.ControlEvent += (sender, e) => ControlEventCallback(sender, e);
                         BootstrapPlugin cleanupPlugin = new BootstrapPlugin("Cleanup");
                         // The --SHUTDOWN / -S flag is passed to the audit.
@@ -461,6 +459,10 @@ namespace Bootstrap
                         {
                             cleanup.Audit(Arg);
                             Console.WriteLine();
+                        }
+                        if (Mode == "AUDITREG")
+                        {
+                            Console.WriteLine(CleanupControl.AuditRegistryKey(Arg));
                         }
                         // The plugin is released here; later steps use only cleanup.
                         cleanupPlugin.Unload();

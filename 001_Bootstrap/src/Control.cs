@@ -1170,13 +1170,13 @@ namespace Bootstrap
                                     writeFilePath = System.IO.Path.Combine(SMuD_CommonFolder.FullName, writeFileName);
                                     fileInfo = new System.IO.FileInfo(writeFilePath);
 
-                                    using (FileStream file = new FileStream(configFilePath, FileMode.OpenOrCreate))
+                                    using (FileStream file = new FileStream(writeFilePath, FileMode.OpenOrCreate))
                                     {
                                         file.Write(StreamData, 0, StreamData.Length);
                                         file.Flush();
 
                                         DebugMessages = (int)(90 * ((double)FilesWritten / (double)zipArchive.Entries.ToArray().Length));
-                                        RaiseControlEvent(string.Format("INSTALL Copied File: {0}", configFilePath), DebugMessages);
+                                        RaiseControlEvent(string.Format("INSTALL Copied File: {0}", writeFilePath), DebugMessages);
                                         currentAttempt = maxRetries;
                                     }
                                 }

@@ -307,7 +307,6 @@ namespace Bootstrap
                                     break;
                                 ((Run)key).Text = stringPieces[key];
                                 change++;
-                                break;
                             }
                             // The whole-element key is used only when no inline piece was written.
                             var tString = Command.Locale.GetString(prefix);
@@ -595,7 +594,7 @@ namespace Bootstrap
 
         private void InitializeTalneniaUpgradeScreen2(object sender, RoutedEventArgs e)
         {
-            InstallProgressDetail.Text = "Preparing To Install " + ProductName;
+            UpgradeProgressDetail.Text = "Preparing To Install " + ProductName;
             
             UpgradeScreen1.Visibility = Visibility.Hidden;
             UpgradeScreen2.Visibility = Visibility.Visible;
@@ -884,6 +883,7 @@ namespace Bootstrap
 
             InstallScreen1.Visibility = Visibility.Hidden;
             InstallScreen2.Visibility = Visibility.Hidden;
+            InstallScreen3.Visibility = Visibility.Hidden;
             InstallScreen4.Visibility = Visibility.Visible;
             InstallScreen5.Visibility = Visibility.Hidden;
 
@@ -1222,9 +1222,11 @@ namespace Bootstrap
             InstallCanceled.Visibility = Visibility.Visible;
             CanceledOverlay.Visibility = Visibility.Hidden;
 
+            LanguageSelectionScreen.Visibility = Visibility.Hidden;
             InstallScreen1.Visibility = Visibility.Hidden;
             EULAScreen.Visibility = Visibility.Hidden;
             InstallScreen2.Visibility = Visibility.Hidden;
+            InstallScreen3.Visibility = Visibility.Hidden;
             InstallScreen4.Visibility = Visibility.Hidden;
             InstallScreen5.Visibility = Visibility.Hidden;
 
