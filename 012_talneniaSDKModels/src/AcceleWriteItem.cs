@@ -21,17 +21,18 @@ namespace talnenia.SDKModels
         {
             base.Deserialize();
 
-            if (CustomProperties is JObject)
+            if (RawData is JObject)
             {
-                IsSystemDrive = (bool)CustomProperties.IsSystemDrive;
-                Enabled = (bool)CustomProperties.Enabled;
+                IsSystemDrive = (bool)RawData.IsSystemDrive;
+                Enabled = (bool)RawData.Enabled;
                 // FragmentsPrevented is assigned only when the token is a plain JSON value, so an
                 // absent or non-scalar entry leaves it unchanged.
-                if (CustomProperties.FragmentsPrevented is JValue)
+                if (RawData.FragmentsPrevented is JValue)
                 {
-                    FragmentsPrevented = CustomProperties.FragmentsPrevented;
+                    FragmentsPrevented = RawData.FragmentsPrevented;
                 }
-                Drive = CustomProperties.Drive;
+                Drive = RawData.Drive;
+                ProblemID = RawData.ProblemID;
             }
         }
     }

@@ -85,24 +85,24 @@ namespace talnenia.SDKModels
         {
             // The JValue test skips fields that are absent or hold a JSON object or array, so
             // those leave the count unset.
-            if (this.RawResult.FragmentsPreventedSinceReset is JValue)
+            if (this.RawData.FragmentsPreventedSinceReset is JValue)
             {
-                FragmentsPreventedSinceReset = this.RawResult.FragmentsPreventedSinceReset;
+                FragmentsPreventedSinceReset = this.RawData.FragmentsPreventedSinceReset;
             }
-            if (this.RawResult.FragmentsPreventedSinceInstall is JValue)
+            if (this.RawData.FragmentsPreventedSinceInstall is JValue)
             {
-                FragmentsPreventedSinceInstall = this.RawResult.FragmentsPreventedSinceInstall;
+                FragmentsPreventedSinceInstall = this.RawData.FragmentsPreventedSinceInstall;
             }
             // Defaults to false first, so a missing State reads as disabled rather than unknown.
             IsDriverEnabled = false;
-            if (this.RawResult.State is JValue)
+            if (this.RawData.State is JValue)
             {
-                IsDriverEnabled = (bool)this.RawResult.State;
+                IsDriverEnabled = (bool)this.RawData.State;
             }
             IsDriverInstalled = false;
-            if (this.RawResult.Installed is JValue)
+            if (this.RawData.Installed is JValue)
             {
-                IsDriverInstalled = (bool)this.RawResult.Installed;
+                IsDriverInstalled = (bool)this.RawData.Installed;
             }
         }
 
@@ -111,9 +111,9 @@ namespace talnenia.SDKModels
         {
             base.DeserializeItems();
             // Items are built only when data is a JSON array; any other shape adds nothing here.
-            if (RawResult.data is JArray)
+            if (RawData.data is JArray)
             {
-                foreach (var acceleWriteData in RawResult.data)
+                foreach (var acceleWriteData in RawData.data)
                 {
                     // Each array element is handed unchanged to AcceleWriteItem, so a
                     // three-element array adds three items.

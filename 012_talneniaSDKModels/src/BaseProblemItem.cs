@@ -55,14 +55,14 @@ namespace talnenia.SDKModels
         /// Declared dynamic, so member reads on it are resolved at run time against the JSON
         /// object. It stays referenced until CleanupRawData clears it.
         /// </summary>
-        internal dynamic rawItem;
+        internal dynamic RawData;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public BaseProblemItem(object item)
         {
             // Must be assigned before Deserialize, which does nothing unless this field holds a
             // JObject.
-            this.rawItem = item;
+            this.RawData = item;
             // Deserialize is virtual, so a subclass override runs here, before the subclass
             // constructor body has run.
             this.Deserialize();
@@ -78,7 +78,7 @@ namespace talnenia.SDKModels
             {
                 // Any input that is not a JObject, null included, leaves every field at its
                 // default and IsSelected false.
-                if (this.rawItem is JObject)
+                if (this.RawData is JObject)
                 {
                     // Runs first. During construction this changes IsSelected from false to true
                     // and raises PropertyChanged. The selection delegate is still null at that
@@ -87,60 +87,60 @@ namespace talnenia.SDKModels
                     // Each block assigns only when the member read is a JValue. The conversion to
                     // the property's type happens at run time, so a value that cannot convert
                     // throws into the catch below.
-                    if (this.rawItem.__value is JValue)
+                    if (this.RawData.__value is JValue)
                     {
-                        this.Verb = this.rawItem.__value;
+                        this.Verb = this.RawData.__value;
                     }
-                    if (this.rawItem.__value is JValue)
+                    if (this.RawData.__value is JValue)
                     {
                         // Writes the backing field directly, so an override of the virtual
                         // DisplayName setter is not called here.
-                        this.displayName = this.rawItem.__value;
+                        this.displayName = this.RawData.__value;
                     }
-                    if (this.rawItem.__value is JValue)
+                    if (this.RawData.__value is JValue)
                     {
-                        this.Description = this.rawItem.__value;
+                        this.Description = this.RawData.__value;
                     }
-                    if (this.rawItem.__value is JValue)
+                    if (this.RawData.__value is JValue)
                     {
-                        this.ShortName = this.rawItem.__value;
+                        this.ShortName = this.RawData.__value;
                     }
-                    if (this.rawItem.__value is JValue)
+                    if (this.RawData.__value is JValue)
                     {
-                        this.ItemsFound = this.rawItem.__value;
+                        this.ItemsFound = this.RawData.__value;
                     }
-                    if (this.rawItem.__value is JValue)
+                    if (this.RawData.__value is JValue)
                     {
-                        this.SpaceOccupied = this.rawItem.__value;
+                        this.SpaceOccupied = this.RawData.__value;
                         // Formats the byte count just assigned, so the number and its string agree
                         // at the end of Deserialize.
                         this.SpaceOccupiedString = Utils.FormatBytes(new long?(this.SpaceOccupied));
                     }
-                    if (this.rawItem.__value is JValue)
+                    if (this.RawData.__value is JValue)
                     {
-                        this.ItemsRemoved = this.rawItem.__value;
+                        this.ItemsRemoved = this.RawData.__value;
                     }
-                    if (this.rawItem.__value is JValue)
+                    if (this.RawData.__value is JValue)
                     {
-                        this.SpaceFreed = this.rawItem.__value;
+                        this.SpaceFreed = this.RawData.__value;
                         // Same pairing as the occupied size: number first, then its formatted
                         // string from that number.
                         this.SpaceFreedFmt = Utils.FormatBytes(new long?(this.SpaceFreed));
                     }
-                    if (this.rawItem.__value is JValue)
+                    if (this.RawData.__value is JValue)
                     {
-                        this.ItemsSkipped = this.rawItem.__value;
+                        this.ItemsSkipped = this.RawData.__value;
                     }
-                    if (this.rawItem.__value is JValue)
+                    if (this.RawData.__value is JValue)
                     {
-                        this.SpaceSkipped = this.rawItem.__value;
+                        this.SpaceSkipped = this.RawData.__value;
                         // Same pattern for the skipped size; the formatted string is derived from
                         // the value stored just above.
                         this.SpaceSkippedFmt = Utils.FormatBytes(new long?(this.SpaceSkipped));
                     }
-                    if (this.rawItem.__value is JValue)
+                    if (this.RawData.__value is JValue)
                     {
-                        this.HealthScore = this.rawItem.__value;
+                        this.HealthScore = this.RawData.__value;
                     }
                 }
             }
@@ -153,11 +153,11 @@ namespace talnenia.SDKModels
         public override string ToString()
         {
             // Returns empty after CleanupRawData, because a null raw object fails this type test.
-            if (this.rawItem is JObject)
+            if (this.RawData is JObject)
             {
                 // Newtonsoft's JObject.ToString produces indented JSON text of the whole raw
                 // object.
-                string text = this.rawItem.ToString();
+                string text = this.RawData.ToString();
                 return text;
             }
             return string.Empty;
@@ -168,8 +168,11 @@ namespace talnenia.SDKModels
         {
             // Only the raw JSON is released; every property keeps its value. A later Deserialize
             // call does nothing, and ToString returns an empty string.
-            this.rawItem = null;
+            this.RawData = null;
         }
+
+        /// <summary>The engine's name of the problem this item reports (its ProblemID field); items of tools that name none leave it null.</summary>
+        public string ProblemID { get; protected set; }
 
         public ToolEnum ToolID
         {

@@ -14,6 +14,15 @@ namespace talnenia.SDKModels
 	/// </summary>
 	public partial class DiskDefragItem : BaseProblemItem
 	{
+		private bool? systemDrive;
+		private string drive;
+		private string volumeName;
+		private long? totalFilesSize;
+		private long? excessFragment;
+		private long? pagefileFragments;
+		private int? overdue;
+		private int currentProgress;
+
 		/// <summary>
 		/// The two formatted-size strings start as empty rather than null, so bound text shows
 		/// nothing before a value arrives. The nullable numbers and flags stay null, and the
@@ -21,8 +30,8 @@ namespace talnenia.SDKModels
 		/// </summary>
 		public DiskDefragItem(object item) : base(item)
 		{
-			this.GJBEDKOGKAPDOGOPOGECMGOMKNEBPPGKIABJ = string.Empty;
-			this.KGPFIPKBIMBDIOEEIBOFIHGNLMOFLNHPJMFA = string.Empty;
+			this.deFragmentedFilesSizeFmt = string.Empty;
+			this.dataDeFragmentedFilesSizeFmt = string.Empty;
 		}
 
 		/// <summary>
@@ -33,11 +42,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.DIJKJIGJHHGPLKJCKNBCODBCEKGDAAIPBOHN;
+				return this.deFragmentedFoldersCount;
 			}
 			set
 			{
-				this.DIJKJIGJHHGPLKJCKNBCODBCEKGDAAIPBOHN = value;
+				this.deFragmentedFoldersCount = value;
 				base.RaisePropertyChanged(() => this.DeFragmentedFolders);
 			}
 		}
@@ -46,11 +55,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.HEKOCBELKMKEDLANFPBEFEDAILLGEMEHEKHJ;
+				return this.deFragmentedFilesSize;
 			}
 			set
 			{
-				this.HEKOCBELKMKEDLANFPBEFEDAILLGEMEHEKHJ = value;
+				this.deFragmentedFilesSize = value;
 				base.RaisePropertyChanged(() => this.DeFragmentedFilesSize);
 			}
 		}
@@ -63,11 +72,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.GJBEDKOGKAPDOGOPOGECMGOMKNEBPPGKIABJ;
+				return this.deFragmentedFilesSizeFmt;
 			}
 			set
 			{
-				this.GJBEDKOGKAPDOGOPOGECMGOMKNEBPPGKIABJ = value;
+				this.deFragmentedFilesSizeFmt = value;
 				base.RaisePropertyChanged(() => this.DeFragmentedFilesSizeFmt);
 			}
 		}
@@ -76,11 +85,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.KGPFIPKBIMBDIOEEIBOFIHGNLMOFLNHPJMFA;
+				return this.dataDeFragmentedFilesSizeFmt;
 			}
 			set
 			{
-				this.KGPFIPKBIMBDIOEEIBOFIHGNLMOFLNHPJMFA = value;
+				this.dataDeFragmentedFilesSizeFmt = value;
 				base.RaisePropertyChanged(() => this.DataDeFragmentedFilesSizeFmt);
 			}
 		}
@@ -89,11 +98,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.AEGGOIFPICAHAAOFGDGFJEAPKJLIPAJMPKEN;
+				return this.totalSpace;
 			}
 			set
 			{
-				this.AEGGOIFPICAHAAOFGDGFJEAPKJLIPAJMPKEN = value;
+				this.totalSpace = value;
 				base.RaisePropertyChanged(() => this.Capacity);
 			}
 		}
@@ -102,11 +111,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.JJOCNPINCIANDHJMIAMLIGHLNFFKELFNMHMG;
+				return this.systemDrive;
 			}
 			set
 			{
-				this.JJOCNPINCIANDHJMIAMLIGHLNFFKELFNMHMG = value;
+				this.systemDrive = value;
 				base.RaisePropertyChanged(() => this.SystemDrive);
 			}
 		}
@@ -115,11 +124,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.OCLKPPFLPMAIPJAOCDBBNOACHMAFCLIDEECB;
+				return this.totalFolders;
 			}
 			set
 			{
-				this.OCLKPPFLPMAIPJAOCDBBNOACHMAFCLIDEECB = value;
+				this.totalFolders = value;
 				base.RaisePropertyChanged(() => this.TotalFolders);
 			}
 		}
@@ -128,11 +137,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.EEBPOEDJPEHOFCAFPALMALPAJOCKFJFNHILO;
+				return this.drive;
 			}
 			set
 			{
-				this.EEBPOEDJPEHOFCAFPALMALPAJOCKFJFNHILO = value;
+				this.drive = value;
 				base.RaisePropertyChanged(() => this.Drive);
 			}
 		}
@@ -141,11 +150,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.LKIMICNBPGIEKINNOKHCFCGCECLFEGFICECA;
+				return this.volumeName;
 			}
 			set
 			{
-				this.LKIMICNBPGIEKINNOKHCFCGCECLFEGFICECA = value;
+				this.volumeName = value;
 				base.RaisePropertyChanged(() => this.VolumeName);
 			}
 		}
@@ -154,11 +163,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.MBCPPCNPAJJHFEEJOOAICBGMFEBGLHIOIDKE;
+				return this.freeSpace;
 			}
 			set
 			{
-				this.MBCPPCNPAJJHFEEJOOAICBGMFEBGLHIOIDKE = value;
+				this.freeSpace = value;
 				base.RaisePropertyChanged(() => this.FreeSpace);
 			}
 		}
@@ -167,11 +176,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.OFFKKNPHCDNHBCGOAKAOCMPOMLPDLFMNEMNK;
+				return this.totalFilesSize;
 			}
 			set
 			{
-				this.OFFKKNPHCDNHBCGOAKAOCMPOMLPDLFMNEMNK = value;
+				this.totalFilesSize = value;
 				base.RaisePropertyChanged(() => this.TotalFilesSize);
 			}
 		}
@@ -180,11 +189,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.GAKBGILHJCNMHHNEBFMHGBMJCCPCIEFFANBH;
+				return this.totalFiles;
 			}
 			set
 			{
-				this.GAKBGILHJCNMHHNEBFMHGBMJCCPCIEFFANBH = value;
+				this.totalFiles = value;
 				base.RaisePropertyChanged(() => this.TotalFiles);
 			}
 		}
@@ -193,11 +202,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.FGBEAKAEHDCFAFJNCBHPIMOAAPPHMMBBCCKB;
+				return this.excessFragment;
 			}
 			set
 			{
-				this.FGBEAKAEHDCFAFJNCBHPIMOAAPPHMMBBCCKB = value;
+				this.excessFragment = value;
 				base.RaisePropertyChanged(() => this.ExcessFragment);
 			}
 		}
@@ -206,11 +215,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.EIEKAIEAPHNJMJAPIJDJKEPFJMNONIEOJCCL;
+				return this.pagefileFragments;
 			}
 			set
 			{
-				this.EIEKAIEAPHNJMJAPIJDJKEPFJMNONIEOJCCL = value;
+				this.pagefileFragments = value;
 				base.RaisePropertyChanged(() => this.PagefileFragments);
 			}
 		}
@@ -219,11 +228,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.KKLADILCBPOPNBDPOKMFCNLOHOILHDKOGCOO;
+				return this.overdue;
 			}
 			set
 			{
-				this.KKLADILCBPOPNBDPOKMFCNLOHOILHDKOGCOO = value;
+				this.overdue = value;
 				base.RaisePropertyChanged(() => this.Overdue);
 			}
 		}
@@ -237,11 +246,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.NKPFOFPEOIJBKDKCPKNOHNLPIKNJLIDPAGDM;
+				return this.fragmentedFileList;
 			}
 			private set
 			{
-				this.NKPFOFPEOIJBKDKCPKNOHNLPIKNJLIDPAGDM = value;
+				this.fragmentedFileList = value;
 			}
 		}
 
@@ -252,11 +261,11 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.PHNCKMMBOMJOOHPNJBFOOCOHLNINEPIOCBGE;
+				return this.currentProgress;
 			}
 			set
 			{
-				this.PHNCKMMBOMJOOHPNJBFOOCOHLNINEPIOCBGE = value;
+				this.currentProgress = value;
 				base.RaisePropertyChanged(() => this.CurrentProgress);
 			}
 		}
@@ -265,16 +274,16 @@ namespace talnenia.SDKModels
 		{
 			get
 			{
-				return this.AOALMIMLHAAKNAMMCAEOJOKIMNMMCHIJCGHN;
+				return this.clusterMap;
 			}
 			set
 			{
 				// Arrays are compared by reference, not by content. Assigning a new array {1,2,3}
 				// over an older {1,2,3} still notifies. Changing elements of the current array and
 				// assigning that same array again notifies nothing.
-				if (this.AOALMIMLHAAKNAMMCAEOJOKIMNMMCHIJCGHN != value)
+				if (this.clusterMap != value)
 				{
-					this.AOALMIMLHAAKNAMMCAEOJOKIMNMMCHIJCGHN = value;
+					this.clusterMap = value;
 					base.RaisePropertyChanged(() => this.ChartValues);
 				}
 			}

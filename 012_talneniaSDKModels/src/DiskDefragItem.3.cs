@@ -1,5 +1,5 @@
 /*
- * Fills the properties of one defragmentation finding from the JSON object held in rawModel,
+ * Fills the properties of one defragmentation finding from the JSON object held in RawData,
  * reading each field through dynamic member access on the Newtonsoft.Json token. Counts and sizes
  * are copied as nullable numbers. The raw fragmentation value becomes a display percentage, and
  * nonzero byte sizes get formatted text. The fragmented-file list is rebuilt on every call. Any
@@ -9,7 +9,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using ACSkylar.Module;
 using talnenia.Controller;
 using Microsoft.Practices.Prism.Logging;
 using Newtonsoft.Json;
@@ -20,7 +19,7 @@ namespace talnenia.SDKModels
     public partial class DiskDefragItem : BaseProblemItem
     {
         /// <summary>
-        /// Works on whatever rawModel holds when called, so rawModel must be set first; a value
+        /// Works on whatever RawData holds when called, so RawData must be set first; a value
         /// that is not a JObject leaves every property untouched.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -28,28 +27,28 @@ namespace talnenia.SDKModels
         {
             try
             {
-                if (rawModel is JObject)
+                if (RawData is JObject)
                 {
                     // Only a primitive token is cast here; a missing key, or an object or array
                     // value, leaves Overdue as it was.
-                    if (((dynamic) rawModel).ADCCDENBEAMLCNFLCGLDKJKABEFIHNELE is JValue)
+                    if (((dynamic) RawData).ADCCDENBEAMLCNFLCGLDKJKABEFIHNELE is JValue)
                     {
-                        Overdue = (int?) ((dynamic) rawModel).ADCCDENBEAMLCNFLCGLDKJKABEFIHNELE;
+                        Overdue = (int?) ((dynamic) RawData).ADCCDENBEAMLCNFLCGLDKJKABEFIHNELE;
                     }
 
                     // These explicit casts give null for a missing key and throw for a value that
                     // cannot convert, which skips all later steps to the catch.
-                    FileSystem = (string) ((dynamic) rawModel).BPELDJCODPGGEKNDOKJJDFKLBKNJALBL;
-                    FragmentedFiles = (long?) ((dynamic) rawModel).ANOEDKFEBOHMFBNHKNKPGOCGMCBPCGFK;
-                    FragmentedFolders = (long?) ((dynamic) rawModel).FBFKLNFAAADACBCBFLBEPCCAODANCCIM;
-                    Capacity = (long?) ((dynamic) rawModel).BKPHNIBCBELJOFKPKHPEDBBLPMENINHD;
-                    FragmentedFilesSize = (long?) ((dynamic) rawModel).ENHENJGDKJAOAEIGGAIHOEIHBJHCKBGB;
-                    DataFragmentedFiles = (long?) ((dynamic) rawModel).PIOGOBGLDKLAKMFFHEDFPFHOABHCNHCL;
-                    DataFragmentedFolders = (long?) ((dynamic) rawModel).JOOHDIIHBOKKHLBANGDLNAOIMDAFCCOD;
-                    DataFragmentedFilesSize = (long?) ((dynamic) rawModel).FDGHFICPABDHFNCDBGOIBDJFHENNGDNK;
-                    if (((dynamic) rawModel).HCJODDEEHGHGLACJBDGFFMMIHIBKCAHC != null)
+                    FileSystem = (string) ((dynamic) RawData).BPELDJCODPGGEKNDOKJJDFKLBKNJALBL;
+                    FragmentedFiles = (long?) ((dynamic) RawData).ANOEDKFEBOHMFBNHKNKPGOCGMCBPCGFK;
+                    FragmentedFolders = (long?) ((dynamic) RawData).FBFKLNFAAADACBCBFLBEPCCAODANCCIM;
+                    Capacity = (long?) ((dynamic) RawData).BKPHNIBCBELJOFKPKHPEDBBLPMENINHD;
+                    FragmentedFilesSize = (long?) ((dynamic) RawData).ENHENJGDKJAOAEIGGAIHOEIHBJHCKBGB;
+                    DataFragmentedFiles = (long?) ((dynamic) RawData).PIOGOBGLDKLAKMFFHEDFPFHOABHCNHCL;
+                    DataFragmentedFolders = (long?) ((dynamic) RawData).JOOHDIIHBOKKHLBANGDLNAOIMDAFCCOD;
+                    DataFragmentedFilesSize = (long?) ((dynamic) RawData).FDGHFICPABDHFNCDBGOIBDJFHENNGDNK;
+                    if (((dynamic) RawData).HCJODDEEHGHGLACJBDGFFMMIHIBKCAHC != null)
                     {
-                        dynamic fragmentation = ((dynamic) rawModel).HCJODDEEHGHGLACJBDGFFMMIHIBKCAHC;
+                        dynamic fragmentation = ((dynamic) RawData).HCJODDEEHGHGLACJBDGFFMMIHIBKCAHC;
                         // Any value above 0 up to 9 shows as 5. For example, 3 gives 5 and 27
                         // gives 27, while 0 or a negative value keeps the previous percent and
                         // FileFragmentation still takes the raw value.
@@ -84,21 +83,21 @@ namespace talnenia.SDKModels
 
                     // Each token is converted at run time to the property's declared type, so a
                     // mismatched value throws into the catch.
-                    SystemDrive = ((dynamic) rawModel).MEHIKLGOKPLMACCPKHMAAPHFHEKFAMBD;
-                    TotalFolders = ((dynamic) rawModel).JKODGAHMNODHMNEPJMAAJLDGHIIACKBC;
-                    Drive = ((dynamic) rawModel).HFHLLAANCHPNGFLJELHDNELJIGCLLMLB;
-                    VolumeName = ((dynamic) rawModel).OHMBOPAAEGIBAAGCNNPOPJJCDOODJMDH;
-                    FreeSpace = ((dynamic) rawModel).AHBCIELFGBCFJAMAHLAJAIPMCBHMCFAP;
-                    TotalFilesSize = ((dynamic) rawModel).CEFMFOOHKFLIHJCFNONFPEOCNILIKIPE;
-                    TotalFiles = ((dynamic) rawModel).IHPJBFKPIOKPOBNIFMMBEBFHEAIMGAJB;
-                    ExcessFragment = ((dynamic) rawModel).DIAOAMKKDEDFDPIMINHABGJNNHMCAIBA;
-                    PagefileFragments = ((dynamic) rawModel).DBNCILPJJMNDKJANGLJCELFGFGAGNMOA;
-                    DeFragmentedFiles = ((dynamic) rawModel).LGEHLEMGILGIDDMMGBAKDEPPEBCHIMCE;
-                    DeFragmentedFolders = ((dynamic) rawModel).ANJEECFEKILELMIDBDMAPKECNEAFMGDO;
-                    DataDeFragmentedFiles = ((dynamic) rawModel).BCCIMMNPPFPNKFIPKIINLOJLMHAFKJIK;
-                    DataDeFragmentedFolders = ((dynamic) rawModel).NHECMMILEIDMCFAADKPNNEOPIBNENNOK;
-                    DeFragmentedFilesSize = ((dynamic) rawModel).ELEIBONEMABJKPAGEMLBHKFPGCHFKPPM;
-                    DataDeFragmentedFilesSize = ((dynamic) rawModel).PKKENCCICCINPDGNPAPJHFDFDGIIFLHC;
+                    SystemDrive = ((dynamic) RawData).MEHIKLGOKPLMACCPKHMAAPHFHEKFAMBD;
+                    TotalFolders = ((dynamic) RawData).JKODGAHMNODHMNEPJMAAJLDGHIIACKBC;
+                    Drive = ((dynamic) RawData).HFHLLAANCHPNGFLJELHDNELJIGCLLMLB;
+                    VolumeName = ((dynamic) RawData).OHMBOPAAEGIBAAGCNNPOPJJCDOODJMDH;
+                    FreeSpace = ((dynamic) RawData).AHBCIELFGBCFJAMAHLAJAIPMCBHMCFAP;
+                    TotalFilesSize = ((dynamic) RawData).CEFMFOOHKFLIHJCFNONFPEOCNILIKIPE;
+                    TotalFiles = ((dynamic) RawData).IHPJBFKPIOKPOBNIFMMBEBFHEAIMGAJB;
+                    ExcessFragment = ((dynamic) RawData).DIAOAMKKDEDFDPIMINHABGJNNHMCAIBA;
+                    PagefileFragments = ((dynamic) RawData).DBNCILPJJMNDKJANGLJCELFGFGAGNMOA;
+                    DeFragmentedFiles = ((dynamic) RawData).LGEHLEMGILGIDDMMGBAKDEPPEBCHIMCE;
+                    DeFragmentedFolders = ((dynamic) RawData).ANJEECFEKILELMIDBDMAPKECNEAFMGDO;
+                    DataDeFragmentedFiles = ((dynamic) RawData).BCCIMMNPPFPNKFIPKIINLOJLMHAFKJIK;
+                    DataDeFragmentedFolders = ((dynamic) RawData).NHECMMILEIDMCFAADKPNNEOPIBNENNOK;
+                    DeFragmentedFilesSize = ((dynamic) RawData).ELEIBONEMABJKPAGEMLBHKFPGCHFKPPM;
+                    DataDeFragmentedFilesSize = ((dynamic) RawData).PKKENCCICCINPDGNPAPJHFDFDGIIFLHC;
                     if (DeFragmentedFilesSize != null && DeFragmentedFilesSize > 0)
                     {
                         DeFragmentedFilesSizeFmt = "(" + Utils.FormatBytes((long) DeFragmentedFilesSize) + ")";
@@ -112,13 +111,13 @@ namespace talnenia.SDKModels
                     // The list is replaced before the null check, so a missing file array leaves
                     // an empty list rather than entries from an earlier call.
                     Files = new List<FragmentedFile>();
-                    if (((dynamic) rawModel).AJKMANKIHFHCMMIGAKEJAAGDMJEBPKOC == null)
+                    if (((dynamic) RawData).AJKMANKIHFHCMMIGAKEJAAGDMJEBPKOC == null)
                     {
                         return;
                     }
 
                     // Each element is passed as a dynamic token to the FragmentedFile constructor.
-                    foreach (dynamic file in (IEnumerable) ((dynamic) rawModel).AJKMANKIHFHCMMIGAKEJAAGDMJEBPKOC)
+                    foreach (dynamic file in (IEnumerable) ((dynamic) RawData).AJKMANKIHFHCMMIGAKEJAAGDMJEBPKOC)
                     {
                         Files.Add(new FragmentedFile(file));
                     }
@@ -128,7 +127,7 @@ namespace talnenia.SDKModels
             {
                 // The exception is swallowed, so callers see no failure. Properties set before it
                 // keep their new values, and the whole raw JSON text goes to the log.
-                Log.Error(((dynamic) rawModel).ToString(), Category.Info, Priority.None);
+                Log.Error(((dynamic) RawData).ToString(), Category.Info, Priority.None);
             }
         }
     }

@@ -8,9 +8,7 @@
  */
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using ACCommon;
 using talnenia.Common;
-using ToolKit.Interop;
 
 namespace talnenia.SDKModels {
     public partial class DiskDefragItem : BaseProblemItem {
@@ -84,11 +82,6 @@ namespace talnenia.SDKModels {
 
         private int[] clusterMap;
 
-        /// <summary>
-        /// Plain auto-property that raises no change notification. FragmentedFilesLeft subtracts
-        /// it, so assigning it alone announces nothing to bindings.
-        /// </summary>
-        public long? DeFragmentedFolders { get; set; }
 
         public string FileSystem {
 

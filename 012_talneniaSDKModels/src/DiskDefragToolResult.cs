@@ -25,9 +25,9 @@ namespace talnenia.SDKModels
             base.DeserializeItems();
             // When items is not a JArray, nothing is added and the totals keep their current
             // values.
-            if (RawResult.items is JArray)
+            if (RawData.items is JArray)
             {
-                foreach (var item in RawResult.items)
+                foreach (var item in RawData.items)
                 {
                     DiskDefragItem invalidItem = new DiskDefragItem(item);
                     Items.Add(invalidItem);

@@ -1,5 +1,5 @@
 /*
- * Reads a driver-update JSON payload, which the base class keeps as Cargo, into read-only
+ * Reads a driver-update JSON payload, which the base class keeps as RawData, into read-only
  * properties. The base Deserialize runs first. Each driver field is then copied by dynamic member
  * access on the JObject. The download size becomes display text through Utils.FormatBytes. Both
  * dates are re-parsed and reduced to short date strings, so PublishedDate is first taken raw and
@@ -62,46 +62,46 @@ namespace talnenia.SDKModels
 
             // Any payload that is not a JObject leaves every property declared here at its default
             // of null.
-            if (Cargo is JObject)
+            if (RawData is JObject)
             {
-                Priority = Cargo.Priority;
-                DeviceStatus = Cargo.DeviceStatus;
-                Identity = Cargo.Identity;
-                IsUninstallable = Cargo.IsUninstallable;
-                HardwareId = Cargo.HardwareId;
-                DriverClass = Cargo.DriverClass;
-                Manufacturer = Cargo.Manufacturer;
-                DriverDescription = Cargo.DriverDescription;
-                ClassGUID = Cargo.ClassGUID;
-                DeviceProblemNumber = Cargo.DeviceProblemNumber;
-                DeviceType = Cargo.DeviceType;
-                IsDownloaded = Cargo.IsDownloaded;
+                Priority = RawData.Priority;
+                DeviceStatus = RawData.DeviceStatus;
+                Identity = RawData.Identity;
+                IsUninstallable = RawData.IsUninstallable;
+                HardwareId = RawData.HardwareId;
+                DriverClass = RawData.DriverClass;
+                Manufacturer = RawData.Manufacturer;
+                DriverDescription = RawData.DriverDescription;
+                ClassGUID = RawData.ClassGUID;
+                DeviceProblemNumber = RawData.DeviceProblemNumber;
+                DeviceType = RawData.DeviceType;
+                IsDownloaded = RawData.IsDownloaded;
                 // This raw value is replaced by the short date form below whenever the payload
                 // holds a PublishedDate.
-                PublishedDate = Cargo.PublishedDate;
-                DriverModel = Cargo.DriverModel;
-                IsInstalled = Cargo.IsInstalled;
-                Mandatory = Cargo.Mandatory;
-                IsBeta = Cargo.IsBeta;
-                RebootRequired = Cargo.RebootRequired;
-                Provider = Cargo.Provider;
-                Title = Cargo.Title;
+                PublishedDate = RawData.PublishedDate;
+                DriverModel = RawData.DriverModel;
+                IsInstalled = RawData.IsInstalled;
+                Mandatory = RawData.Mandatory;
+                IsBeta = RawData.IsBeta;
+                RebootRequired = RawData.RebootRequired;
+                Provider = RawData.Provider;
+                Title = RawData.Title;
                 // The size is cast to long before formatting because FormatBytes is called with a
                 // long.
-                DownloadSize = Utils.FormatBytes((long)Cargo.DownloadSize);
-                Type = Cargo.Type;
-                Eula = Cargo.Eula;
+                DownloadSize = Utils.FormatBytes((long)RawData.DownloadSize);
+                Type = RawData.Type;
+                Eula = RawData.Eula;
 
-                if (Cargo.DriverDate != null)
+                if (RawData.DriverDate != null)
                 {
                     // Parsing and ToShortDateString both use the current culture, so the shown
                     // date follows the machine's regional settings.
-                    DateTime driverDate = DateTime.Parse(Cargo.DriverDate);
+                    DateTime driverDate = DateTime.Parse(RawData.DriverDate);
                     DriverDate = driverDate.ToShortDateString();
                 }
-                if (Cargo.PublishedDate != null)
+                if (RawData.PublishedDate != null)
                 {
-                    DateTime publishedDate = DateTime.Parse(Cargo.PublishedDate);
+                    DateTime publishedDate = DateTime.Parse(RawData.PublishedDate);
                     PublishedDate = publishedDate.ToShortDateString();
                 }
             }

@@ -87,7 +87,7 @@ namespace talnenia.SDKModels
             base.DeserializeItems();
             // Resolved at run time, so a raw result with no Items member throws
             // RuntimeBinderException instead of reaching the null check.
-            dynamic rawResult = this.RawResult;
+            dynamic rawResult = this.RawData;
             if (rawResult.Items == null)
             {
                 // Returning here skips the count update, so ItemsFound keeps its previous value.

@@ -27,14 +27,14 @@ namespace talnenia.SDKModels
             base.Deserialize();
 
             // If the data is not a JObject, these properties stay unset.
-            if (ObjectData is JObject)
+            if (RawData is JObject)
             {
-                FileName = (ObjectData as dynamic).FileName;
+                FileName = (RawData as dynamic).FileName;
 
-                Folder = (ObjectData as dynamic).Folder;
+                Folder = (RawData as dynamic).Folder;
 
-                Size = (ObjectData as dynamic).Size;
-                TimeStamp = (ObjectData as dynamic).TimeStamp;
+                Size = (RawData as dynamic).Size;
+                TimeStamp = (RawData as dynamic).TimeStamp;
                 IsSelected = false;
             }
         }

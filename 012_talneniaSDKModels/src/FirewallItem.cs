@@ -3,7 +3,6 @@
  * fields through run-time binding; the list constructor walks the array and passes each element to
  * the item constructor.
  */
-using talnenia.UICommon.Services;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;

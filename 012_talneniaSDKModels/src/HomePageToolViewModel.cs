@@ -16,9 +16,6 @@ using talnenia.Controller;
 using talnenia.SDK.Interop;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using talnenia.UI.Resources.Properties;
-using talnenia.UI.Contracts;
-using GroupInfo = talnenia.SDK.Interop.GroupInfo;
 
 
 namespace talnenia.SDKModels
@@ -308,9 +305,9 @@ namespace talnenia.SDKModels
         /// called through this class. It passes an empty string as the fourth argument and casts
         /// the result.
         /// </summary>
-        public new InternetConnectionToolModel PerformAction(ActionEnum action, string Profile, bool SaveResult)
+        public new InternetConnectionToolResult PerformAction(ActionEnum action, string Profile, bool SaveResult)
         {
-            return (InternetConnectionToolModel)base.PerformAction(action, Profile, SaveResult, "");
+            return (InternetConnectionToolResult)base.PerformAction(action, Profile, SaveResult, "");
         }
 
         

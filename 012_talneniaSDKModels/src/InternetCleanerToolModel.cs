@@ -15,7 +15,6 @@ using talnenia.Controller.SQLite;
 using talnenia.SDK.Interop;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ToolKit.Interop;
 
 namespace talnenia.SDKModels
 {
@@ -91,40 +90,40 @@ namespace talnenia.SDKModels
 			public override void DeserializeTools()
 			{
 				// Returning here also leaves every browser-running flag at its default of false.
-				if (this.RawResult["Tools"] == null)
+				if (this.RawData["Tools"] == null)
 				{
 					return;
 				}
-				foreach (dynamic item in this.RawResult["Tools"])
+				foreach (dynamic item in this.RawData["Tools"])
 				{
 					// Each entry becomes a sub-result that reads its own nested tools and items.
 					this.Tools.Add(new InternetCleanerSubToolResult(item));
 				}
 				// A flag is set only when its key holds a plain JSON value; a missing key or an
 				// object or array under it leaves the flag false.
-				if (this.RawResult["IsEdgeRunning"] is JValue)
+				if (this.RawData["IsEdgeRunning"] is JValue)
 				{
-					this.IsEdgeRunning = (this.RawResult["IsEdgeRunning"] as JValue).Value<bool>();
+					this.IsEdgeRunning = (this.RawData["IsEdgeRunning"] as JValue).Value<bool>();
 				}
-				if (this.RawResult["IsFirefoxRunning"] is JValue)
+				if (this.RawData["IsFirefoxRunning"] is JValue)
 				{
-					this.IsFirefoxRunning = (this.RawResult["IsFirefoxRunning"] as JValue).Value<bool>();
+					this.IsFirefoxRunning = (this.RawData["IsFirefoxRunning"] as JValue).Value<bool>();
 				}
-				if (this.RawResult["IsChromeRunning"] is JValue)
+				if (this.RawData["IsChromeRunning"] is JValue)
 				{
-					this.IsChromeRunning = (this.RawResult["IsChromeRunning"] as JValue).Value<bool>();
+					this.IsChromeRunning = (this.RawData["IsChromeRunning"] as JValue).Value<bool>();
 				}
-				if (this.RawResult["IsIERunning"] is JValue)
+				if (this.RawData["IsIERunning"] is JValue)
 				{
-					this.IsIERunning = (this.RawResult["IsIERunning"] as JValue).Value<bool>();
+					this.IsIERunning = (this.RawData["IsIERunning"] as JValue).Value<bool>();
 				}
-				if (this.RawResult["IsSafariRunning"] is JValue)
+				if (this.RawData["IsSafariRunning"] is JValue)
 				{
-					this.IsSafariRunning = (this.RawResult["IsSafariRunning"] as JValue).Value<bool>();
+					this.IsSafariRunning = (this.RawData["IsSafariRunning"] as JValue).Value<bool>();
 				}
-				if (this.RawResult["IsOperaRunning"] is JValue)
+				if (this.RawData["IsOperaRunning"] is JValue)
 				{
-					this.IsOperaRunning = (this.RawResult["IsOperaRunning"] as JValue).Value<bool>();
+					this.IsOperaRunning = (this.RawData["IsOperaRunning"] as JValue).Value<bool>();
 				}
 			}
 			#endregion
@@ -158,11 +157,11 @@ namespace talnenia.SDKModels
 			#region [Base Overrides]
 			public override void DeserializeTools()
 			{
-				if (this.RawResult["Tools"] == null)
+				if (this.RawData["Tools"] == null)
 				{
 					return;
 				}
-				foreach (dynamic subTool in this.RawResult["Tools"])
+				foreach (dynamic subTool in this.RawData["Tools"])
 				{
 					// Sub-results nest recursively to whatever depth the JSON has.
 					InternetCleanerSubToolResult toolResult = new InternetCleanerSubToolResult(subTool);
@@ -173,7 +172,7 @@ namespace talnenia.SDKModels
 			public override void DeserializeItems()
 			{
 				base.DeserializeItems();
-				if (this.RawResult["ItemList"] == null)
+				if (this.RawData["ItemList"] == null)
 				{
 					return;
 				}
@@ -185,7 +184,7 @@ namespace talnenia.SDKModels
 				{
 					ExclusionList = UserDBController.Instance.UserData.InternetExclusionTable.Select(s => { return (s.Value.ToLower()); } ).ToList();
 				}
-				foreach (dynamic item in RawResult["ItemList"])
+				foreach (dynamic item in RawData["ItemList"])
 				{
 					// If building an entry or lowercasing its display name throws, that entry is
 					// silently skipped and the loop goes on.
@@ -228,34 +227,34 @@ namespace talnenia.SDKModels
 				// The keys are checked in a fixed order and the first match wins, so an entry with
 				// both "Url" and "CookieDomain" shows its Url. An entry with none of these keys
 				// keeps the display name set by the base class.
-				if (this.RawResult is JObject)
+				if (this.RawData is JObject)
 				{
-					if (this.RawResult["BrowserName"] is JValue)
+					if (this.RawData["BrowserName"] is JValue)
 					{
 						// This produces "browser: item". A missing "ItemName" formats as empty,
 						// giving "browser: ".
-						this.DisplayName = string.Format("{0}: {1}", this.RawResult["BrowserName"], this.RawResult["ItemName"]);
+						this.DisplayName = string.Format("{0}: {1}", this.RawData["BrowserName"], this.RawData["ItemName"]);
 					}
-					else if (this.RawResult["Url"] is JValue)
+					else if (this.RawData["Url"] is JValue)
 					{
-						this.DisplayName = this.RawResult["Url"];
+						this.DisplayName = this.RawData["Url"];
 					}
-					else if (this.RawResult["CookieDomain"] is JValue)
+					else if (this.RawData["CookieDomain"] is JValue)
 					{
-						this.DisplayName = this.RawResult["CookieDomain"];
+						this.DisplayName = this.RawData["CookieDomain"];
 					}
-					else if (this.RawResult["Location"] is JValue)
+					else if (this.RawData["Location"] is JValue)
 					{
-						this.DisplayName = this.RawResult["Location"];
+						this.DisplayName = this.RawData["Location"];
 					}
-					else if (this.RawResult["FileName"] is JValue)
+					else if (this.RawData["FileName"] is JValue)
 					{
 						// A missing "Path" formats as empty, giving ": name".
-						this.DisplayName = string.Format("{0}: {1}", this.RawResult["Path"], this.RawResult["FileName"]);
+						this.DisplayName = string.Format("{0}: {1}", this.RawData["Path"], this.RawData["FileName"]);
 					}
-					else if (this.RawResult["Name"] is JValue)
+					else if (this.RawData["Name"] is JValue)
 					{
-						this.DisplayName = this.RawResult["Name"];
+						this.DisplayName = this.RawData["Name"];
 					}
 				}
 			}

@@ -16,9 +16,7 @@ using Microsoft.Practices.Prism.Commands;
 using talnenia.SDK;
 using talnenia.Controller;
 using talnenia.SDK.Interop;
-using talnenia.Controller.Interop;
 using talnenia.Controller.SQLite;
-using talnenia.Controller.Result;
 
 namespace talnenia.SDKModels {
     public class JunkCleanerToolModel : ToolModelBase {
@@ -103,7 +101,7 @@ namespace talnenia.SDKModels {
                     Target.Category = 5010;
                     Target.PatternName = Target.Name;
                     Target.PatternType = Target.Name;
-                    DefaultPatterns.Add(new JunkCleanerSubToolModel(typeof(JunkCleanerSubToolModel), Target));
+                    DefaultPatterns.Add(new JunkCleanerSubToolModel(Target));
                 }
             }
             ToolList filePatterns = new ToolList();
@@ -117,7 +115,7 @@ namespace talnenia.SDKModels {
                         Target.Category = 5010;
                         Target.PatternName = Target.Name;
                         Target.PatternType = Target.Name;
-                        filePatterns.Add(new JunkCleanerSubToolModel(typeof(JunkCleanerSubToolModel), Target));
+                        filePatterns.Add(new JunkCleanerSubToolModel(Target));
                     }
                 }
             } else {//로딩된 패턴목록을 출력
@@ -131,7 +129,7 @@ namespace talnenia.SDKModels {
                     filePattern.PatternType = pattern.Name;
                     filePattern.PatternValue = pattern.Value;
                     filePattern.IsPassWordRequired = false;
-                    filePatterns.Add(new JunkCleanerSubToolModel(typeof(JunkCleanerSubToolModel), filePattern));
+                    filePatterns.Add(new JunkCleanerSubToolModel(filePattern));
                 }
             }
             return filePatterns;

@@ -58,32 +58,32 @@ namespace talnenia.SDKModels
             {
                 // Input that is not a JSON object leaves every property and list at its default,
                 // with nothing logged.
-                if (this.RawResult is Newtonsoft.Json.Linq.JObject)
+                if (this.RawData is Newtonsoft.Json.Linq.JObject)
                 {
                     // 설치된 물리 메모리 크기(Byte)
-                    PhysicalTotal = this.RawResult.physicalTotal;
+                    PhysicalTotal = this.RawData.physicalTotal;
 
                     // 사용 가능한 물리 메모리 크기(Byte)
-                    PhysicalFree = this.RawResult.physicalFree;
+                    PhysicalFree = this.RawData.physicalFree;
 
                     // 페이지 파일 크기(Byte)
-                    PagefileTotal = this.RawResult.pagefileTotal;
+                    PagefileTotal = this.RawData.pagefileTotal;
 
                     // 사용 가능한 페이지 파일 크기(Byte)
-                    PagefileFree = this.RawResult.pagefileFree;
+                    PagefileFree = this.RawData.pagefileFree;
 
                     // 가상 메모리 총 크기(Byte)
-                    VirtualTotal = this.RawResult.virtualTotal;
+                    VirtualTotal = this.RawData.virtualTotal;
 
                     // 사용 가능한 가상 메모리 크기(Byte)
-                    VirtualFree = this.RawResult.virtualFree;
+                    VirtualFree = this.RawData.virtualFree;
 
                     MemoryLoad = 0;
                     // A missing key or a nested object or array fails this check, so MemoryLoad
                     // keeps its default of 0.
-                    if (this.RawResult.memoryLoad is Newtonsoft.Json.Linq.JValue)
+                    if (this.RawData.memoryLoad is Newtonsoft.Json.Linq.JValue)
                     {
-                        MemoryLoad = this.RawResult.memoryLoad;
+                        MemoryLoad = this.RawData.memoryLoad;
                     }
 
                     // 설치된 물리 메모리 크기(Byte)
@@ -105,10 +105,10 @@ namespace talnenia.SDKModels
                     VirtualFreeFmt = Controller.Utils.FormatBytes(VirtualFree);
 
                     // 메모리 모듈 목록
-                    memSlots = new MemSlotList(typeof(MemSlot), this.RawResult.memSlots);
+                    memSlots = new MemSlotList(this.RawData.memSlots);
 
                     // 페이지 파일 목록
-                    pageFiles = new PageFileList(typeof(PageFile), this.RawResult.pageFiles);
+                    pageFiles = new PageFileList(this.RawData.pageFiles);
                 }
             }
             catch (Exception e)

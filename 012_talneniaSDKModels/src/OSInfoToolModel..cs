@@ -3,14 +3,13 @@
  * PerformAction passes an empty final argument to the base PerformAction and casts what it
  * returns.
  */
-using talnenia.TALNENIATrayService.Common;
 using talnenia.SDK.Interop;
 
 namespace talnenia.SDKModels
 {
     public class OSInfoToolModel : ToolModelBase
     {
-        public OSInfoToolModel(dynamic toolResult) : base(toolResult) { }
+        public OSInfoToolModel(dynamic toolResult) : base((object)toolResult) { }
 
         internal override ToolResultModelBase GetResultModel(dynamic RawResult)
         {

@@ -2,7 +2,6 @@
  * Reads a reboot-pending flag from a raw OS information result after the base fields are read; any
  * failure while reading is logged and not rethrown, so RebootPending then stays false.
  */
-using talnenia.TALNENIATrayService.Common;
 using Newtonsoft.Json.Linq;
 using System;
 
@@ -11,19 +10,19 @@ namespace talnenia.SDKModels
     public class OSInfoToolResult : ToolResultModelBase
     {
         public bool RebootPending { get; private set; }
-        public OSInfoToolResult(dynamic RawResult) : base(RawResult) { }
+        public OSInfoToolResult(dynamic RawResult) : base((object)RawResult) { }
 
         public override void Deserialize()
         {
             base.Deserialize();
             try
             {
-                if (RawResult is JObject)
+                if (RawData is JObject)
                 {
                     // Only a JSON scalar is converted; a missing key or nested object leaves the
                     // flag false.
-                    if (RawResult["RebootPending"] is JValue)
-                        RebootPending = RawResult["RebootPending"];
+                    if (RawData["RebootPending"] is JValue)
+                        RebootPending = RawData["RebootPending"];
                 }
             }
             catch (Exception ex)

@@ -1,13 +1,12 @@
 /*
  * Tool model for the PC cleaner, whose raw results are wrapped as PCCleanerToolResult objects.
  */
-using talnenia.TALNENIATrayService.Common;
 
 namespace talnenia.SDKModels
 {
     public class PCCleanerToolModel : ToolModelBase
     {
-        public PCCleanerToolModel(dynamic tool) : base(tool) { }
+        public PCCleanerToolModel(dynamic tool) : base((object)tool) { }
 
         internal override ToolResultModelBase GetResultModel(dynamic RawResult)
         {

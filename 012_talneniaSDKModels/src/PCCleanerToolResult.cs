@@ -4,14 +4,13 @@
  */
 using talnenia.Controller.SQLite;
 using talnenia.Controller;
-using talnenia.TALNENIATrayService.Common;
 using talnenia.SDK.Interop;
 
 namespace talnenia.SDKModels
 {
     public class PCCleanerToolResult : ToolResultModelBase
     {
-        public PCCleanerToolResult(dynamic RawResult) : base(RawResult) { }
+        public PCCleanerToolResult(dynamic RawResult) : base((object)RawResult) { }
 
         public override void Deserialize()
         {

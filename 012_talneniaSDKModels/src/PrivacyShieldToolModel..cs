@@ -4,7 +4,6 @@
  * the returned result.
  */
 using talnenia.Common;
-using talnenia.TALNENIATrayService.Common;
 using talnenia.SDK.Interop;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json.Linq;

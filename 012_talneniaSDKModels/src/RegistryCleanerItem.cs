@@ -1,5 +1,5 @@
 /*
- * Turns one registry cleaner finding into typed properties. The base class supplies Results, and
+ * Turns one registry cleaner finding into typed properties. The base class supplies RawData, and
  * Deserialize copies the hive, key name and description out of it when it is a JSON object, then
  * counts the finding as one item.
  */
@@ -40,14 +40,14 @@ namespace talnenia.SDKModels
         {
 
             base.Deserialize();
-            // Base deserialization runs first, and any shape of Results other than a JObject
+            // Base deserialization runs first, and any shape of RawData other than a JObject
             // leaves the properties below unassigned here.
-            if (Results is JObject)
+            if (RawData is JObject)
             {
-                Root = (long)Results.Root;
-                KeyName = (string)Results.KeyName;
-                Description = (string)Results.Description;
-                RegProblemType problemType = (RegProblemType)Results.Type;
+                Root = (long)RawData.Root;
+                KeyName = (string)RawData.KeyName;
+                Description = (string)RawData.Description;
+                RegProblemType problemType = (RegProblemType)RawData.Type;
                 // Each cleaner item stands for exactly one finding, so the count is fixed at 1
                 // rather than read from the JSON.
                 ItemsFound = 1;

@@ -5,7 +5,6 @@
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
 using talnenia.SDK.Interop;
-using talnenia.SDKController.Marshalling.ComMarshaler;
 using Newtonsoft.Json.Linq;
 
 namespace talnenia.SDKModels

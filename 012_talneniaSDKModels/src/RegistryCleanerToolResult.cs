@@ -21,7 +21,7 @@ namespace talnenia.SDKModels
 
         public override void DeserializeTools()
         {
-            dynamic subTools = RootTree.Tools;
+            dynamic subTools = RawData.Tools;
             // When Tools is missing or is not a JSON array, nothing is added and Tools stays as it
             // was.
             if ((subTools = subTools as JArray) != null)
@@ -49,7 +49,7 @@ namespace talnenia.SDKModels
                 }
                 RegSafetyNetID++;
                 // The complete result JSON is saved under the new ID, so a later undo can find it.
-                UserDBController.Instance.InsertUpdateValue(ControllerTables.RegistrySafetyNet, RegSafetyNetID.ToString(), RootTree.ToString());
+                UserDBController.Instance.InsertUpdateValue(ControllerTables.RegistrySafetyNet, RegSafetyNetID.ToString(), RawData.ToString());
             }
         }
     }

@@ -38,7 +38,7 @@ namespace talnenia.SDKModels
         /// Initializes a new instance of the RegistryCompactorItem class
         /// </summary>
         /// <param name="item"></param>
-        public RegistryCompactorItem(dynamic item) : base(item)
+        public RegistryCompactorItem(dynamic item) : base((object)item)
         {
         }
 
@@ -51,13 +51,13 @@ namespace talnenia.SDKModels
             base.Deserialize();
             // When the item is not a JObject, none of the four properties is assigned, so they
             // stay null.
-            if (this.SerializedItem is JObject) {
+            if (this.RawData is JObject) {
                 // Dynamic member access on the JObject looks up these camelCase keys; a key that
                 // is absent gives null, which leaves a nullable property null.
-                CurrentSize = this.SerializedItem.currentSize;
-                HiveName = this.SerializedItem.hiveName;
-                ProspectiveSize = this.SerializedItem.prospectiveSize;
-                FragmentationPercent = this.SerializedItem.fragmentationPercent;
+                CurrentSize = this.RawData.currentSize;
+                HiveName = this.RawData.hiveName;
+                ProspectiveSize = this.RawData.prospectiveSize;
+                FragmentationPercent = this.RawData.fragmentationPercent;
             }
         }
     }

@@ -1,6 +1,6 @@
 /*
  * Ties the reliability tool to the shared tool-model base class. It turns every raw result into a
- * ReliabilityToolResult and adds a PerformAction overload that returns this class's own type.
+ * ReliabilityToolResult and adds a PerformAction overload that returns that result type.
  */
 using talnenia.SDK.Interop;
 using System.Linq;
@@ -17,7 +17,7 @@ namespace talnenia.SDKModels
         /// </summary>
         /// <param name="toolResult"></param>
         public ReliabilityToolModel(dynamic toolResult)
-            : base(toolResult)
+            : base((object)toolResult)
         {
         }
 
@@ -37,12 +37,12 @@ namespace talnenia.SDKModels
         /// <param name="Profile"></param>
         /// <param name="SaveResult"></param>
         /// <returns></returns>
-        public new ReliabilityToolModel PerformAction(ActionEnum action, string Profile, bool SaveResult)
+        public new ReliabilityToolResult PerformAction(ActionEnum action, string Profile, bool SaveResult)
         {
             // This hides the inherited method with the same parameters. It passes an empty string
             // as the fourth argument to the base overload and casts the result, so it throws
-            // InvalidCastException if that result is not a ReliabilityToolModel.
-            return (ReliabilityToolModel)this.PerformAction(action, Profile, SaveResult, "");
+            // InvalidCastException if that result is not a ReliabilityToolResult.
+            return (ReliabilityToolResult)this.PerformAction(action, Profile, SaveResult, "");
         }
     }
 }

@@ -14,13 +14,13 @@ namespace talnenia.SDKModels {
 			base.Deserialize();
 
 			// 中身がない場合はDeserialize失敗とする.
-			if (this.Result is Newtonsoft.Json.Linq.JObject) {
-				// Both list fields stay null on this path, so callers must check them before use.
+			if (!(this.RawData is Newtonsoft.Json.Linq.JObject)) {
+				// Without a result object both list fields stay null, so callers must check them before use.
 				return;
 			}
 
-			this.reliability_events = new ReliabilityItemList(Result.reliability_events);
-			this.stability_index_values = new StabilityIndexValueList(Result.stability_index_values);
+			this.reliability_events = new ReliabilityItemList(RawData.reliability_events);
+			this.stability_index_values = new StabilityIndexValueList(RawData.stability_index_values);
 		}
 	}
 }

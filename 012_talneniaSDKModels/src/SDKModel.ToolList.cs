@@ -33,7 +33,7 @@ namespace talnenia.SDKModels
             try
             {
                 Type toolType = null;
-                talnenia.SDK.Interop.ToolEnum toolID = (talnenia.SDK.Interop.ToolEnum)RawData.id;
+                talnenia.SDK.Interop.ToolEnum toolID = (talnenia.SDK.Interop.ToolEnum)RawData.ToolID;
                 if (SDKModel.ToolKindMap.TryGetValue(toolID, out toolType))
                     toolModel = (ToolModelBase)Activator.CreateInstance(toolType, RawData);
                 else
@@ -61,7 +61,7 @@ namespace talnenia.SDKModels
             {
                 try
                 {
-                    talnenia.SDK.Interop.ToolEnum toolID = (talnenia.SDK.Interop.ToolEnum)jsonTool.id;
+                    talnenia.SDK.Interop.ToolEnum toolID = (talnenia.SDK.Interop.ToolEnum)jsonTool.ToolID;
 
                     Type toolType = null;
                     ToolModelBase toolModel;

@@ -47,6 +47,59 @@ namespace talnenia.SDKModels
             {talnenia.SDK.Interop.ToolEnum.PCScan, typeof (ToolJob<talnenia.SDK.Data.ToolReportSchema.v10.PCScan.PCScanReport>)},
             {talnenia.SDK.Interop.ToolEnum.FBM, typeof (ToolJob<talnenia.SDK.Data.ToolReportSchema.v10.Fbm.FbmReport>)}
         };
+        /// <summary>
+        /// The model class each tool is built as; a tool not listed here is a plain ToolModelBase.
+        /// </summary>
+        internal static readonly Dictionary<talnenia.SDK.Interop.ToolEnum, Type> ToolKindMap = new Dictionary<talnenia.SDK.Interop.ToolEnum, Type>
+        {
+            {talnenia.SDK.Interop.ToolEnum.HomePage, typeof(HomePageToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.All, typeof(HomePageToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.GuardMode, typeof(HomePageToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.SystemAV, typeof(HomePageToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.junkCleanup, typeof(HomePageToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.AcceleWrite, typeof(AcceleWriteToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.AcceleWriteNew, typeof(AcceleWriteToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.ActionAccelerator, typeof(DiskDefragToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.DISK_DEFRAG, typeof(DiskDefragToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.DISK_DEFRAG_DLL, typeof(DiskDefragToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.NETBOOST, typeof(NetBoosterToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.NETBOOSTER, typeof(NetBoosterToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.NET_BOOSTER, typeof(NetBoosterToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.NetBooster, typeof(NetBoosterToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.NET_BOOSTER_DLL, typeof(NetBoosterToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.Incinerator, typeof(IncineratorModel)},
+            {talnenia.SDK.Interop.ToolEnum.REPAIR_CONNECTION_DLL, typeof(ConnectionRepairToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.REPAIR_INTERNET, typeof(ConnectionRepairToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.MEMORY_DEFRAG, typeof(MemoryDefragToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.MEMORY_DEFRAG_DLL, typeof(MemoryDefragToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.PRIVACY_SHIELD, typeof(PrivacyShieldToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.PRIVACY_SHIELD_DLL, typeof(PrivacyShieldToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.SecurityOptimizer, typeof(SecurityOptimizerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.SECURITY_OPTIMIZER_DLL, typeof(SecurityOptimizerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.REGISTRY_COMPACTOR, typeof(RegistryCompactorToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.RegistryCleaner, typeof(RegistryCleanerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.REGISTRY_CLEANER, typeof(RegistryCleanerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.REGISTRY_TUNER_DLL, typeof(RegistryCleanerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.INTERNET_CLEANER, typeof(InternetCleanerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.INTERNET_CLEANER_DLL, typeof(InternetCleanerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.WINDOWS_CLEANER, typeof(WindowsCleanerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.WINDOWS_CLEANER_DLL, typeof(WindowsCleanerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.SoftwareInventory, typeof(SoftwareInventoryToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.StorageInfo, typeof(StorageInfoToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.Mem, typeof(MemoryInfoToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.SecurityTool, typeof(SecurityInfoToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.AntivirusScanInformationTool, typeof(SecurityInfoToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.JunkCleaner, typeof(JunkCleanerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.Get_StarupItems, typeof(StartupOptimizerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.StartupOptimizer, typeof(StartupOptimizerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.STARTUP_OPTIMIZER_DLL, typeof(StartupOptimizerToolModel)},
+            {talnenia.SDK.Interop.ToolEnum.OptimizeStartup, typeof(StartupOptimizerToolModel)}
+        };
+
+        /// <summary>
+        /// The key under which an action's request carries the selected tools or items.
+        /// </summary>
+        internal const string ToolConfig = "ToolConfig";
         #endregion
         private static talnenia.SDK.Interop.ToolManager _tim = null;
         static ToolList tools;
@@ -154,7 +207,7 @@ namespace talnenia.SDKModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                if (!tools.Initialized)
+                if (!tools._bInitialized)
                 {
                     tools.Init(GetToolManagerInstance().MetaData);
                     tools.ParseProfiles();

@@ -58,11 +58,11 @@ namespace talnenia.SDKModels
 			// The base runs first, and this loop then appends to the same Items list.
 			base.DeserializeItems();
 			// If Results is null or is not a JArray, no clutter items are added.
-			if (!(this.ResultModel.Results is JArray))
+			if (!(this.RawData.Results is JArray))
 				return;
 			// Iterating a JArray yields JToken elements, and each one is handed to the
 			// SystemClutterItem constructor.
-			foreach (dynamic item in this.ResultModel.Results)
+			foreach (dynamic item in this.RawData.Results)
 			{
 				ProblemItemList items = this.Items;
 				items.Add((BaseProblemItem) new SystemClutterItem(item));

@@ -8,7 +8,6 @@
  */
 using System;
 using Microsoft.Practices.Prism.ViewModel;
-using ToolKit.Interop;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using talnenia.Common;

@@ -1,7 +1,7 @@
 /*
  * Parses the JSON scan result into firewall, antivirus and antispyware lists, then derives summary
  * flags and comma-joined product names from them. Deserialize relies on base.Deserialize having
- * filled JSONResult first. When JSONResult is not a JObject, every summary property is left
+ * filled RawData first. When RawData is not a JObject, every summary property is left
  * unchanged.
  */
 using Newtonsoft.Json.Linq;
@@ -74,12 +74,12 @@ namespace talnenia.SDKModels
             base.Deserialize();
 
             // Only an object-shaped result is read; any other token skips all derivation.
-            if (this.JSONResult is JObject)
+            if (this.RawData is JObject)
             {
                 AntivirusExists = false;
-                FWList = new FirewallItemList(this.JSONResult);
-                AVList = new AntivirusItemList(this.JSONResult);
-                ASList = new AntiSpywareItemList(this.JSONResult);
+                FWList = new FirewallItemList(this.RawData.fwList);
+                AVList = new AntivirusItemList(this.RawData.avList);
+                ASList = new AntiSpywareItemList(this.RawData.asList);
 
                 //Windows Firewall
                 foreach (FirewallItem fw_item in FWList)

@@ -18,9 +18,9 @@ namespace talnenia.SDKModels
         public override void DeserializeTools()
         {
 			// Null also fails this check, so missing output leaves Tools empty.
-			if (!(RawResult.JArrayAsEnumerableString is JArray))
+			if (!(RawData.JArrayAsEnumerableString is JArray))
 				return;
-            foreach (var SubToolResult in RawResult.JArrayAsEnumerableString)
+            foreach (var SubToolResult in RawData.JArrayAsEnumerableString)
             {
                 Tools.Add(new SecurityOptimizerSubToolResult(SubToolResult));
             }
@@ -37,9 +37,9 @@ namespace talnenia.SDKModels
         public override void DeserializeItems()
         {
             base.DeserializeItems();
-			if (!(RawResult.JArrayAsEnumerableString is JArray))
+			if (!(RawData.JArrayAsEnumerableString is JArray))
 				return;
-            foreach (var Item in RawResult.JArrayAsEnumerableString)
+            foreach (var Item in RawData.JArrayAsEnumerableString)
             {
                 // An entry whose construction throws is skipped, so one bad entry does not stop
                 // the rest.
@@ -64,7 +64,7 @@ namespace talnenia.SDKModels
         {
             base.Deserialize();
             // A JObject item counts as one finding; other tokens keep the value the base set.
-            if (Item is JObject)
+            if (RawData is JObject)
             {
                 ItemsFound = 1;
             }

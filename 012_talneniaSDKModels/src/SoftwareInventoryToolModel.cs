@@ -42,15 +42,15 @@ namespace talnenia.SDKModels
                 {
                     // JObject data is copied field by field, JValue data is wrapped under a Value
                     // field, and any other data type is skipped.
-                    if (selected.ResultData is JObject)
+                    if (selected.RawData is JObject)
                     {
-                        dynamic t = JsonConvert.DeserializeObject<ExpandoObject>(selected.ResultData.ToString(), converter);
+                        dynamic t = JsonConvert.DeserializeObject<ExpandoObject>(selected.RawData.ToString(), converter);
                         rawResult.Add(t);
                     }
-                    else if (selected.ResultData is JValue)
+                    else if (selected.RawData is JValue)
                     {
                         dynamic x = new ExpandoObject();
-                        x.Value = selected.ResultData;
+                        x.Value = selected.RawData;
                         rawResult.Add(x);
                     }
                 }

@@ -60,9 +60,9 @@ namespace talnenia.SDKModels
             base.Deserialize();
             // If the data is not a JObject, or "Path" is missing or not a JValue, FileExists keeps
             // its earlier value.
-            if (KPEMOBEJAKPMMKCMOBIECIEAEMIPOBONJEJC is JObject && (KPEMOBEJAKPMMKCMOBIECIEAEMIPOBONJEJC as JObject)["Path"] is JValue)
+            if (RawData is JObject && (RawData as JObject)["Path"] is JValue)
             {
-                FileExists = (bool)(dynamic)(KPEMOBEJAKPMMKCMOBIECIEAEMIPOBONJEJC as JObject)["Path"];
+                FileExists = System.IO.File.Exists((string)(RawData as JObject)["Path"]);
             }
         }
     }

@@ -20,23 +20,23 @@ namespace talnenia.SDKModels
 
             try
             {
-                if(originalItem is Newtonsoft.Json.Linq.JObject)
+                if(RawData is Newtonsoft.Json.Linq.JObject)
                 {
                     // A missing key returns null, which fails this check, so Enabled keeps its
                     // current value.
-                    if (((Newtonsoft.Json.Linq.JObject)originalItem)["enabled"] is Newtonsoft.Json.Linq.JValue)
-                        Enabled = (bool)((dynamic)originalItem)["enabled"];
+                    if (((Newtonsoft.Json.Linq.JObject)RawData)["enabled"] is Newtonsoft.Json.Linq.JValue)
+                        Enabled = (bool)((dynamic)RawData)["enabled"];
 
-                    if (((Newtonsoft.Json.Linq.JObject) originalItem)["isRunning"] is Newtonsoft.Json.Linq.JValue)
-                        IsRunning = (bool)((dynamic)originalItem)["isRunning"];
+                    if (((Newtonsoft.Json.Linq.JObject) RawData)["isRunning"] is Newtonsoft.Json.Linq.JValue)
+                        IsRunning = (bool)((dynamic)RawData)["isRunning"];
 
                     // Unchecked: a missing key sets Reference to null.
-                    Reference = ((dynamic)originalItem)["reference"];
+                    Reference = ((dynamic)RawData)["reference"];
                 }
             }
             catch(Exception ex)
             {
-                Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Category.Exception | Category.Debug, Priority.Low, true);
+                Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Microsoft.Practices.Prism.Logging.Category.Exception | Microsoft.Practices.Prism.Logging.Category.Debug, Priority.Low, true);
             }
         }
     }

@@ -435,7 +435,7 @@ namespace talnenia.SDKModels
           this.isTogglingSelection = true;
           // Writes true to the entry member named by resource 6760. ONRadioButton writes false to
           // the same member, so this flag separates delay from on.
-          StartupItemBase.SetItemMember(this.Item, StringResources.Get(6760), true);
+          StartupItemBase.SetItemMember(this.RawData, StringResources.Get(6760), true);
           // An empty Enabled, neither on nor off, marks the delayed state; through the Enabled
           // setter it also marks the item selected.
           this.Enabled = new bool?();
@@ -512,7 +512,7 @@ namespace talnenia.SDKModels
         {
           this.isTogglingSelection = true;
           // Clears the same entry flag that DELAYRadioButton sets, then switches the item on.
-          StartupItemBase.SetItemMember(this.Item, StringResources.Get(6760), false);
+          StartupItemBase.SetItemMember(this.RawData, StringResources.Get(6760), false);
           this.Enabled = new bool?(true);
         }
         else
@@ -632,7 +632,7 @@ namespace talnenia.SDKModels
       base.Deserialize();
       try
       {
-        object item = this.Item;
+        object item = this.RawData;
         // Entries that are not JObjects keep only what base.Deserialize and the constructor set.
         if (!(item is JObject))
           return;

@@ -57,7 +57,10 @@ namespace talnenia.SDKModels
             Name,
             CommunityChoice,
             Category,
-            Status
+            Status,
+            // The names the startup optimizer screen sorts by: its Importance column is the category.
+            Community_Choice = CommunityChoice,
+            Importance = Category
         }
 
         /// <summary>
@@ -108,7 +111,7 @@ namespace talnenia.SDKModels
 
         public override void DeserializeTools()
         {
-            if (Result == null)
+            if (RawData.Tools == null)
             {
                 return;
             }
@@ -124,7 +127,7 @@ namespace talnenia.SDKModels
                 if (UserChoiceUnknown == null)
                     UserChoiceUnknown = new TCategory(TUDCategory.tudCategoryUserChoiceUnknown);
 
-                foreach (dynamic RawTool in Result)
+                foreach (dynamic RawTool in RawData.Tools)
                 {
                     StartupSubtoolResult Tool = new StartupSubtoolResult(RawTool);
                     Tools.Add(Tool);

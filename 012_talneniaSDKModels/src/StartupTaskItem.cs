@@ -1,6 +1,6 @@
 /*
  * Reads one startup task's details from JSON after the base class has done its own reading.
- * Deserialize calls the base first, then fills the properties only when JsonItem is a JObject,
+ * Deserialize calls the base first, then fills the properties only when RawData is a JObject,
  * with path also copied into FileName. Any exception is logged at low priority and not rethrown,
  * so fields already set keep their values.
  */
@@ -58,22 +58,22 @@ namespace talnenia.SDKModels
 
             try
             {
-                if (JsonItem is JObject)
+                if (RawData is JObject)
                 {
                     // The bool cast throws if "enabled" is missing or null, which skips every
                     // later field; the string casts give null for missing keys instead.
-                    Enabled = (bool)JsonItem["enabled"];
-                    Author = (string)JsonItem["author"];
-                    Created = (string)JsonItem["created"];
-                    Path = (string)JsonItem["path"];
+                    Enabled = (bool)RawData["enabled"];
+                    Author = (string)RawData["author"];
+                    Created = (string)RawData["created"];
+                    Path = (string)RawData["path"];
                     FileName = Path;
-                    Source = (string)JsonItem["source"];
-                    Version = (string)JsonItem["version"];
+                    Source = (string)RawData["source"];
+                    Version = (string)RawData["version"];
                 }
             }
             catch (Exception ex)
             {
-                Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Category.Exception, Priority.Low, true);
+                Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Microsoft.Practices.Prism.Logging.Category.Exception, Priority.Low, true);
             }
         }
 

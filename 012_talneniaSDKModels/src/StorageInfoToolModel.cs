@@ -9,28 +9,13 @@ using System.Windows;
 
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Logging;
-using Microsoft.Practices.Prism.Interactivity;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.ServiceLocation;
 
 /*Common Modules*/
-using ACCommon.HWAnalyze;
-using ACCommon.MessageBoxCtrl;
-using ACCommon.SingleInstanceCtrl;
-using ACCommon.Tool.Management;
-using ACCommon.ToolCtrl;
 using talnenia.Common;
-using talnenia.Controls;
-using talnenia.Module;
-using talnenia.Support;
-using talnenia.Support.Account;
-using talnenia.Support.Device;
-using talnenia.Support.Events;
-using talnenia.Support.Update;
-using ToolKit;
 using Newtonsoft.Json;
 
 

@@ -7,15 +7,12 @@ using System.Windows;
 
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Logging;
-using Microsoft.Practices.Prism.Interactivity;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.ServiceLocation;
 using Newtonsoft.Json;
 using talnenia.SDK.Interop;
-using ToolKit;
 
 
 
@@ -41,12 +38,12 @@ namespace talnenia.SDKModels
 			{
 				base.Deserialize();
 				
-				if (RawResult is Newtonsoft.Json.Linq.JObject) 
+				if (RawData is Newtonsoft.Json.Linq.JObject) 
 				{
-					PDrives = new PhysicalDriveList(RawResult.PDrives);
+					PDrives = new PhysicalDriveList(RawData.PDrives);
 					// If this line throws after PDrives is set, the result keeps PDrives and a
 					// null LDrives.
-					LDrives = new LogicalDriveList(RawResult.LDrives);
+					LDrives = new LogicalDriveList(RawData.LDrives);
 				}				
 			}
 			catch( Exception ex )

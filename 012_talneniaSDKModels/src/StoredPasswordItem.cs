@@ -70,18 +70,18 @@ namespace talnenia.SDKModels
         public override void Deserialize()
         {
             // The base class's deserialization runs first, before this item's own fields are read
-            // from jItem.
+            // from RawData.
             base.Deserialize();
-            // When jItem is not a JObject, all four properties stay null and ItemsFound is left
+            // When RawData is not a JObject, all four properties stay null and ItemsFound is left
             // unchanged.
-            if (jItem is JObject)
+            if (RawData is JObject)
             {
-                // The values are read by member name from jItem. The account name comes from a
+                // The values are read by member name from RawData. The account name comes from a
                 // member spelled Username, not UserName.
-                Type = jItem.Type;
-                Target = jItem.Target;
-                UserName = jItem.Username;
-                Comment = jItem.Comment;
+                Type = RawData.Type;
+                Target = RawData.Target;
+                UserName = RawData.Username;
+                Comment = RawData.Comment;
                 // Each entry stands for exactly one found problem, so the count is set to 1.
                 ItemsFound=1;
             }

@@ -22,12 +22,12 @@ namespace talnenia.SDKModels
             base.DeserializeItems();
 
             // A null Results leaves Items as the base call left it.
-            if (RawResult.Results == null)
+            if (RawData.Results == null)
                 return;
 
             // Each entry is typed dynamic, so the RestorePointItem constructor is bound at
             // runtime.
-            foreach (dynamic c in RawResult.Results)
+            foreach (dynamic c in RawData.Results)
             {
                 Items.Add(new RestorePointItem(c));
             }

@@ -36,7 +36,7 @@ namespace talnenia.SDKModels
 		/// The events below hold no handlers of their own; each add and remove forwards to the
 		/// matching event on this module, which the constructor always creates.
 		/// </summary>
-		internal ToolActionModule ActionModule;
+		internal ToolSink ActionModule;
 		/// <summary>
 		/// Invoked with ToolID and the new value only when IsSelected actually changes.
 		/// </summary>
@@ -47,38 +47,38 @@ namespace talnenia.SDKModels
 		}
 		public event ToolActionEventHandler ActionBegin
 		{
-			add { ActionModule.ToolActionBegin += value; }
-			remove { ActionModule.ToolActionBegin -= value; }
+			add { ActionModule.OnToolActionBegin += value; }
+			remove { ActionModule.OnToolActionBegin -= value; }
 		}
 		public event ToolActionEventHandler ActionEnd
 		{
-			add { ActionModule.ToolActionEnd += value; }
-			remove { ActionModule.ToolActionEnd -= value; }
+			add { ActionModule.OnToolActionEnd += value; }
+			remove { ActionModule.OnToolActionEnd -= value; }
 		}
 		public event ToolProgressEventHandler ActionProgress
 		{
-			add { ActionModule.ToolActionNotification += value; }
-			remove { ActionModule.ToolActionNotification -= value; }
+			add { ActionModule.OnToolProgress += value; }
+			remove { ActionModule.OnToolProgress -= value; }
 		}
 		public event ToolCancelEventHandler QueryCancel
 		{
-			add { ActionModule.ToolActionCancel += value; }
-			remove { ActionModule.ToolActionCancel -= value; }
+			add { ActionModule.OnToolCancel += value; }
+			remove { ActionModule.OnToolCancel -= value; }
 		}
 		public event ToolResetCancelEventHandler ResetCancel
 		{
-			add { ActionModule.ToolOnResetCancel += value; }
-			remove { ActionModule.ToolOnResetCancel -= value; }
+			add { ActionModule.OnToolResetCancel += value; }
+			remove { ActionModule.OnToolResetCancel -= value; }
 		}
 		public event ToolItemFoundEventHandler ItemFound
 		{
-			add { ActionModule.ToolItemFound += value; }
-			remove { ActionModule.ToolItemFound -= value; }
+			add { ActionModule.OnToolItemFound += value; }
+			remove { ActionModule.OnToolItemFound -= value; }
 		}
 		public event ToolCurrentPathEventHandler PathUpdate
 		{
-			add { ActionModule.ToolCurrentPath += value; }
-			remove { ActionModule.ToolCurrentPath -= value; }
+			add { ActionModule.OnToolCurrentPath += value; }
+			remove { ActionModule.OnToolCurrentPath -= value; }
 		}
 		#endregion
 		public ToolEnum ToolID
@@ -150,6 +150,14 @@ namespace talnenia.SDKModels
 			set;
 		}
 		public bool ShowProgress
+		{
+			get;
+			set;
+		}
+		/// <summary>
+		/// Whether the tool's entry is shown expanded; GetToolList restores it from saved settings.
+		/// </summary>
+		public bool IsExpanded
 		{
 			get;
 			set;
@@ -237,7 +245,7 @@ namespace talnenia.SDKModels
 				Description = ((dynamic)RawData).Description;
 			}
 
-			ActionModule = new ToolActionModule(this);
+			ActionModule = new ToolSink(this);
 		}
 		public void InvalidateProfiles()
 		{
@@ -260,9 +268,9 @@ namespace talnenia.SDKModels
 		}
 		public virtual ToolResultModelBase ReadToolResult(ActionEnum action, string profile)
 		{
-			// The key joins the enum name and the profile, e.g. ToolUnknown with profile "Default"
-			// gives "ToolUnknown.Default".
-			var key = $"{ToolID}.{profile}";
+			// The key is the one StoreToolResult writes: the enum name and the profile, e.g.
+			// ToolUnknown with profile "Default" gives "ToolUnknown_Default".
+			var key = $"{ToolID}_{profile}";
 			var toolResult = ConvertToToolResult(UserDBController.Instance.SelectValue(DBTable, key));
 			return toolResult;
 		}
@@ -319,7 +327,7 @@ namespace talnenia.SDKModels
 		/// <summary>
 		/// Rebuilds a profile's sub-tools from saved settings, skipping entries whose IsEnabled is
 		/// false. Each tool comes from the registered tool's RawData through
-		/// SDKModel.Tools.CopyFrom. Saved IsSelected, IsExpanded, DisplayName and Description then
+		/// SDKModel.Tools.CreateInstance. Saved IsSelected, IsExpanded, DisplayName and Description then
 		/// override it only where they are JValues.
 		/// </summary>
 		internal virtual ToolList GetToolList(dynamic RawProfile)
@@ -341,7 +349,7 @@ namespace talnenia.SDKModels
 						var subTool = SDKModel.Tools[subToolID];
 						if(subTool != null)
 						{
-							dynamic newTool = SDKModel.Tools.CopyFrom((dynamic)subTool.RawData);
+							dynamic newTool = SDKModel.Tools.CreateInstance((dynamic)subTool.RawData);
 							if(tool.IsSelected is JValue)
 								newTool.IsSelected = (bool)tool.IsSelected;
 							if(tool.IsExpanded is JValue)

@@ -5,7 +5,6 @@
  * profile and runs the action. It then turns the tool's JSON result into a result model through
  * the model's creator, can store it, and fires the pending event with false.
  */
-using ACController;
 using Microsoft.Practices.Prism.Events;
 using System;
 using System.Runtime.InteropServices;
@@ -32,21 +31,21 @@ namespace talnenia.SDKModels
             this.profile = profile;
             this.model = model;
             Name = profile.Name;
-            Tools = model.GetTools(profile);
-            Options = model.GetOptions(profile);
+            Tools = model.GetToolList(profile);
+            Options = model.ParseOptions(profile.Options);
         }
 
         public void InvalidateProfile()
         {
-            Tools = model.GetTools(profile);
-            Options = model.GetOptions(profile);
+            Tools = model.GetToolList(profile);
+            Options = model.ParseOptions(profile.Options);
         }
 
         public object ReadToolResult(ActionEnum action)
         {
             return model.ReadToolResult(action, Name);
         }
-        internal object PerformAction(ActionEnum action, String Param, Boolean SaveResult,String historyType="")
+        internal object PerformAction(ActionEnum action, String Param = null, Boolean SaveResult = false, String historyType="")
         {
             // On Windows 10 during updates, Measure returns null before any pending event fires.
             if (action == ActionEnum.Measure && CommonUtil.IsWindowsUpdating() && CommonUtil.IsWindows10())
@@ -57,7 +56,7 @@ namespace talnenia.SDKModels
             GlobalSDKEvents.FirePendingActionEvent(model.ToolID, action, true);
             ToolResultModelBase result = null;
             int cookie = 0;
-            ToolManager tm = SDKModel.GetToolManager();
+            ToolManager tm = SDKModel.GetToolManagerInstance();
             if (tm == null) return false;
             // The sink GUID names the ToolManagerEvents connection point, so the model's sink gets
             // the tool's events while the action runs.
@@ -69,7 +68,7 @@ namespace talnenia.SDKModels
                 IConnectionPoint cp;
                 cpc.FindConnectionPoint(ref sinkId, out cp);
                 // The cookie identifies this subscription for the Unadvise below.
-                cp.Advise(model.toolManagerSink, out cookie);
+                cp.Advise(model.ActionModule, out cookie);
                 // The action runs only when SetActiveProfile returns 0; otherwise result stays
                 // null.
                 if (myTool.SetActiveProfile(Name, Param) == 0)
@@ -77,9 +76,9 @@ namespace talnenia.SDKModels
 
                     myTool.PerformAction((int)action, "", null);
                     // The tool reports its result as JSON text, which is read into a dynamic for
-                    // ToolResultCreator.
+                    // GetResultModel.
                     dynamic res = JsonConvert.DeserializeObject<object>(myTool.Result);
-                    result = model.ToolResultCreator(res);
+                    result = model.GetResultModel(res);
 
                     if (SaveResult)
                     {
@@ -88,9 +87,13 @@ namespace talnenia.SDKModels
                     }
                         
                     cp.Unadvise(cookie);
-                    Marshal.ReleaseComObject(cp);
-                    Marshal.ReleaseComObject(cpc);
-                    Marshal.ReleaseComObject(myTool);
+                    // Only the engine's COM objects are released; the stand-in's are managed.
+                    if (Marshal.IsComObject(myTool))
+                    {
+                        Marshal.ReleaseComObject(cp);
+                        Marshal.ReleaseComObject(cpc);
+                        Marshal.ReleaseComObject(myTool);
+                    }
                 }
             }
             GlobalSDKEvents.FirePendingActionEvent(model.ToolID, action, false);

@@ -33,6 +33,12 @@ namespace talnenia.SDKModels
 
         public ActionEnum Action { get; set; }
 
+        /// <summary>True when the result comes from a scan, the action whose counts show what was found.</summary>
+        public bool IsScanned
+        {
+            get { return Action == ActionEnum.Scan; }
+        }
+
         /// <summary>
         /// True only when ItemsFound is exactly zero.
         /// </summary>
@@ -59,6 +65,11 @@ namespace talnenia.SDKModels
         public ProblemItemList Items { get; set; }
 
         public ListViewColumnList ColumnList { get; set; }
+
+        /// <summary>
+        /// What a repair changed, as the engine reports it; Rollback sends it back to undo the repair.
+        /// </summary>
+        public object UndoData { get; set; }
 
         public virtual string ResultsOutputText { get; set; }
 
@@ -165,7 +176,7 @@ namespace talnenia.SDKModels
                 // When SDKModel.Tools has no model for this ID, the sub-result is dropped, but its
                 // problems below are still collected.
                 if (toolModel != null)
-                    Tools.Add(toolModel.CreateToolResult(tool));
+                    Tools.Add(toolModel.GetResultModel(tool));
 
                 // Problems are flattened into this result's Items. A sub-tool with Problems [a, b]
                 // adds two BaseProblemItems here, alongside any the sub-result keeps itself.
@@ -197,6 +208,7 @@ namespace talnenia.SDKModels
                 Action = RawData.Action;
                 ElapsedTime = RawData.ElapsedTime;
                 TimeStamp = RawData.TimeStamp;
+                UndoData = RawData.UndoData;
 
                 // New lists replace any earlier ones, so deserializing again does not duplicate
                 // entries.

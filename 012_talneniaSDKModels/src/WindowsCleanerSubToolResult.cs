@@ -13,11 +13,11 @@ namespace talnenia.SDKModels
     public override void DeserializeItems()
     {
       base.DeserializeItems();
-      if (RawResult.ToolID == null)
+      if (RawData.ToolID == null)
       {
         return;
       }
-      foreach (dynamic current in RawResult.Items)
+      foreach (dynamic current in RawData.Items)
       {
         try
         {

@@ -10,9 +10,9 @@ namespace talnenia.SDKModels
 
         public override void DeserializeTools()
         {
-            if (this.RunResult.tool_result is JArray)
+            if (this.RawData.tool_result is JArray)
             {
-                foreach (dynamic r in this.RunResult.tool_result)
+                foreach (dynamic r in this.RawData.tool_result)
                 {
                     Tools.Add(new WindowsCleanerSubToolResult(r));
                 }

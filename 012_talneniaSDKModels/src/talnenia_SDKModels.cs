@@ -41,6 +41,11 @@ using System.Runtime.CompilerServices;
             return Log(message, ex, (Category) category, (Priority) priority, isSilent);
         }
 
+        /// <summary>The short forms the tool screens call: an exception, or a message of a category, at low priority.</summary>
+        public static int Log(string message, Exception ex) => Log(message, ex, Category.Exception, Priority.Low);
+
+        public static int Log(string message, Category category) => Log(message, category, Priority.Low);
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static int Log(string message, Category category, Priority priority)
         {

@@ -334,6 +334,14 @@ namespace talnenia.Controller
 
         public static bool IsDashBoardDisplayed = true;
 
+        /// <summary>The antivirus products last found when more than one was installed.</summary>
+        private static ProductStatusInfo avProductsStatus;
+
+        public static void SetAVProductsStatus(ProductStatusInfo status)
+        {
+            avProductsStatus = status;
+        }
+
         public static DateTimeFormatInfo BackupDateTimeFormat = CultureInfo.CurrentCulture.DateTimeFormat;
         public static DateTimeFormatInfo DateTimeFormat = CultureInfo.CurrentCulture.DateTimeFormat;
 

@@ -68,6 +68,11 @@ namespace talnenia.Common
 
         #endregion AutoPilot Service Constants
 
+        /// <summary>
+        /// Joins a settings column name to a tool id, e.g. CreditHideToolExpiryDate_1074.
+        /// </summary>
+        public static string Underscore = "_";
+
         #region Application ID Constants
 
         /// <summary>

@@ -13,6 +13,13 @@ namespace talnenia.Common
     {
         private const string EmulationKey = @"Software\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION";
 
+        /// <summary>Whether a process of each browser runs now (its cleanup can't touch files in use).</summary>
+        public static bool IsChromeRunning => Process.GetProcessesByName("chrome").Length > 0;
+        public static bool IsFireFoxRunning => Process.GetProcessesByName("firefox").Length > 0;
+        public static bool IsIERunning => Process.GetProcessesByName("iexplore").Length > 0;
+        public static bool IsSafariRunning => Process.GetProcessesByName("Safari").Length > 0;
+        public static bool IsOperaRunning => Process.GetProcessesByName("opera").Length > 0;
+
         /// <summary>The emulation value of the installed Internet Explorer (major version x 1000, e.g. 11000); 0 when unknown.</summary>
         public static int GetEmbVersion()
         {

@@ -165,6 +165,28 @@ namespace talnenia.Common
             return false;
         }
 
+        /// <summary>True when ByePass is installed; its uninstall entry is the same whichever browser asks.</summary>
+        public static bool IsByePassInstalled(WebBrowsers browser)
+        {
+            return IsProductInstalled(CommonConstants.ByePass, "");
+        }
+
+        /// <summary>The antivirus products Windows Security Center lists; null when it can't be asked.</summary>
+        public static ProductStatusInfo GetProductStatusInfo()
+        {
+            try
+            {
+                using (var searcher = new System.Management.ManagementObjectSearcher(@"root\SecurityCenter2", "SELECT displayName FROM AntiVirusProduct"))
+                using (var products = searcher.Get())
+                    return new ProductStatusInfo { AntiVirusQuantity = products.Count };
+            }
+            catch (Exception ex)
+            {
+                Log("GetProductStatusInfo failed.", ex);
+                return null;
+            }
+        }
+
         /// <summary>True when the foreground window, other than the desktop or shell, covers the whole primary screen.</summary>
         public static bool IsFullScreen()
         {
@@ -237,6 +259,13 @@ namespace talnenia.Common
         public static void ExecuteDelayed(string fileName, int seconds)
         {
             Process.Start(new ProcessStartInfo("cmd.exe", $"/c timeout /t {seconds} /nobreak >nul & start \"\" \"{fileName}\"") { CreateNoWindow = true, UseShellExecute = false });
+        }
+
+        /// <summary>Runs a shutdown command line, the program and then its arguments (e.g. "shutdown.exe /r /t 00").</summary>
+        public static void StartShutDown(string commandLine)
+        {
+            string[] parts = commandLine.Split(new[] { ' ' }, 2);
+            ExecuteProcess(parts[0], parts.Length > 1 ? parts[1] : "", true, 1);
         }
 
         /// <summary>Ends every process of that name; one that can't be ended is logged.</summary>

@@ -245,4 +245,23 @@ namespace talnenia.Common
        public string ProductId;
        public bool IsSDKRequired=false;
     }
+
+    /// <summary>Paths of the suite itself that tools are run on.</summary>
+    public static class Constants
+    {
+        /// <summary>The folder the suite is installed in: the one this program runs from.</summary>
+        public static string SuiteInstallPath => TalneniaFolderPaths.AppLocation;
+
+        /// <summary>
+        /// Views the dashboard opens by name. ActiveCare is the name the dashboard's ActiveCare card
+        /// opens too; the others are views the tree doesn't hold, so each is its own name.
+        /// </summary>
+        public const string ActiveCareViewName = "ActiveCare";
+        public const string LiveBoostHomeViewName = nameof(LiveBoostHomeViewName);
+        public const string AddInviteCodeView = nameof(AddInviteCodeView);
+        public const string AntiMalwareProViewName = nameof(AntiMalwareProViewName);
+        public const string MemoryMechanicViewName = nameof(MemoryMechanicViewName);
+        public const string PerformanceViewName = nameof(PerformanceViewName);
+        public const string ProgramAcceleratorViewName = nameof(ProgramAcceleratorViewName);
+    }
 }

@@ -10,7 +10,6 @@
 using talnenia.Common;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
-using talnenia.Infrastructure.Events;
 using talnenia.SDKModels;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
@@ -104,7 +103,7 @@ namespace talnenia.Infrastructure
             // Publishes OptionsSelectedEvent first, then asks AppContext to display the full view
             // named by the localized "Setting" string.
             this.objeventAggregator.GetEvent<OptionsSelectedEvent>().Publish(1);
-            AppContext.DisplayFullView(UIResources.ResourceString.GetString("Setting"));
+            AppContext.DisplayFullView(talnenia.Resources.ResourceUtil.GetString("Setting"));
         }
 
         private void ActiveCareDisableAllSettingClicked()
@@ -272,7 +271,7 @@ namespace talnenia.Infrastructure
             // Starts as true, so a run is allowed unless a quiet-hours or frequency check refuses
             // it; an exception after the quiet-hours checks is logged and leaves it true.
             bool bRetVal = true;
-            DateTime currentTime = Utils.DateTimeNow;
+            DateTime currentTime = Controller.Utils.DateTimeNow;
             try
             {
                 // Step 1:Don't Run between exclusion

@@ -132,7 +132,7 @@ namespace talnenia.Infrastructure
         {
             // Only failed navigations are logged, with their error text, under the exception
             // category at low priority.
-            if (!result.Result.Value)
+            if (result.Result != true)
             {
                 Logging.Log("NavigationResult - " + result.Error, Category.Exception, Priority.Low);
             }

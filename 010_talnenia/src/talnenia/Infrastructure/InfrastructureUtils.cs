@@ -95,10 +95,10 @@ namespace talnenia.Infrastructure
 
          try
          {
-            // The tool is called through dynamic, so GetSecurityInfo is bound at run time and a
+            // The tool is called through dynamic, so PerformAction is bound at run time and a
             // binding failure lands in the catch below.
             object avProtectionTool = SDKModel.Tools[ToolEnum.AntivirusScanInformationTool];
-            SecurityInfoToolResult retVal = ((dynamic)avProtectionTool).GetSecurityInfo(ActionEnum.None, "", false);
+            SecurityInfoToolResult retVal = ((dynamic)avProtectionTool).PerformAction(ActionEnum.None, "", false);
             // Reset before each run so flags and names from an earlier analysis do not carry over.
             MultipleAVsFound = false;
             IsAntiVirusFound = false;
@@ -149,11 +149,11 @@ namespace talnenia.Infrastructure
 
          try
          {
-            foreach (AntivirusItem item in avList)
+            foreach (FirewallItem item in avList)
             {
                // Disabled items and items whose display name contains the suite's own name are
                // skipped.
-               if (item.State == SecurityProductState.Enabled && !item.DisplayName.Contains("talnenia"))
+               if (item.State == SecurityProductState.On && !item.DisplayName.Contains("talnenia"))
                {
                   // On Windows 7 every enabled outside product conflicts, Windows Defender
                   // included.
@@ -205,7 +205,7 @@ namespace talnenia.Infrastructure
 
          try
          {
-            foreach (AntiSpywareItem item in asList)
+            foreach (FirewallItem item in asList)
             {
                // Items with no Enabled value are treated as not enabled.
                if (item.Enabled.HasValue)
@@ -279,7 +279,7 @@ namespace talnenia.Infrastructure
       /// </summary>
       public static void NavigationCallback(NavigationResult result)
       {
-         if (!result.Result.Value)
+         if (result.Result != true)
          {
             Logging.Log("Navigation failed for region: " + result.Error, Category.Exception, Priority.Low);
          }
@@ -440,9 +440,9 @@ namespace talnenia.Infrastructure
 
                IdleTrigger it = null;
 
-               // The first trigger is edited in place; an idle trigger is added only when the task
-               // has none.
-               if (td.Triggers.Count > 0)
+               // The first trigger is edited in place when it is an idle trigger; otherwise an idle
+               // trigger is added.
+               if (td.Triggers.Count > 0 && td.Triggers[0] is IdleTrigger)
                {
                   it = td.Triggers[0] as IdleTrigger;
                }
@@ -506,7 +506,7 @@ namespace talnenia.Infrastructure
          // falls back to the cached value.
          if (IsPrivacyGuardianInstalled() == false)
          {
-            Controller.Controller.Instance.StartSmartInstaller(SMCommon.SMConstants.InstallPG);
+            Controller.Controller.Instance.StartSmartInstaller(SmartUpdaterConstants.InstallPG);
          }
       }
 
@@ -529,7 +529,7 @@ namespace talnenia.Infrastructure
          // Same pattern as InstallPrivacyGuardian, with the MalwareKiller installer argument.
          if (IsMalwareKillerInstalled() == false)
          {
-            Controller.Controller.Instance.StartSmartInstaller(SMCommon.SMConstants.InstallMK);
+            Controller.Controller.Instance.StartSmartInstaller(SmartUpdaterConstants.InstallMK);
          }
       }
    }

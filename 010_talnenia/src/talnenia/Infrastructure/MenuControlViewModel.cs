@@ -19,7 +19,6 @@ using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using talnenia.Common;
 using talnenia.Controller;
-using talnenia.ToolKit;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;

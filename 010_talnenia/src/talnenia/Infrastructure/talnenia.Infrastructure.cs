@@ -306,4 +306,12 @@ namespace talnenia.Infrastructure
     {
 
     }
+
+    /// <summary>
+    /// Carries the name of the browser item the dashboard added.
+    /// </summary>
+    public class BrowserItemAddedEvent : CompositePresentationEvent<string>
+    {
+
+    }
 }

@@ -16,8 +16,6 @@ using System.Windows.Input;
 using talnenia.Common;
 using talnenia.Controller;
 using talnenia.SDKModels;
-using UICommon.PopupNotification;
-using talnenia.SDKModels.EventsModel;
 
 namespace talnenia.Infrastructure.Utils
 {
@@ -113,20 +111,20 @@ namespace talnenia.Infrastructure.Utils
 
         private void FacebookClick()
         {
-            // Each social link opens a fixed address from Vars and reads or changes no state.
-            CommonUtil.StartBrowserProcess(Vars.FACEBOOK_URL);
+            // Each social link opens a fixed address from CGeneralConstants and reads or changes no state.
+            CommonUtil.StartBrowserProcess(Definitions.CGeneralConstants._talnenia_FACEBOOK_LINK);
         }
         private void TwitterClick()
         {
-            CommonUtil.StartBrowserProcess(Vars.TWITTER_URL);
+            CommonUtil.StartBrowserProcess(Definitions.CGeneralConstants._talnenia_TWITTER_LINK);
         }
         private void GooglePlusClick()
         {
-            CommonUtil.StartBrowserProcess(Vars.GOOGLEPLUS_URL);
+            CommonUtil.StartBrowserProcess(Definitions.CGeneralConstants._talnenia_GOOGLE_LINK);
         }
         private void YoutubeClick()
         {
-            CommonUtil.StartBrowserProcess(Vars.YOUTUBE_URL);
+            CommonUtil.StartBrowserProcess(Definitions.CGeneralConstants._talnenia_YOUTUBE_LINK);
         }
 
 

@@ -3,11 +3,6 @@
  * After construction, MEF injects the view model, which becomes the DataContext that the XAML
  * bindings read.
  */
-using talnenia.Infrastructure.ResourceDictionaries.Generic;
-using talnenia.Infrastructure.View;
-using talnenia.Infrastructure.ViewModel;
-using talnenia.UI.Resources.Constants.Constants;
-using talnenia.UI.Resources.LocalizedExtensions;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;

@@ -17,6 +17,7 @@ using talnenia.EntitlementDefinitions.Entitlements;
 using talnenia.SDKModels;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.ViewModel;
 using Newtonsoft.Json;
 using System;
@@ -109,7 +110,7 @@ namespace talnenia.Infrastructure.Utils
         private bool m_errorSevenState;
         private bool m_emailErrorNineState;
         /// <summary>
-        /// Enable state for activation. It goes true when EmailView reports non-empty text, false
+        /// Enable state for activation. It goes true when TextBoxEntered reports non-empty text, false
         /// while ValidateEmail or a worker runs, and true again when the worker finishes.
         /// </summary>
         private bool m_isActivationEnabled;
@@ -220,7 +221,7 @@ namespace talnenia.Infrastructure.Utils
 
             // The handler receives only a text length. Activation is therefore enabled by any
             // non-empty entry that raises TextEntered, whichever field it comes from.
-            EmailView.TextEntered += new TextBoxEnteredlHandler(NotifyEvents_TextEntered);
+            TextBoxEnteredEvents.TextBoxEntered += new TextBoxEnteredlHandler(NotifyEvents_TextEntered);
             // Initial wording choice before any panel is picked. The e-mail and key panel methods
             // recompute it each time they run.
             this.ShowFreeScanMsg = IsFreeOrScan();
@@ -659,10 +660,13 @@ namespace talnenia.Infrastructure.Utils
         /// </summary>
         public void SerialNumberActivationThread()
         {
-            // An empty key returns at once, leaving the searching state from the click handler on
-            // screen and the enable state unchanged.
+            // An empty key returns at once with the invalid-key message in place of the searching
+            // state, and the enable state unchanged.
             if (String.IsNullOrEmpty(SerialNumber))
+            {
+                SetViewState(SerialNumberValidationViewModel.EntitlementErrorState.INVALID_SN);
                 return;
+            }
             IsActivationEnabled = false;
             // A key made only of whitespace skips the check, so activation is simply disabled and
             // then re-enabled.
@@ -853,8 +857,8 @@ namespace talnenia.Infrastructure.Utils
         /// <returns>0=equals or greater success, !0 = error code</returns>
         private async Task<int> CheckSerialNumberThread(string sn, string email)
         {
-            // Starts at 0, the success code. It is changed only by the offline branch or by the
-            // value the check task returns.
+            // Starts at 0, the success code. It is changed by the offline branch, by the value the
+            // check task returns, or to 1 when the check does not end in time.
             int errorCode = 0;
 
             // When no internet is detected, the service is not contacted and code 1 is returned,
@@ -873,14 +877,15 @@ namespace talnenia.Infrastructure.Utils
                 {
                     // The check runs on another task while this thread blocks for up to 180000 ms,
                     // three minutes. errorCode receives the task's return value through the
-                    // closure.
-                    Task.Factory.StartNew(() => errorCode = CheckForSerialNumber(sn, email)).Wait(180000);
+                    // closure; a check still running then counts as NO_VALIDATION.
+                    if (!Task.Factory.StartNew(() => errorCode = CheckForSerialNumber(sn, email)).Wait(180000))
+                        errorCode = 1;
                 }
                 catch (Exception e)
                 {
                     // CheckForSerialNumber catches its own exceptions, so this handler mainly logs
                     // failures raised by starting or waiting on the task.
-                    Logging.Log(CommonUtil.GetCurrentMethodName(), e, true);
+                    Logging.Log(CommonUtil.GetCurrentMethodName(), e, Category.Exception, Priority.Low, true);
                 }
                 // Restoring the flags here means a success or error state set by the caller
                 // afterwards is what decides the final panel visibility.
@@ -947,7 +952,7 @@ namespace talnenia.Infrastructure.Utils
                         err = 9;
                     else if (error == EntitlementErrorCode.EC_EXPIRED_KEY)
                         err = 4;
-                    SDKModels.Logging.Log("After error code conversion errorCode ::" + err);
+                    SDKModels.Logging.Log("After error code conversion errorCode ::" + err, Category.Info, Priority.Low);
                     return err;
                 }
                 else if (String.IsNullOrEmpty(result))
@@ -965,7 +970,7 @@ namespace talnenia.Infrastructure.Utils
             }
             catch (Exception e)
             {
-                Logging.Log(CommonUtil.GetCurrentMethodName(), e, true);
+                Logging.Log(CommonUtil.GetCurrentMethodName(), e, Category.Exception, Priority.Low, true);
 
             }
             // Reached only after an exception, which is logged above and reported as an invalid
@@ -1000,7 +1005,7 @@ namespace talnenia.Infrastructure.Utils
             {
                 errorResponse += key + ":" + errors.Item[key] + "  ";
             }
-            Logging.Log(CommonUtil.GetCurrentMethodName() + errorResponse);
+            Logging.Log(CommonUtil.GetCurrentMethodName() + errorResponse, Category.Info, Priority.Low);
         }
 
 
