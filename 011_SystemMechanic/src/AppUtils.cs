@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Windows;
 using System.Runtime.CompilerServices;
 using Microsoft.Win32;
@@ -33,10 +34,10 @@ namespace SystemMechanic
 		{
 			// A second launch never runs alongside the first; it only restores the first window
 			// and exits with code 0.
-			if (talnenia.Common.CommonUtil.IsAppRunning())
+			if (Phoenix360.Shared.SharedHelper.IsAppRunning(talnenia.Common.CommonConstants.ApplicationGuid))
 			{
 				// Find the App process
-				Process[] runningInstances = Process.GetProcessesByName(talnenia.Common.CommonConstants.SystemMechanic);
+				Process[] runningInstances = Process.GetProcessesByName(SMCommon.SMConstants.RunningInstanceName).Where(p => p.Id != Process.GetCurrentProcess().Id).ToArray();
 				// The process may have exited between the running check and this lookup, so an
 				// empty array is possible and the window restore is skipped.
 				if (runningInstances.Length > 0)

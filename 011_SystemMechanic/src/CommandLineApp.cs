@@ -101,7 +101,7 @@ namespace SystemMechanic
             if (AnalayzeToolModel == null)
                 return null;
 
-            HomePageToolResult toolresult = (HomePageToolResult)AnalayzeToolModel.PerformAnalysis(ProfileEnum.activecare.ToString(), false, "");
+            HomePageToolResult toolresult = (HomePageToolResult)AnalayzeToolModel.PerformAnalysis(ProfileEnum.activecare.ToString(), true, "");
 
             return toolresult;
         }

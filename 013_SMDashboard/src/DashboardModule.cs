@@ -6,7 +6,6 @@ using Microsoft.Practices.Prism.MefExtensions.Modularity;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
 using System.ComponentModel.Composition;
-using SM.Infrastructure;
 
 
 namespace SM.Dashboard

@@ -3,7 +3,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using SM.Infrastructure;
 
 
 namespace SM.Dashboard

@@ -5,9 +5,7 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Practices.Prism.PubSubEvents;
 using talnenia.Controller;
-using talnenia.Config;
 using SM.Dashboard;
 using talnenia.Infrastructure;
 namespace SM.Dashboard

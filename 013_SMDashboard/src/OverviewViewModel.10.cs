@@ -10,14 +10,10 @@
 using Microsoft.Practices.Prism.ViewModel;
 using System.ComponentModel.Composition;
 using talnenia.SDKModels;
-using talnenia.UICommon;
 using EntitlementStatus = talnenia.EntitlementDefinitions.EntitlementStatus;
 using talnenia.Infrastructure;
 using System.Windows;
-using talnenia.ToolKit.Interop;
-using talnenia.ACController;
 using talnenia.Resources.Resources;
-using ACCommon;
 using System.ComponentModel.Composition.Hosting;
 
 namespace SM.Dashboard

@@ -2,24 +2,16 @@
  * Exposes the overview screen's state to WPF bindings as properties that raise PropertyChanged
  * through Prism's NotificationObject, so the view refreshes whenever a value is assigned. Most
  * setters only store and notify. The selected-index setters work as one-shot triggers: assigning 0
- * shows the hide dialog and records the matching ToolEnum value in hideDialogTool, then the index
+ * shows the hide dialog and records the matching ToolEnum value in hideDialogToolId, then the index
  * is reset to -1. AVDefsOutOfDateRepairSelect also forwards its value to ToolSelected. The
  * installed-state setters replace the incoming value with true whenever UseSavedToolResult reports
  * a saved result for that tool's number.
  */
 using System.ComponentModel.Composition;
 using System.Windows;
-using ACCommon;
-using ACController;
 using talnenia.SDK.Interop;
-using SM.Dashboard.Runtime;
-using talnenia.SDK.UI.UIResources;
 using Microsoft.Practices.Prism.MefExtensions.Modularity;
 using Microsoft.Practices.Prism.ViewModel;
-using SM.Dashboard.Services;
-using SM.Dashboard.Properties;
-using SM.SDKModels;
-using SM.Dashboard.Extensions;
 
 
 namespace SM.Dashboard
@@ -148,11 +140,11 @@ namespace SM.Dashboard
 
                 if (value == 0)
                 {
-                    // hideDialogTool is assigned after IsHideDialogVisible, so anything triggered
+                    // hideDialogToolId is assigned after IsHideDialogVisible, so anything triggered
                     // while the visibility changes still sees the previously recorded tool.
                     this.IsHideDialogVisible = true;
 
-                    this.hideDialogTool = (int)toolEnum;
+                    this.hideDialogToolId = (int)toolEnum;
 
                 }
                 // Resetting to -1 and notifying clears the selection in the view, so the same
@@ -173,7 +165,7 @@ namespace SM.Dashboard
                 {
                   this.IsHideDialogVisible = true;
                  
-                  this.hideDialogTool = (int)toolEnum;
+                  this.hideDialogToolId = (int)toolEnum;
                  
                 }
                 systemShieldInstallIndex = -1;
@@ -192,7 +184,7 @@ namespace SM.Dashboard
                 if (value == 0)
                 {
                     this.IsHideDialogVisible = true;
-                    this.hideDialogTool = missingAVTool;
+                    this.hideDialogToolId = missingAVTool;
 
                 }
                 this.missingAVSelectedIndex = -1;
@@ -213,7 +205,7 @@ namespace SM.Dashboard
                 if (value == 0)
                 {
                     this.IsHideDialogVisible = true;
-                    this.hideDialogTool = defsOutOfDateTool;
+                    this.hideDialogToolId = defsOutOfDateTool;
 
                 }
                 this.avDefsOutOfDateSelectedIndex = -1;
@@ -234,7 +226,7 @@ namespace SM.Dashboard
                 if (value == 0)
                 {
                     this.IsHideDialogVisible = true;
-                    this.hideDialogTool = tool;
+                    this.hideDialogToolId = tool;
 
                 }
                 this.uninstallAVSelectedIndex = -1;
@@ -336,7 +328,7 @@ namespace SM.Dashboard
                 {
                     this.IsHideDialogVisible = true;
                   
-                   this.hideDialogTool = (int)toolEnum;
+                   this.hideDialogToolId = (int)toolEnum;
                 }
                 this.privacyGuardianInstallIndex = -1;
                 base.RaisePropertyChanged(() => this.PrivacyGuardianInstallIndex); }

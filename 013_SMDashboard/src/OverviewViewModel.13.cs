@@ -217,9 +217,9 @@ namespace SM.Dashboard
                 if (!string.IsNullOrEmpty(avs) && EntitlementController.IsSystemShield && IsSystemShieldInstalled)
                 {
                     ListOfConflictingAVs = avs;
-                    // A comma after the first character marks more than one product. For example,
-                    // "A,B" gives index 1 and sets MultipleAVsFound, while a single name gives -1.
-                    if (avs.IndexOf(',') > 0)
+                    // A semicolon after the first character marks more than one product. For example,
+                    // "A;B" gives index 1 and sets MultipleAVsFound, while a single name gives -1.
+                    if (avs.IndexOf(';') > 0)
                     {
                         MultipleAVsFound = true;
                         OneConflictingAVFound = false;

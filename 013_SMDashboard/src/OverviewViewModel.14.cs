@@ -7,11 +7,7 @@
  * because it only reads them.
  */
 using Microsoft.Practices.Prism.ViewModel;
-using talnenia.Controller.DLO;
-using talnenia.SDK.HostFileRootManager;
-using talnenia.HealthSentryMonitor;
 using MP = talnenia.Resources.Resources.Resources;
-using Microsoft.Practices.Prism.PubSubEvents;
 using System.ComponentModel.Composition;
 using talnenia.Controller;
 using talnenia.Resources;
@@ -19,11 +15,6 @@ using System.Windows;
 using talnenia.Controller.SQLite;
 using talnenia.SDKModels;
 using talnenia.SDK.Interop;
-using talnenia.SDK.ConnectionSynopsisManager;
-using ACSDK = ACController.ACSDK;
-using ACController;
-using talnenia.Utility;
-using talnenia.Controller.DLOV3;
 using talnenia.Infrastructure;
 
 

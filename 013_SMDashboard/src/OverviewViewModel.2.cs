@@ -2,7 +2,7 @@
  * Fills the home screen's activation error text and decides which of the repair-all,
  * repair-selected, activate, fix and reactivate flags are on, using the latest analysis result and
  * the antivirus state. ReadToolResult stores the newer of two saved analysis results in
- * LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ, which ToolSelected, SelectOneTool, ToolRepairedEvent and
+ * ModelResult, which ToolSelected, SelectOneTool, ToolRepairedEvent and
  * PrepareRepairMultiProgressBar then read, so it has to run first. ProductChangedHandler and
  * CheckAVDefsUpdate set AVDefsUptodate and AVDefsOutOfDateRepairSelect, and
  * CheckAVDefsOutofDateSelection reads them when it picks a button. A background loop waits on
@@ -11,18 +11,12 @@
 using talnenia.Common;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
-using talnenia.Controller.Utils;
 using talnenia.EntitlementDefinitions.Entitlements;
 using talnenia.Infrastructure;
-using talnenia.Infrastructure.AppUpdate;
-using talnenia.Infrastructure.ModuleController;
-using talnenia.Infrastructure.UICommand;
 using talnenia.Infrastructure.Utils;
-using talnenia.Infrastructure.ViewModel;
 using talnenia.Resources.Resources;
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;
-using talnenia.SDKModels.ResultModels;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Events; 
 using Microsoft.Practices.Prism.Logging;
@@ -135,7 +129,7 @@ namespace SM.Dashboard
         /// </summary>
         private void ToolSelected(object selectedItem, bool isSelected = false)
         {
-            if (LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ == null || LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ.Tools == null || LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ.Tools.Count <= 0)
+            if (ModelResult == null || ModelResult.Tools == null || ModelResult.Tools.Count <= 0)
             {
                 return;
             }
@@ -143,7 +137,7 @@ namespace SM.Dashboard
             // toward the scanned or selected checks below.
             ToolResultList objecttoHomeTool = new ToolResultList();
             var toolResultList =
-                LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ.Tools.Where(scan => scan.ToolID != ToolEnum.Renew_License).ToArray();
+                ModelResult.Tools.Where(scan => scan.ToolID != ToolEnum.Renew_License).ToArray();
             if (toolResultList == null)
             {
                 return;
@@ -173,10 +167,10 @@ namespace SM.Dashboard
             {
                 if (IsRepairCountAvailable())
                 {
-                    // For example, with a threshold of 5 in FIMPHOHPLAEKKIPDHKHDEGLONLBPJDMJDLEI,
+                    // For example, with a threshold of 5 in profileIndex,
                     // 3 selected tools enable repair-selected and 5 or more enable repair-all.
                     // Both are further limited by the Repair entitlement.
-                    if (objecttoHomeTool.Where(tool => tool.IsSelected).ToList().Count < FIMPHOHPLAEKKIPDHKHDEGLONLBPJDMJDLEI)
+                    if (objecttoHomeTool.Where(tool => tool.IsSelected).ToList().Count < profileIndex)
                     {
                         IsRepairSelected = EntitlementController.Repair;
                     }
@@ -242,7 +236,7 @@ namespace SM.Dashboard
         /// </summary>
         private void SelectOneTool(ToolEnum toolId)
         {
-            foreach (var tool in LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ.Tools)
+            foreach (var tool in ModelResult.Tools)
             {
                 if (tool == null)
                 {
@@ -260,20 +254,20 @@ namespace SM.Dashboard
         }
 
         /// <summary>
-        /// Converts the id to ToolEnum and takes the home-page repair credit from the current
+        /// When the current result lists the tool, takes its home-page repair credit from that
         /// result. It hides the tool both in the shared utilities and on the home page, then
         /// publishes HistorySelectedEvent with 0 when the event aggregator is available.
         /// </summary>
         private void ToolRepairedEvent(int toolid)
         {
-            if (LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ.Tools.Where(tool => tool.ToolID == (ToolEnum)toolid) != null)
+            if (ModelResult.Tools.Any(tool => tool != null && tool.ToolID == (ToolEnum)toolid))
             {
-                int amount = LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ.GetHomePageRepairCredit(toolid);
+                int amount = ModelResult.GetHomePageRepairCredit(toolid);
                 Utils.HideTool(toolid, amount, true);
                 HideHomePageTools(toolid, true);
-                if (GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA != null)
+                if (eventAggregator != null)
                 {
-                    GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<HistorySelectedEvent>().Publish(0);
+                    eventAggregator.GetEvent<HistorySelectedEvent>().Publish(0);
                 }
             }
         }
@@ -291,7 +285,7 @@ namespace SM.Dashboard
             try
             {
                 ToolProgressModel toolProgressModel =
-                        LOAHGNFOAMMOAKPEACFEDAHLCLEBBCLLEEAP.GetToolProgressModel(LOGBNDDFNPIAHNMPBHLHOOFIIKFDNLIJHFDP, false, true);
+                        homePageToolModel.GetToolProgressModel(profileName, false, true);
 
                 var subToolResult = new List<ToolProgressModel>();
 
@@ -299,7 +293,7 @@ namespace SM.Dashboard
                 {
                     // This reads the tool list of the current result. If that result is null, the
                     // exception is caught below and the bar is not updated.
-                    if (subtool != null && LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ.Tools.Any(tool => tool.ToolID != ToolEnum.Renew_License && tool.ToolID == subtool.ToolModel.ToolID))
+                    if (subtool != null && ModelResult.Tools.Any(tool => tool.ToolID != ToolEnum.Renew_License && tool.ToolID == subtool.ToolModel.ToolID))
                     {
                         if (subtool.ToolModel.ToolID == ToolEnum.Blue_Screen_Protection
                             && !CommonUtil.IsWindows10())
@@ -330,7 +324,7 @@ namespace SM.Dashboard
             {
                 if (GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG == null)
                 {
-                    GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG = LOAHGNFOAMMOAKPEACFEDAHLCLEBBCLLEEAP.GetSubToolIds(LOGBNDDFNPIAHNMPBHLHOOFIIKFDNLIJHFDP);
+                    GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG = homePageToolModel.GetSubToolIds(profileName);
                     if (GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG != null && GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG.Contains(ToolEnum.Blue_Screen_Protection)
                         && !CommonUtil.IsWindows10())
                     {
@@ -341,9 +335,9 @@ namespace SM.Dashboard
                         GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG = tempList.ToArray();
                     }
                 }
-                LOAHGNFOAMMOAKPEACFEDAHLCLEBBCLLEEAP.SelectTools(LOGBNDDFNPIAHNMPBHLHOOFIIKFDNLIJHFDP, GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG);
+                homePageToolModel.SelectTools(profileName, GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG);
                 ToolProgressModel toolProgressModel =
-                        LOAHGNFOAMMOAKPEACFEDAHLCLEBBCLLEEAP.GetToolProgressModel(LOGBNDDFNPIAHNMPBHLHOOFIIKFDNLIJHFDP, false, true);
+                        homePageToolModel.GetToolProgressModel(profileName, false, true);
 
                 var subToolResult = new List<ToolProgressModel>();
 
@@ -374,25 +368,12 @@ namespace SM.Dashboard
         }
 
         /// <summary>
-        /// Hides the progress view, switches to the overview and starts the analysis. Both
-        /// StartAnalyzeThread and AntivirusInfoAnalyze are async void, so they run alongside each
-        /// other and this method returns before either one finishes.
-        /// </summary>
-        private void AnalyzeNowClick()
-        {
-            IsProgressVisible = false;
-            DisplayOverviewScreen();
-            StartAnalyzeThread();
-            AntivirusInfoAnalyze();
-        }
-
-        /// <summary>
         /// Navigates to the overview view by name and switches the two visibility flags so that
         /// only the overview is marked visible.
         /// </summary>
         private void DisplayOverviewScreen()
         {
-            var result = AppContext.DisplayView(Strings.jaF3pdf1Vb(424), AppContext.NavigationCallback, true);
+            AppContext.DisplayView(Strings.jaF3pdf1Vb(424), AppContext.NavigationCallback, true);
             IsProblemsVisible = false;
             IsOverviewVisible = true;
         }
@@ -403,7 +384,7 @@ namespace SM.Dashboard
         /// </summary>
         private void DisplayProblemsScreen()
         {
-            var result = AppContext.DisplayView(Strings.jaF3pdf1Vb(444), AppContext.NavigationCallback, true);
+            AppContext.DisplayView(Strings.jaF3pdf1Vb(444), AppContext.NavigationCallback, true);
             IsOverviewVisible = false;
             IsProblemsVisible = true;
         }
@@ -461,26 +442,23 @@ namespace SM.Dashboard
         {
             try
             {
-                Thread apEventsHandlingThread = new Thread(p);
+                Thread apEventsHandlingThread = new Thread(EventHandler);
                 apEventsHandlingThread.Start();
             }
             catch (Exception ex)
             {
-                Controller.Log(CommonUtil.GetCurrentMethodName(), ex, LogCategory.Error);
+                Controller.Log(CommonUtil.GetCurrentMethodName(), ex, LogCategory.Exception, LogPriority.Low);
             }
         }
 
         /// <summary>
-        /// Loops forever and never exits. On each pass it opens auto-reset handles for a set of
-        /// named system-wide events, blocks until any one of them is signalled, and then refreshes
-        /// the display through DisplayResult.
+        /// Loops forever and never exits. It opens auto-reset handles for a set of named
+        /// system-wide events once, then on each pass blocks until any one of them is signalled and
+        /// refreshes the display through DisplayResult.
         /// </summary>
         private void EventHandler()
         {
-            while (true)
-            {
-                //wait on all events till we dont recive any signal
-                WaitHandle.WaitAny(new[] { new EventWaitHandle(false,EventResetMode.AutoReset,Strings.jaF3pdf1Vb(472)),
+            var events = new[] { new EventWaitHandle(false,EventResetMode.AutoReset,Strings.jaF3pdf1Vb(472)),
                 new EventWaitHandle(false,EventResetMode.AutoReset,Strings.jaF3pdf1Vb(566)),
                 new EventWaitHandle(false,EventResetMode.AutoReset,Strings.jaF3pdf1Vb(660)),
                 new EventWaitHandle(false,EventResetMode.AutoReset,Strings.jaF3pdf1Vb(754)),
@@ -488,7 +466,11 @@ namespace SM.Dashboard
                 new EventWaitHandle(false,EventResetMode.AutoReset,Strings.jaF3pdf1Vb(942)),
                 new EventWaitHandle(false,EventResetMode.AutoReset,Strings.jaF3pdf1Vb(1036)),
                 new EventWaitHandle(false,EventResetMode.AutoReset,Strings.jaF3pdf1Vb(1130)),
-                new EventWaitHandle(false,EventResetMode.AutoReset,talnenia.Common.CommonConstants.GLOBAL_ActivePanelRefreshEvent)});
+                new EventWaitHandle(false,EventResetMode.AutoReset,talnenia.Common.CommonConstants.GLOBAL_ActivePanelRefreshEvent)};
+            while (true)
+            {
+                //wait on all events till we dont recive any signal
+                WaitHandle.WaitAny(events);
                 DisplayResult();
             }
         }
@@ -544,20 +526,6 @@ namespace SM.Dashboard
         #region "Worker Thread"
 
         /// <summary>
-        /// This function starts worker thread
-        /// </summary>
-        private async void StartAnalyzeThread()
-        {
-            // The execution id and state are reset so that ExecuteAction treats this as a new run.
-            LogUtil.WriteDebugLog(MethodBase.GetCurrentMethod().Name, LOGBNDDFNPIAHNMPBHLHOOFIIKFDNLIJHFDP + Strings.jaF3pdf1Vb(1766));
-            LOAHGNFOAMMOAKPEACFEDAHLCLEBBCLLEEAP.ExecutionID = null;
-            LOAHGNFOAMMOAKPEACFEDAHLCLEBBCLLEEAP.ExecutionState = ExecuteState.Unprocessed;
-            await Task.Factory.StartNew(() => ExecuteAction(LOAHGNFOAMMOAKPEACFEDAHLCLEBBCLLEEAP));
-            // The wait thread starts only after ExecuteAction has returned, because that call is
-            // awaited above.
-            new Thread(WaitForHomeAnalyzeAsyncCompleted).Start();
-        }
-        /// <summary>
         /// Read Tool result
         /// </summary>
         private void ReadToolResult()
@@ -570,21 +538,21 @@ namespace SM.Dashboard
             {
                 // The field is cleared first, so an exception during either read leaves it null
                 // rather than stale. The exception is then logged at low priority.
-                LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ = null;
-                HomePageToolResult homePageResultsTemp = (HomePageToolResult)LOAHGNFOAMMOAKPEACFEDAHLCLEBBCLLEEAP.ReadToolResult(ActionEnum.Analyze, LOGBNDDFNPIAHNMPBHLHOOFIIKFDNLIJHFDP);
-                HomePageToolResult profileHomePageResults = (HomePageToolResult)LOAHGNFOAMMOAKPEACFEDAHLCLEBBCLLEEAP.ReadToolResult(ActionEnum.Analyze, ProfileEnum.Problems.ToString());
+                ModelResult = null;
+                HomePageToolResult homePageResultsTemp = (HomePageToolResult)homePageToolModel.ReadToolResult(ActionEnum.Analyze, profileName);
+                HomePageToolResult profileHomePageResults = (HomePageToolResult)homePageToolModel.ReadToolResult(ActionEnum.Analyze, ProfileEnum.Problems.ToString());
                 if (homePageResultsTemp != null)
                 {
                     if (profileHomePageResults != null)
                     {
                         if (DateTime.Compare(profileHomePageResults.TimeStamp, homePageResultsTemp.TimeStamp) > 0)
                         {
-                            LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ = profileHomePageResults;
+                            ModelResult = profileHomePageResults;
                         }
                     }
-                    if (LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ == null)
+                    if (ModelResult == null)
                     {
-                        LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ = homePageResultsTemp;
+                        ModelResult = homePageResultsTemp;
                     }
                 }
             }

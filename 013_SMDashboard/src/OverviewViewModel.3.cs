@@ -36,11 +36,11 @@ namespace SM.Dashboard
         private void ReadAnalyzeData()
         {
             // The branch below depends only on what ReadToolResult loaded into
-            // LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ.
+            // ModelResult.
             ReadToolResult();
             // Loaded results with a tool list are shown directly. A display failure is logged at
             // low priority and not rethrown, and no new analysis is started in that case.
-            if (this.LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ != null && this.LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ.Tools != null)
+            if (this.ModelResult != null && this.ModelResult.Tools != null)
             {
                 try
                 {
@@ -51,7 +51,7 @@ namespace SM.Dashboard
                     Logging.Log(CommonUtil.GetCurrentMethodName() + "Display Analysis Result", e, Microsoft.Practices.Prism.Logging.Category.Exception, Microsoft.Practices.Prism.Logging.Priority.Low);
                 }
             }
-            else if (EntitlementController.RunOnStart || this.LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ == null || LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ.ToolID != ToolEnum.Privacy)
+            else if (EntitlementController.RunOnStart || this.ModelResult == null || ModelResult.ToolID != ToolEnum.Privacy)
             {
                 // A new analysis runs when run-on-start is enabled, when nothing was loaded, or
                 // when the loaded result is not for Privacy. Only a loaded Privacy result with a
@@ -72,13 +72,13 @@ namespace SM.Dashboard
             {
                 // Menus stay locked for the whole analysis, and both the success and failure paths
                 // publish false to unlock them.
-                GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<MenuLockUnlockEvent>().Publish(true);
+                eventAggregator.GetEvent<MenuLockUnlockEvent>().Publish(true);
                 this.MultiProgressBarModel.Initalize();
-                LOAHGNFOAMMOAKPEACFEDAHLCLEBBCLLEEAP.PerformAnalysis(LOGBNDDFNPIAHNMPBHLHOOFIIKFDNLIJHFDP, true);
+                homePageToolModel.PerformAnalysis(profileName, true);
                 // PerformAnalysis returns before this call, so ReadToolResult picks up the fresh
                 // results.
                 ReadToolResult();
-                if (this.LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ != null)
+                if (this.ModelResult != null)
                 {
                     // The run time is saved as its tick count converted to a string. It is written
                     // only when results were read back.
@@ -86,10 +86,10 @@ namespace SM.Dashboard
                     UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable,
                                 UserDataTableColumns.LastAnalyzeRunTime, analyzeRunTime.Ticks.ToString());
                     this.DisplayResult();
-                    Utils.HideTool(10, OAOJMBOEPEJELDPLABOADDFGGGMDIJBAECEJ);
+                    Utils.HideTool(10, profileIndex, false);
                 }
                 IsProgressVisible = false;
-                GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<MenuLockUnlockEvent>().Publish(false);
+                eventAggregator.GetEvent<MenuLockUnlockEvent>().Publish(false);
             }
             catch (Exception e)
             {
@@ -103,7 +103,7 @@ namespace SM.Dashboard
                 }
                 catch { }
                 IsProgressVisible = false;
-                GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<MenuLockUnlockEvent>().Publish(false);
+                eventAggregator.GetEvent<MenuLockUnlockEvent>().Publish(false);
             }
             // Reached on both paths, so progress is always hidden when the method returns.
             IsProgressVisible = false;
@@ -134,7 +134,7 @@ namespace SM.Dashboard
                 return;
           }
 
-            StartRepairThread((ToolEnum)RepairToolId);
+            RepairTool((ToolEnum)RepairToolId);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -145,7 +145,7 @@ namespace SM.Dashboard
             // (!true).ToString(), which is "False", so later StartRepair calls skip the prompt.
             UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable,
                    UserDataTableColumns.PromptBeforeRepair, (!DontPromptAgain).ToString());
-            StartRepairThread((ToolEnum)RepairToolId);
+            RepairTool((ToolEnum)RepairToolId);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -172,14 +172,14 @@ namespace SM.Dashboard
             FBOGBEOBMKKJHDFBOONPOMJJGGMOLBAOEMNF =false;
             try
             {
-                GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<MenuLockUnlockEvent>().Publish(true);
+                eventAggregator.GetEvent<MenuLockUnlockEvent>().Publish(true);
                 // Privacy repairs skip selection; any other tool is selected on its own before
                 // repairing.
                 if (toolId != ToolEnum.Privacy)
                 {
                     SelectOneTool(toolId);
                 }
-                GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<RepairSelectedEvent>().Publish(false);
+                eventAggregator.GetEvent<RepairSelectedEvent>().Publish(false);
                 PrepareRepairMultiProgressBar();
                 this.MultiProgressBarModel.Initalize();
                 // Reset here because the list is rebuilt from this repair's results.
@@ -187,7 +187,7 @@ namespace SM.Dashboard
 
                 // A null result skips all result handling, and the startup page view is closed
                 // instead.
-                HomePageToolResult result = (HomePageToolResult)LOAHGNFOAMMOAKPEACFEDAHLCLEBBCLLEEAP.PerformRepair(LPEMOMEHBKBOKNKAHJAPLBHFCLFDMMIFELKJ, true);
+                HomePageToolResult result = (HomePageToolResult)homePageToolModel.PerformRepair(ModelResult, true);
                 if (result != null)
                 {
                     if (toolId == ToolEnum.HotFix)
@@ -233,7 +233,7 @@ namespace SM.Dashboard
                         }
                     }
 
-                    GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<RepairSelectedEvent>().Publish(true);
+                    eventAggregator.GetEvent<RepairSelectedEvent>().Publish(true);
                     this.RepairResult = result;
                     if (result.Tools != null && result.Tools.Count > 0)
                     {
@@ -251,11 +251,11 @@ namespace SM.Dashboard
                     if (FBOGBEOBMKKJHDFBOONPOMJJGGMOLBAOEMNF == false)
                     {
                         Application.Current.Dispatcher.BeginInvoke(new Action(()
-                                    => AddBrowserItem(StringResources.HelpLabelRepair)));
+                                    => AddBrowserItem(talnenia.Resources.Resources.Resources.HelpLabelRepair)));
                         ReadToolResult();
                         if (!DisplayRepairSummary)
                         {
-                            GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<OverviewSelectedEvent>().Publish((int)talnenia.SDK.Interop.ToolEnum.HomePage);
+                            eventAggregator.GetEvent<OverviewSelectedEvent>().Publish((int)talnenia.SDK.Interop.ToolEnum.HomePage);
                         }
                     }
                 }
@@ -264,7 +264,7 @@ namespace SM.Dashboard
                     Application.Current.Dispatcher.BeginInvoke(new Action(()
                                 => CloseStartupPageView()));
                 }
-                this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<MenuLockUnlockEvent>().Publish(false);
+                this.eventAggregator.GetEvent<MenuLockUnlockEvent>().Publish(false);
             }
             catch (Exception e)
             {
@@ -279,7 +279,7 @@ namespace SM.Dashboard
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(()
                             => MarkupsButtonHandler(null)));
-                GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<OverviewSelectedEvent>().Publish((int)talnenia.SDK.Interop.ToolEnum.HomePage);
+                eventAggregator.GetEvent<OverviewSelectedEvent>().Publish((int)talnenia.SDK.Interop.ToolEnum.HomePage);
             }
         }
 
@@ -290,7 +290,7 @@ namespace SM.Dashboard
             // this through the dispatcher, the event is queued a second time behind that work.
             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background,
                 new Action(()
-                    => GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<BrowserItemAddedEvent>()
+                    => eventAggregator.GetEvent<BrowserItemAddedEvent>()
                                                 .Publish(itemName)));
         }
         #endregion

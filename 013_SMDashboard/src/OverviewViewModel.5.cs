@@ -438,7 +438,7 @@ namespace SM.Dashboard
                     hideDays = 1000;
                     break;
             }
-            talnenia.Controller.Utils.HideTool(this.hideToolId, hideDays * 24, false);
+            talnenia.Controller.Utils.HideTool(this.hideDialogToolId, hideDays * 24, false);
             // The selection is reset, so the next hide dialog opens on the first option.
             this.HideSelectedIndex = 0;
             // Refresh failures are logged rather than thrown, so the hide that was already stored
@@ -512,9 +512,9 @@ namespace SM.Dashboard
         private bool CheckHiddenTools(int toolId, string tableName, string columnName)
         {
             bool isHidden = false;
-            // The key is the column name with the tool id appended. For example, tool 30 reads
-            // that column's name followed by 30.
-            string columnKey = string.Concat(columnName, "", toolId);
+            // The key is the column name, an underscore and the tool id, as Utils.HideTool writes
+            // it. For example, tool 30 reads that column's name followed by _30.
+            string columnKey = string.Concat(columnName, "_", toolId);
             string hideValue = UserDBController.Instance.SelectValue(tableName, columnKey);
             // A missing or empty value means the tool was never hidden.
             if (!string.IsNullOrEmpty(hideValue))

@@ -1,7 +1,7 @@
 /*
  * Exposes the dashboard overview's buttons as ICommand properties and sends each press to one of
  * three places: a repair or analysis call, a Prism event published through
- * GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA, or AppContext.DisplayFullView to switch screens.
+ * eventAggregator, or AppContext.DisplayFullView to switch screens.
  * ProblemsViewModel creates every DelegateCommand and subscribes to ReanalyzeSelectedToolEvent. It
  * must therefore run before the view binds to or invokes the commands, because until then each
  * command property returns its field's default. Bindable properties raise PropertyChanged only
@@ -18,8 +18,6 @@ using Microsoft.Practices.Prism.ViewModel;
 
 namespace SM.Dashboard
 {
-    [Export(typeof(OverviewViewModel))]
-    [PartCreationPolicy(CreationPolicy.Shared)]
     public partial class OverviewViewModel : NotificationObject
     {
         /// <summary>
@@ -70,7 +68,7 @@ namespace SM.Dashboard
 
             // Re-analysis requests arrive as an int tool id. With Prism's default subscription
             // options, AnalyzeSelectedTool runs on the thread that published the event.
-            GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<ReanalyzeSelectedToolEvent>().Subscribe(AnalyzeSelectedTool);
+            eventAggregator.GetEvent<ReanalyzeSelectedToolEvent>().Subscribe(AnalyzeSelectedTool);
         }
        
         void InternetJunkCannotCleanOverlayOKButtonClick()
@@ -106,7 +104,7 @@ namespace SM.Dashboard
         void PrivacyShieldWizardCommandClick()
         {
             // Load the PS default top-level menu item
-            GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<PrivacyShieldSelectedEvent>().Publish(0);
+            eventAggregator.GetEvent<PrivacyShieldSelectedEvent>().Publish(0);
 
             AppContext.DisplayFullView("Advanced"); 
         }
@@ -131,7 +129,7 @@ namespace SM.Dashboard
         {
             // toolId.Value throws on null. The enum is sent as its underlying int because the
             // event payload is int; for example, a tool whose enum value is 3 publishes 3.
-            GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<WizardSelectedEvent>().Publish((int)toolId.Value);
+            eventAggregator.GetEvent<WizardSelectedEvent>().Publish((int)toolId.Value);
         }
         void AnalyzeSelectedTool(int toolId)
         {
@@ -146,7 +144,7 @@ namespace SM.Dashboard
         {
             // As with the privacy wizard, the event goes out before navigation, and (int)id throws
             // if the parameter is null.
-            GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<StartupOptimizerSelectedEvent>().Publish((int)id);
+            eventAggregator.GetEvent<StartupOptimizerSelectedEvent>().Publish((int)id);
             AppContext.DisplayFullView("StartupOptimizerPage"); 
         }
 

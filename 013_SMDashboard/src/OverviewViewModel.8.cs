@@ -1,11 +1,11 @@
 /*
  * Turns home-screen clicks and selector picks into navigation, browser launches and install
  * requests. Most handlers publish an event through GetEvent on the
- * GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA field, ask AppContext to show a view, or do both. Purchase
+ * eventAggregator field, ask AppContext to show a view, or do both. Purchase
  * and activation handlers open links built by EntitlementController. Two install handlers first
  * signal a named system-wide wait handle. Each per-tool index property works as a one-shot
  * command: 0 runs the tool, 1 opens the hide dialog and records the tool in
- * FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD, and the stored index then returns to -1.
+ * hideDialogToolId, and the stored index then returns to -1.
  */
 using System;
 using System.IO;
@@ -16,24 +16,14 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using Microsoft.Practices.Prism.ViewModel;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Regions;
-using SM.SDKModels;
 using SMCommon;
 using talnenia.Infrastructure;
 
 using talnenia.Common;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
-using talnenia.Entitlements;
-using talnenia.NetBooster;
-using talnenia.ProgramAccelerator;
-using talnenia.ChangeTracker;
-using talnenia.InternetCleanerController;
 using talnenia.SDK.Interop;
-using talnenia.MemoryDefragController;
-using talnenia.MemoryMechanic;
-using talnenia.Repair;
 
 namespace SM.Dashboard
 {
@@ -45,9 +35,9 @@ namespace SM.Dashboard
         {
             // Publishes ActiveCareSelectedEvent before the view is shown and MenuSelectedEvent
             // after it, so handlers of each see the switch in that order.
-            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<ActiveCareSelectedEvent>().Publish(4);
+            this.eventAggregator.GetEvent<ActiveCareSelectedEvent>().Publish(4);
             AppContext.DisplayView(Constants.ActiveCareViewName, AppContext.NavigationCallback, true);
-            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<MenuSelectedEvent>().Publish(0);
+            this.eventAggregator.GetEvent<MenuSelectedEvent>().Publish(0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -56,7 +46,7 @@ namespace SM.Dashboard
             // Shows the view first and only then publishes the real-time selection event with
             // payload 11. This is the reverse of the order in ActiveCareView.
             AppContext.DisplayView(Constants.LiveBoostHomeViewName, AppContext.NavigationCallback, true);
-            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<LBRealTimeSelectedEvent>().Publish(11);
+            this.eventAggregator.GetEvent<LBRealTimeSelectedEvent>().Publish(11);
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -81,7 +71,7 @@ namespace SM.Dashboard
 			// ActivateNowClick. With an address, the add-time page opens instead.
 			if (string.IsNullOrEmpty(EntitlementController.EmailAddress))
 			{
-				this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<ActivateNowSelectedEvent>().Publish(0);
+				this.eventAggregator.GetEvent<ActivateNowSelectedEvent>().Publish(0);
 
 				AppContext.DisplayFullView(Constants.AddInviteCodeView);
 			}
@@ -98,7 +88,7 @@ namespace SM.Dashboard
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ActivateNowClick()
         {
-            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<ActivateNowSelectedEvent>().Publish(0);
+            this.eventAggregator.GetEvent<ActivateNowSelectedEvent>().Publish(0);
 
             AppContext.DisplayFullView(Constants.AddInviteCodeView);
         }
@@ -120,7 +110,7 @@ namespace SM.Dashboard
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HideCancelClick()
         {
-            // Only closes the hide dialog. FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD keeps the last
+            // Only closes the hide dialog. hideDialogToolId keeps the last
             // tool recorded by an index setter.
             this.IsHideDialogVisible = false;
         }
@@ -146,19 +136,19 @@ namespace SM.Dashboard
 
             this.DisplayRepairSummary = false;
 
-            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<OverviewSelectedEvent>().Publish(0);
+            this.eventAggregator.GetEvent<OverviewSelectedEvent>().Publish(0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HistoryCommandClick()
         {
-            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<HistorySelectedEvent>().Publish(0);
+            this.eventAggregator.GetEvent<HistorySelectedEvent>().Publish(0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void PCStatusCommandClick()
         {
-            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<IntelliStatusSelectedEvent>().Publish(0);
+            this.eventAggregator.GetEvent<IntelliStatusSelectedEvent>().Publish(0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -190,9 +180,9 @@ namespace SM.Dashboard
         {
             // Follows the same publish, show, publish order as ActiveCareView, but without a
             // navigation callback.
-            GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<AntiMalwareProSelectedEvent>().Publish(0);
+            eventAggregator.GetEvent<AntiMalwareProSelectedEvent>().Publish(0);
             AppContext.DisplayView(Constants.AntiMalwareProViewName);
-            GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<MenuSelectedEvent>().Publish(0);
+            eventAggregator.GetEvent<MenuSelectedEvent>().Publish(0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -217,7 +207,7 @@ namespace SM.Dashboard
         {
             // Unlike the other install handlers, this one signals no wait handle and only
             // publishes the install event.
-            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<InstallSystemShieldEvent>().Publish(0);
+            this.eventAggregator.GetEvent<InstallSystemShieldEvent>().Publish(0);
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -228,7 +218,7 @@ namespace SM.Dashboard
 			EventWaitHandle refreshAccountsEvent = new EventWaitHandle(false, EventResetMode.ManualReset, CommonConstants.GLOBAL_ActivePanelPGRefreshEvent);
 			refreshAccountsEvent.Set();
 
-			this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<InstallPrivacyGuardianEvent>().Publish(0);
+			this.eventAggregator.GetEvent<InstallPrivacyGuardianEvent>().Publish(0);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -239,7 +229,7 @@ namespace SM.Dashboard
 			EventWaitHandle refreshAccountsEvent = new EventWaitHandle(false, EventResetMode.ManualReset, CommonConstants.GLOBAL_ActivePanelPGRefreshEvent);
 			refreshAccountsEvent.Set();
 
-			this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<InstallMalwareKillerEvent>().Publish(0);
+			this.eventAggregator.GetEvent<InstallMalwareKillerEvent>().Publish(0);
 		}
 
         public int HideSelectedIndex
@@ -269,14 +259,14 @@ namespace SM.Dashboard
 
 	            if (value == 0)
 	            {
-		            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<WizardSelectedEvent>().Publish((int)currentTool);
+		            this.eventAggregator.GetEvent<WizardSelectedEvent>().Publish((int)currentTool);
 	            }
 	            else if (value == 1)
 	            {
 		            this.IsHideDialogVisible = true;
 		            // Records which tool the open hide dialog refers to. Every index setter writes
 		            // this shared field, so the latest pick wins.
-		            FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int) currentTool;
+		            hideDialogToolId = (int) currentTool;
 	            }
 
 				// Resetting to -1 and raising the change makes the bound selector show no choice,
@@ -300,12 +290,12 @@ namespace SM.Dashboard
 	            {
 		            // Same wizard route as the internet cleaner, with WINDOWS_CLEANER as the
 		            // payload.
-		            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<WizardSelectedEvent>().Publish((int) currentTool);
+		            this.eventAggregator.GetEvent<WizardSelectedEvent>().Publish((int) currentTool);
 	            }
 	            else if (value == 1)
 	            {
 		            this.IsHideDialogVisible = true;
-		            FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int) currentTool;
+		            hideDialogToolId = (int) currentTool;
 	            }
 
 				this.JLLHFJHMDCJCLHKCJKDDGLPJMDAGGMHNEMGL = -1;
@@ -325,12 +315,12 @@ namespace SM.Dashboard
 	            if (value == 0)
 	            {
 		            // Uses the wizard route with REGISTRY_CLEANER as the payload.
-		            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<WizardSelectedEvent>().Publish((int) currentTool);
+		            this.eventAggregator.GetEvent<WizardSelectedEvent>().Publish((int) currentTool);
 	            }
 	            else if (value == 1)
 	            {
 		            this.IsHideDialogVisible = true;
-		            FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int) currentTool;
+		            hideDialogToolId = (int) currentTool;
 	            }
 
 	            this.ACAFMELBFBNPLMOPLODDOLCBHICJHAMJPDNI = -1;
@@ -356,7 +346,7 @@ namespace SM.Dashboard
 	            else if (value == 1)
 	            {
 		            this.IsHideDialogVisible = true;
-		            FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int) currentTool;
+		            hideDialogToolId = (int) currentTool;
 	            }
 
 	            this.MBIODPJGCEKDOEFHIPLLNKJOPFEPBFEEFALP = -1;
@@ -377,14 +367,14 @@ namespace SM.Dashboard
                     // Shows the full view first and only then publishes the selection event. Its
                     // payload is always 0; the tool enum is not sent.
                     AppContext.DisplayFullView(Constants.MemoryMechanicViewName);
-		            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<MemoryMechanicSelectedEvent>().Publish(0);
+		            this.eventAggregator.GetEvent<MemoryMechanicSelectedEvent>().Publish(0);
 	            }
 	            else if (value == 1)
 	            {
 		            // Hiding behaves as in the other setters: the dialog is shown and
 		            // MEMORY_DEFRAG is recorded as the pending tool.
 		            this.IsHideDialogVisible = true;
-		            FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int) currentTool;
+		            hideDialogToolId = (int) currentTool;
 	            }
 
 	            this.PCFBNNFJBGAIEIFEAOLEGHKDINEBPFDLKCNO = -1;
@@ -407,12 +397,12 @@ namespace SM.Dashboard
 		            // entry, and then publishes PrivacyShieldSelectedEvent.
 		            AppContext.DisplayFullView(Constants.PerformanceViewName);
 
-		            this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<PrivacyShieldSelectedEvent>().Publish(0);
+		            this.eventAggregator.GetEvent<PrivacyShieldSelectedEvent>().Publish(0);
 	            }
 	            else if (value == 1)
 	            {
 		            this.IsHideDialogVisible = true;
-		            FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int) currentTool;
+		            hideDialogToolId = (int) currentTool;
 	            }
 
 	            this.EAPNHMPBCDBBMLMMIOLDMMIAAPAOBALCELAF = -1;
@@ -435,12 +425,12 @@ namespace SM.Dashboard
                     // event.
                     AppContext.DisplayFullView(Constants.ProgramAcceleratorViewName);
 
-	                this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<ProgramAcceleratorSelectedEvent>().Publish(0);
+	                this.eventAggregator.GetEvent<ProgramAcceleratorSelectedEvent>().Publish(0);
                 }
 	            else if (value == 1)
 	            {
 		            this.IsHideDialogVisible = true;
-		            FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int) currentTool;
+		            hideDialogToolId = (int) currentTool;
 	            }
 
 	            // Resets to -1 like every tool selector, so the next pick of any entry fires
@@ -468,7 +458,7 @@ namespace SM.Dashboard
 	            else if (value == 1)
 	            {
 		            this.IsHideDialogVisible = true;
-		            FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int) currentTool;
+		            hideDialogToolId = (int) currentTool;
 	            }
 
 	            this.AHFKGHJDONPCGNOGAEKNBDEFDCMNDMNFAHCJ = -1;
@@ -488,12 +478,12 @@ namespace SM.Dashboard
 				if (value == 0)
 				{
 					// Uses the wizard route with NET_BOOSTER as the payload.
-					this.GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<WizardSelectedEvent>().Publish((int)currentTool);
+					this.eventAggregator.GetEvent<WizardSelectedEvent>().Publish((int)currentTool);
 				}
 				else if (value == 1)
 				{
 					this.IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int)currentTool;
+					hideDialogToolId = (int)currentTool;
 				}
 
 	            // The reset and change notification happen whatever the value, including values

@@ -9,7 +9,6 @@
  */
 namespace SM.Dashboard
 {
-    using talnenia.AppMessage;
     using talnenia.Controller;
     using talnenia.Infrastructure;
     using talnenia.SDK.Interop;

@@ -6,12 +6,9 @@
  */
 using System.ComponentModel.Composition;
 using System.Resources;
-using EntitlementDefinitions;
 using talnenia.Infrastructure;
 using Microsoft.Practices.Prism.Regions;
-using SM.Client.ViewModels;
 using SM.Dashboard;
-using SM.Dashboard.Ctrls;
 
 namespace SM.Dashboard
 {
@@ -21,24 +18,8 @@ namespace SM.Dashboard
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
     using System.Xml.Serialization;
-    using ACClient.Dialogs.Reports;
-    using ACClient.Managers;
-    using ACClient.Properties;
-    using ACClient.ViewModels;
-    using ACClient.Views.Controls;
-    using ACCommon;
-    using FileItem;
-    using FileManagement;
-    using talnenia.Core;
-    using talnenia.Infrastructure.Services;
     using Microsoft.Practices.Prism.Commands;
-    using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
-    using Microsoft.Practices.ServiceLocation;
-    using RemediationActions;
-    using STProcedures;
-    using UICommon;
     using Microsoft.Practices.Prism.Events;
-    using ACClient.Dialogs;
 
     [Export("ProblemsView")]
     [ViewExportAttribute(RegionName = "MainRegion")]

@@ -10,7 +10,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using talnenia.Infrastructure;
 using talnenia.SDKModels;
-using talnenia.UIResources;
 
 using SM.InternetSecurity.ViewModels;
 

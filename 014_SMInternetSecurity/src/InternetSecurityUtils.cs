@@ -6,7 +6,6 @@ using talnenia.Common;
 using talnenia.Controller.SQLite;
 using talnenia.Infrastructure;
 using talnenia.SDKModels;
-using talnenia.SDKModels.DTO;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Logging;
 using System;

@@ -107,9 +107,8 @@ namespace SM.Reports.ViewModels
                 _toolsAnalysisStatus[0] = true;
                 _toolsAnalysisStatus[1] = true;
                 _toolsAnalysisStatus[2] = true;
-                // Shows the progress grid and disables refresh. Only the last lines of
-                // StartupInfoAnalyze reverse both, so any path that leaves that method early keeps
-                // this in-progress state.
+                // Shows the progress grid and disables refresh until the run ends, however it
+                // ends (the finally below).
                 Grid_AnalysisInProgressVisibility = true;
                 BtnRefreshStatsEnabled = false;
                 // Clears all figures before analysis so values from the previous run never mix
@@ -128,6 +127,11 @@ namespace SM.Reports.ViewModels
             {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), e, Category.Exception,
                         Priority.Low, true);
+            }
+            finally
+            {
+                Grid_AnalysisInProgressVisibility = false;
+                BtnRefreshStatsEnabled = true;
             }
         }
 
@@ -1099,10 +1103,10 @@ namespace SM.Reports.ViewModels
 
                 //Process Storage Tool
                 dynamic storageInfoTool = SDKModel.Tools[ToolEnum.StorageInfo];
-                // Analyze is bound at run time through dynamic, and its result is converted to
+                // PerformAction is bound at run time through dynamic, and its result is converted to
                 // StorageInfoToolResult at run time. A result of another type throws here and ends
                 // in the catch, which leaves the drive figures at their reset values.
-                StorageInfoToolResult storageInfoToolResult = storageInfoTool.Analyze(ActionEnum.Full, LogicModel._STORAGEINFO, false);
+                StorageInfoToolResult storageInfoToolResult = storageInfoTool.PerformAction(ActionEnum.Full, LogicModel._STORAGEINFO, false);
                 foreach (LDriveItem item in storageInfoToolResult.LDrives)
                 {
                     // DriveTypeFmt is set from resource strings before the item is queued, so the
@@ -1148,7 +1152,7 @@ namespace SM.Reports.ViewModels
             try
             {
                 dynamic memInfoTool = SDKModel.Tools[ToolEnum.Mem];
-                MemInfoToolResult memInfoToolResult = memInfoTool.Analyze(ActionEnum.Full, LogicModel._MEMINFO, false);
+                MemInfoToolResult memInfoToolResult = memInfoTool.PerformAction(ActionEnum.Full, LogicModel._MEMINFO, false);
 
                 TxtPhysicalFreeMemValue = memInfoToolResult.PhysicalFreeFmt;
                 TxtPhysicalTotalMemValue = memInfoToolResult.PhysicalTotalFmt;
@@ -1242,8 +1246,8 @@ namespace SM.Reports.ViewModels
         /// Counts startup entries by category and running state, then sets the button flags, the
         /// total and the end of the in-progress state. Only the tool call is guarded: a failure
         /// there is logged and the method returns, while exceptions thrown during counting
-        /// propagate to BtnRefreshStatsClicked. Every return before the end skips the lines that
-        /// hide the progress grid and enable refresh.
+        /// propagate to BtnRefreshStatsClicked. Every return before the end skips the flags and the
+        /// total; BtnRefreshStatsClicked still hides the progress grid and enables refresh.
         /// </summary>
         private void StartupInfoAnalyze()
         {
@@ -1256,13 +1260,13 @@ namespace SM.Reports.ViewModels
                 // Chooses the profile: SlowStartup if the tool reports that profile, otherwise
                 // BootTimeItems, otherwise the empty mode string is passed as it stands.
                 string _analyzeMode = "";
-                if (startupOptimizerTool.GetProfile(ProfileEnum.SlowStartup.ToString()))
+                if (startupOptimizerTool.Profiles.ContainsKey(ProfileEnum.SlowStartup.ToString()))
                     _analyzeMode = ProfileEnum.SlowStartup.ToString();
-                else if (startupOptimizerTool.GetProfile(ProfileEnum.BootTimeItems.ToString()))
+                else if (startupOptimizerTool.Profiles.ContainsKey(ProfileEnum.BootTimeItems.ToString()))
                     _analyzeMode = ProfileEnum.BootTimeItems.ToString();
                 // The dynamic result is converted to StartupOptimizerToolResult at run time; a
                 // different type throws inside the try and is logged.
-                startupOptimizerToolResult = startupOptimizerTool.Analyze(ActionEnum.Full, _analyzeMode, false);
+                startupOptimizerToolResult = startupOptimizerTool.PerformAction(ActionEnum.Full, _analyzeMode, false);
             }
             catch (Exception exp)
             {
@@ -1550,10 +1554,9 @@ namespace SM.Reports.ViewModels
             if (Txt_StCatUnnecessaryR > 0) Btn_UnnecessaryR_Visible = true;
             else Btn_UnnecessaryR_Visible = false;
 
-            // Adds the running and non-running counts of the Dangerous, Optional, Unknown, System
-            // and Necessary categories. Example: 2, 1, 0, 5, 3 not running plus 1, 0, 0, 4, 2
-            // running gives 18.
-            Txt_TotalStartupItems = Txt_StCatDangerous + Txt_StCatOptional + Txt_StCatUnknown + Txt_StCatSystem + Txt_StCatNecessary + Txt_StCatDangerousR + Txt_StCatOptionalR + Txt_StCatUnknownR + Txt_StCatSystemR + Txt_StCatNecessaryR;
+            // Adds the running and non-running counts of every category: Dangerous, Optional,
+            // Unknown, System, Necessary and Unnecessary.
+            Txt_TotalStartupItems = Txt_StCatDangerous + Txt_StCatOptional + Txt_StCatUnknown + Txt_StCatSystem + Txt_StCatNecessary + Txt_StCatUnnecessary + Txt_StCatDangerousR + Txt_StCatOptionalR + Txt_StCatUnknownR + Txt_StCatSystemR + Txt_StCatNecessaryR + Txt_StCatUnnecessaryR;
 
             // Set last, so refresh becomes available again only after all counts, flags and the
             // total are in place.

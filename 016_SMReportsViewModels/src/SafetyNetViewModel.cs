@@ -293,8 +293,8 @@ namespace SM.Reports.ViewModels
             try
             {
                 // The setting key is the expiry column name joined by the underscore constant to
-                // the tool id.
-                var expiryDate = UserDataTableColumns.CreditHideToolExpiryDate + ApplicationConstant.Underscore + toolId;
+                // the tool id's number, as every writer of the hide setting builds it.
+                var expiryDate = UserDataTableColumns.CreditHideToolExpiryDate + ApplicationConstants.Underscore + (int)toolId;
 
                 var hideResultExpiryDate = UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, expiryDate);
                 if (!string.IsNullOrEmpty(hideResultExpiryDate))

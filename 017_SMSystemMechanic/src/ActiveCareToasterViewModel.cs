@@ -216,7 +216,7 @@ namespace SM.SystemMechanic
         /// </summary>
         private void PrepareRepairMultiProgressBar()
         {
-            var homePageToolProgress = _homePage.GetToolProgressModel(profileSystem, nullToolModel: false, limitToSelected: true);
+            var homePageToolProgress = _homePage.GetToolProgressModel(profileSystem, isWrapper: false, selectedOnly: true);
             var toolProgressList = new List<ToolProgressModel>();
 
             foreach (var toolProgress in homePageToolProgress.SubToolProgressList)
@@ -279,7 +279,7 @@ namespace SM.SystemMechanic
 
             // The progress model is built after the selection loop, so limitToSelected includes
             // exactly the tools selected above. Swapping the order would show stale bars.
-            homePageToolProgress = _homePage.GetToolProgressModel(profileSystem, nullToolModel: false, limitToSelected: true);
+            homePageToolProgress = _homePage.GetToolProgressModel(profileSystem, isWrapper: false, selectedOnly: true);
             MultiProgressBarModel.ParentToolProgress = homePageToolProgress;
         }
 
@@ -658,8 +658,8 @@ namespace SM.SystemMechanic
         }
 
         /// <summary>
-        /// The key is the column name, "_" and the enum member's name, for example
-        /// "..._OptimizeStartup". The method returns true only when a stored date lies in the
+        /// The key is the column name, "_" and the tool's int value, as Utils.HideTool writes a
+        /// credit hide, for example "..._1058". The method returns true only when a stored date lies in the
         /// future. For example, an expiry ten minutes ahead gives a difference of 600 seconds,
         /// which is greater than 0, so the result is true. A missing, empty or past date gives
         /// false.
@@ -667,7 +667,7 @@ namespace SM.SystemMechanic
         private bool UseSavedToolResult(ToolEnum toolId)
         {
             var useSaveResult = false;
-            var expiryDateKey = UserDataTableColumns.CreditHideToolExpiryDate + "_" + toolId;
+            var expiryDateKey = UserDataTableColumns.CreditHideToolExpiryDate + "_" + (int)toolId;
             var value = UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, expiryDateKey);
 
             if (!string.IsNullOrEmpty(value))

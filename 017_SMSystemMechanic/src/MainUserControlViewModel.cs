@@ -18,7 +18,6 @@ using Microsoft.Practices.Prism.ViewModel;
 using System;
 using System.Windows.Input;
 using System.ComponentModel.Composition;
-using Microsoft.Practices.ServiceLocation;
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;
 using System.Windows;

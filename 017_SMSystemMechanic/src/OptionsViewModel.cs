@@ -305,9 +305,9 @@ namespace SM.SystemMechanic
                 PromptBeforeRepair = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.PromptBeforeRepair);
                 DisplaySummaryAfterRepair = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.DisplaySummaryAfterRepair);
                 // C# concatenation of a string and an enum uses the enum member name, so the
-                // column is SaveUndo followed by mk_Toolbox_RegistryRepair_60. That is the same
-                // name the SaveUndoRegistryRepairProblems setter writes.
-                SaveUndoRegistryRepairProblems = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SaveUndo + ToolEnum.mk_Toolbox_RegistryRepair_60);
+                // column is SaveUndo followed by RegistryCleaner: the name the setter writes and
+                // the registry cleaner's result reads.
+                SaveUndoRegistryRepairProblems = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SaveUndo + ToolEnum.RegistryCleaner);
 
                 ShowHintsAndTips = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.ShowHintsAndTips);
                 DisplayDesktopMessages = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.DisplayDesktopMessages);
@@ -684,10 +684,9 @@ namespace SM.SystemMechanic
 
             try
             {
-                // The column is HideToolExpiryDate, then a decoded text piece, an underscore and
-                // the tool's int value. HideTool builds the same name from the int it receives,
-                // and the two must stay identical or hides will not be found.
-                string curColumn = UserDataTableColumns.HideToolExpiryDate + CipherExtensionSample.DecodeTextColumn("VENJVA==") + "_" + ((int)toolId).ToString();
+                // The column is HideToolExpiryDate, an underscore and the tool's int value, the
+                // name HideTool and Utils.HideTool write and the dashboard reads.
+                string curColumn = UserDataTableColumns.HideToolExpiryDate + "_" + ((int)toolId).ToString();
                 // Read fresh from the user settings table for each tool on every load.
                 string hideUntil = UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, curColumn);
 
@@ -831,7 +830,7 @@ namespace SM.SystemMechanic
 
                 // Must match the column name built in ReadHiddenTools; here it comes from the int
                 // id.
-                string curColumn = UserDataTableColumns.HideToolExpiryDate + CipherExtensionSample.DecodeTextColumn("VENJVA==") + "_" + toolId.ToString();
+                string curColumn = UserDataTableColumns.HideToolExpiryDate + "_" + toolId.ToString();
 
                 // The write happens before the bound properties change. If it throws, the catch
                 // logs it and the display stays as it was.
@@ -1364,6 +1363,31 @@ namespace SM.SystemMechanic
         }
 
         /// <summary>
+        /// Puts the junk cleaner's default patterns back: they replace the stored patterns and the
+        /// bound list. ReadJunkFilelist also comes here when nothing is stored.
+        /// </summary>
+        private void Default_Junk_File_PatternsButtonClick()
+        {
+            try
+            {
+                UserDBController.Instance.ClearTable(ControllerTables.JunkFilePatternsTable);
+                JunkFilePatterns.Clear();
+                foreach (ToolModelBase pattern in ((JunkCleanerToolModel)SDKModel.Tools[ToolEnum.JunkCleaner]).DefaultPatterns)
+                {
+                    UserDBController.Instance.InsertValue(ControllerTables.JunkFilePatternsTable, pattern.Name, pattern.Description, true);
+                    JunkFilePatterns.Add(new JunkFilePattern() { Pattern = pattern.Name, Description = pattern.Description });
+                }
+                this.Junk_File_PatternsButtonEnabled = JunkFilePatterns.Count > 0;
+                _ClosedMessageToSend = 1; //To let Junk File Patterns changed
+                SDKModel.Tools[ToolEnum.mk_PCCleanup_20].InvalidateProfiles();
+            }
+            catch (Exception xe)
+            {
+                Logging.Log(CommonUtil.GetCurrentMethodName(), xe, Microsoft.Practices.Prism.Logging.Category.Exception, Microsoft.Practices.Prism.Logging.Priority.Low, true);
+            }
+        }
+
+        /// <summary>
         /// Prepares the overlay for a new pattern. The empty _OldPatternText means a later save
         /// deletes nothing.
         /// </summary>
@@ -1771,7 +1795,7 @@ namespace SM.SystemMechanic
                     RaisePropertyChanged(() => this.SaveUndoRegistryRepairProblems);
                     // Uses the same column name that LoadCurrentSettings reads, so the stored and
                     // displayed values stay in step.
-                    SetOptionsSetting(UserDataTableColumns.SaveUndo + ToolEnum.mk_Toolbox_RegistryRepair_60, this.SaveUndoRegistryRepairProblems);
+                    SetOptionsSetting(UserDataTableColumns.SaveUndo + ToolEnum.RegistryCleaner, this.SaveUndoRegistryRepairProblems);
                 }
             }
         }

@@ -262,12 +262,12 @@ namespace SM.InternetSecurity.ViewModels
                 switch (FwStatus )
                 {
                     case FwStatus.Enabled:
-                        Tool.TakeAction(ActionEnum.Remediate_DisabledFirewall, "", true);
+                        Tool.PerformAction(ActionEnum.Remediate_DisabledFirewall, "", true);
 
                     break;
 
                     case FwStatus.Disabled:
-                        Tool.TakeAction(ActionEnum.Remediate_InactiveFirewall, "", true);
+                        Tool.PerformAction(ActionEnum.Remediate_InactiveFirewall, "", true);
 
                     break;
 
@@ -298,7 +298,7 @@ namespace SM.InternetSecurity.ViewModels
         {
             try
             {
-                SecurityInfoToolResult Result = SDKModel.Tools[ToolEnum.SecurityTool].TakeAction(ActionEnum.FirewallCheck, "", false);
+                SecurityInfoToolResult Result = ((SecurityInfoToolModel)SDKModel.Tools[ToolEnum.SecurityTool]).PerformAction(ActionEnum.FirewallCheck, "", false);
 
                 // With a null list, or with entries whose Enabled is null, the third-party flag
                 // keeps its earlier value, and the decision rests on the Windows flags alone.
@@ -623,7 +623,14 @@ namespace SM.InternetSecurity.ViewModels
         public bool Btn_FW_ThirdParty_Control_Disabled
         {
             get { return _Btn_FW_ThirdParty_Control_Disabled; }
-            set { }
+            set
+            {
+                if (_Btn_FW_ThirdParty_Control_Disabled != value)
+                {
+                    _Btn_FW_ThirdParty_Control_Disabled = value;
+                    RaisePropertyChanged(() => Btn_FW_ThirdParty_Control_Disabled);
+                }
+            }
         }
 
         public string Txt_DetectedFwDescription_Text

@@ -24,7 +24,8 @@ namespace talnenia.Infrastructure
     {
         Overview = 1,
         AutomatedTasks,
-        LiveBoostRealTimeStatus,
+        /// <summary>The live-tune id that 015's LiveBoost menu publishes and its status page starts its timer for.</summary>
+        LiveBoostRealTimeStatus = 5,
         PowerSenseManager
     }
 

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System;
 using System.Runtime.CompilerServices;
 
-namespace BRITEVEX.LiveBoost
+namespace SM.LiveBoost
 {
     public class PowerProfileManager
     {

@@ -14,12 +14,7 @@ using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.Events;
 using talnenia.Resources.Resources;
 using talnenia.Infrastructure;
-using talnenia.Infrastructure.Interfaces;
-using talnenia.Infrastructure.Services.MulticastProxy;
-using talnenia.UICommon.Helpers;
 using System.Windows.Media.Animation;
-using talnenia.ToolKit.Interop;
-using ToolKit;
 #endregion
 
 namespace SM.LiveBoost

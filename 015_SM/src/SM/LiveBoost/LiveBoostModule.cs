@@ -1,11 +1,6 @@
 #region [NameSpaces]
 using talnenia.Infrastructure;
-using talnenia.Infrastructure.Interfaces;
-using talnenia.Infrastructure.Services;
 using talnenia.Resources.Resources;
-using talnenia.UICommon.Controls;
-using talnenia.UICommon.Regions;
-using talnenia.UICommon.Regions.Behaviors;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Modularity;

@@ -5,20 +5,15 @@
 #region [NameSpaces]
 using System.Windows;
 using System.Windows.Controls;
-using talnenia.Model.Constants;
 using Microsoft.Practices.Prism.Regions;
-using talnenia.Infrastructure.Interfaces;
 using talnenia.Infrastructure;
 using Microsoft.Practices.Prism.Modularity;
-using talnenia.Model;
 using System.ComponentModel.Composition;
 using System.Windows.Threading;
 using System.Timers;
 using System.Windows.Media.Animation;
 using talnenia.Resources.Resources;
-using talnenia.UICommon.Helpers;
 using Microsoft.Practices.Prism.Commands;
-using talnenia.Infrastructure.Services.MulticastProxy;
 #endregion
 
 namespace SM.LiveBoost
@@ -26,6 +21,8 @@ namespace SM.LiveBoost
     /// <summary>
     /// Interaction logic for ManagePowerSenseView.xaml
     /// </summary>
+    [Export(ViewNames.ManagePowerSenseView)]
+    [PartCreationPolicy(CreationPolicy.Shared)]
     public partial class ManagePowerSenseView : UserControl
     {
         /// <summary>

@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using talnenia.Model.Constants;
 using System.Resources;
 using talnenia.Resources.Resources;
 #endregion

@@ -4,8 +4,8 @@
  * on a real change, so bound controls refresh only when something differs. UpdatePowerProfileModes
  * walks the profile list on the calling thread, resetting each font weight and bolding the profile
  * whose display name matches. It queues the per-profile button work onto the UI dispatcher, where
- * it runs after the loop ends. LagsPrevented is the one value that is also copied into the
- * application's user settings.
+ * it runs after the loop ends. LagsPrevented is the one value that is also copied into
+ * AppMessanger, whose lag text the other screens show.
  */
 using System;
 using System.Linq.Expressions;
@@ -13,20 +13,16 @@ using System.Windows;
 using System.Windows.Threading;
 using talnenia.Common;
 using talnenia.SDKModels;
-using SM.LiveBoost.Utility;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
-using SM.LiveBoost.Service.ProphetService;
 using System.Runtime.Serialization.Json;
 using Microsoft.Practices.Prism.Logging;
 using System.Windows.Shapes;
-using SM.LiveBoost.Properties;
 
 namespace SM.LiveBoost
 {
-    [Export(typeof(RealTimeStatusViewModel)), PartCreationPolicy(CreationPolicy.Shared)]
     public partial class RealTimeStatusViewModel : NotificationObject
     {
         private int _NumberOfCores;
@@ -92,10 +88,9 @@ namespace SM.LiveBoost
         }
 
         /// <summary>
-        /// A get-only auto-property can be assigned only in a constructor or initializer, so
-        /// bindings always see the same collection instance.
+        /// Created once, in InitLiveBoost, so bindings always see the same collection instance.
         /// </summary>
-        public ObservableCollection<Shape> CPUShapes { get; }
+        public ObservableCollection<Shape> CPUShapes { get; private set; }
 
         public int NumberOfCores
         {
@@ -156,8 +151,7 @@ namespace SM.LiveBoost
         }
 
         /// <summary>
-        /// Besides notifying, each change assigns the value to Settings.Default.LagsPrevented. This
-        /// setter does not call Save, so the setting changes only in memory here.
+        /// Besides notifying, each change assigns the value to AppMessanger's LagsPrevented.
         /// </summary>
         public int LagsPrevented
         {
@@ -169,7 +163,7 @@ namespace SM.LiveBoost
                 {
                     _LagsPrevented = value;
                     RaisePropertyChanged(() => LagsPrevented);
-                    Settings.Default.LagsPrevented = value;
+                    msgClient.LagsPrevented = value;
                 }
             }
         }

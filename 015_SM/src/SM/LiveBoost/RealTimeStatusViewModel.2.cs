@@ -1,7 +1,7 @@
 /*
  * Backs the live status panel: it reads processor, memory, drive and write-fragment figures from a
  * native governor and a tool controller, and pushes the user's on/off choices back to them. The
- * click handlers share one pattern. Each returns at once if IsBusy is set, then holds _statusLock
+ * click handlers share one pattern. Each returns at once if IsBusy is set, then holds processorInfolock
  * while it makes the native call. Each then queues UpdateRealTimeStatus, which re-reads the
  * processor-balancing flag on the dispatcher afterwards. RetrieveProcessorInfo is the periodic
  * read path. It starts the governor if needed, and on a pass where the governor is already running
@@ -13,6 +13,7 @@ using talnenia.Common;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
 using talnenia.SDKModels;
+using SM.LiveBoost.Interop;
 using Microsoft.Practices.Prism.ViewModel;
 using System;
 using System.IO;
@@ -47,9 +48,9 @@ namespace SM.LiveBoost {
         private void OnAppCloseEvent(string appClose) {
             // The string argument is ignored; closing only stops and disposes the status timer,
             // and a null timer means there is nothing to stop.
-            if (_statusTimer != null) {
-                _statusTimer.Stop();
-                _statusTimer.Dispose();
+            if (lbTimer != null) {
+                lbTimer.Stop();
+                lbTimer.Dispose();
             }
         }
 
@@ -60,7 +61,7 @@ namespace SM.LiveBoost {
             // When not entitled, the governor is stopped and false is returned before any flag is
             // read, so the toggles keep their previous values.
             if (!EntitlementController.LiveBoost) {
-                NativeGovernor.Api.StopGovernor();
+                GovernorNativeMethods.StopGovernor();
                 return false;
             }
 
@@ -68,9 +69,9 @@ namespace SM.LiveBoost {
             // exception is only logged, and the flags read before it stay set.
             try {
                 IsLoaded = true;
-                IsOptiCore = NativeGovernor.Api.IsProBalanceEnabled();
-                IsRamJet = NativeGovernor.Api.IsMemMechanicEnabled();
-                IsPowerSense = NativeGovernor.Api.IsEnergyBoosterEnabled();
+                IsOptiCore = GovernorNativeMethods.IsProBalanceEnabled();
+                IsRamJet = GovernorNativeMethods.IsMemMechanicEnabled();
+                IsPowerSense = GovernorNativeMethods.IsEnergyBoosterEnabled();
 
                 UpdateRealTimeStatus();
             } catch (Exception ex) {
@@ -85,8 +86,8 @@ namespace SM.LiveBoost {
         [SecurityCritical]
         private void UpdateRealTimeStatus() {
             // The read is queued at Background priority, so it runs after the caller has released
-            // _statusLock, and it refreshes only IsOptiCore, not the other toggles.
-            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => IsOptiCore = NativeGovernor.Api.IsProBalanceEnabled()));
+            // processorInfolock, and it refreshes only IsOptiCore, not the other toggles.
+            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => IsOptiCore = GovernorNativeMethods.IsProBalanceEnabled()));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -101,7 +102,7 @@ namespace SM.LiveBoost {
                 }
 
                 IsBusy = true;
-                lock (_statusLock) {
+                lock (processorInfolock) {
                     // IsOptiCore already holds the new toggle state from the binding, and
                     // InvokeOptiCore sends that value to the governor.
                     InvokeOptiCore();
@@ -110,6 +111,7 @@ namespace SM.LiveBoost {
 
                 IsBusy = false;
             } catch (Exception e) {
+                IsBusy = false;
                 Logging.Log(CommonUtil.GetCurrentMethodName(), e);
             }
         }
@@ -121,7 +123,7 @@ namespace SM.LiveBoost {
             try {
                 // Failures are logged here and not rethrown, so OptiCoreClick always goes on to
                 // queue the status refresh.
-                NativeGovernor.Api.SetProBalanceEnabled(IsOptiCore);
+                GovernorNativeMethods.SetProBalanceEnabled(IsOptiCore);
             } catch (Exception ex) {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), ex);
             }
@@ -137,14 +139,14 @@ namespace SM.LiveBoost {
                 }
 
                 IsBusy = true;
-                lock (_statusLock) {
-                    NativeGovernor.Api.SetEnergyBoosterEnabled(IsPowerSense);
+                lock (processorInfolock) {
+                    GovernorNativeMethods.SetEnergyBoosterEnabled(IsPowerSense);
                     // Turning the feature off also disengages the active profile, and it sets the
                     // selected index to -1. UpdatePowerSense reads -1 as "leave the selection
                     // alone", so the periodic read does not reselect a profile while the feature
                     // is off.
                     if (!IsPowerSense) {
-                        NativeGovernor.Api.DisengageEnergyBoosterProfile();
+                        GovernorNativeMethods.DisengageEnergyBoosterProfile();
                         PowerSenseListSelectedIndex = -1;
                     }
                     UpdateRealTimeStatus();
@@ -152,6 +154,7 @@ namespace SM.LiveBoost {
 
                 IsBusy = false;
             } catch (Exception e) {
+                IsBusy = false;
                 Logging.Log(CommonUtil.GetCurrentMethodName(), e);
             }
         }
@@ -167,8 +170,8 @@ namespace SM.LiveBoost {
             try {
                 // The profile ID, not the display name, is what PowerProfileManager looks up; the
                 // name is only a fallback label.
-                NativeGovernor.Api.GetCurrentPowerProfileID(out string profileID);
-                NativeGovernor.Api.GetCurrentPowerProfileName(profileName, 255);
+                GovernorNativeMethods.GetCurrentPowerProfileID(out string profileID);
+                GovernorNativeMethods.GetCurrentPowerProfileName(profileName, 255);
                 //cut off at the terminating null
                 profileName = profileName.Substring(0, profileName.IndexOf('\0'));
 
@@ -198,7 +201,7 @@ namespace SM.LiveBoost {
         private string GetEnergySaverIdlePowerProfile() {
             var name = new string('\0', 255);
             try {
-                NativeGovernor.Api.GetEnergySaverIdlePowerProfile(name, 255);
+                GovernorNativeMethods.GetEnergySaverIdlePowerProfile(name, 255);
                 // Trims at the first null as GetCurrentPowerProfileName does. If this throws, the
                 // full null-filled buffer is returned rather than an empty string.
                 name = name.Substring(0, name.IndexOf('\0'));
@@ -235,8 +238,8 @@ namespace SM.LiveBoost {
 
                 // The profile is engaged and the label updated only when enabling the booster
                 // reports success.
-                if (NativeGovernor.Api.SetEnergyBoosterEnabled(true)) {
-                    NativeGovernor.Api.EngageEnergyBoosterProfile(profileName);
+                if (GovernorNativeMethods.SetEnergyBoosterEnabled(true)) {
+                    GovernorNativeMethods.EngageEnergyBoosterProfile(profileName);
                     UpdatePowerProfileModes(profileName);
                 }
             } catch (Exception e) {
@@ -254,7 +257,7 @@ namespace SM.LiveBoost {
                 }
 
                 IsBusy = true;
-                lock (_statusLock) {
+                lock (processorInfolock) {
                     // Same busy guard and lock pattern as OptiCoreClick; IsRamJet carries the new
                     // toggle state into the governor.
                     InvokeRamJet();
@@ -263,6 +266,7 @@ namespace SM.LiveBoost {
 
                 IsBusy = false;
             } catch (Exception e) {
+                IsBusy = false;
                 Logging.Log(CommonUtil.GetCurrentMethodName(), e);
             }
         }
@@ -272,7 +276,7 @@ namespace SM.LiveBoost {
         [HandleProcessCorruptedStateExceptions]
         private void InvokeRamJet() {
             try {
-                NativeGovernor.Api.SetMemMechanicEnabled(IsRamJet);
+                GovernorNativeMethods.SetMemMechanicEnabled(IsRamJet);
             } catch (Exception ex) {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), ex);
             }
@@ -322,13 +326,14 @@ namespace SM.LiveBoost {
                 }
 
                 IsBusy = true;
-                lock (_statusLock) {
+                lock (processorInfolock) {
                     EnableDisableAcceleWrite();
                     UpdateRealTimeStatus();
                 }
 
                 IsBusy = false;
             } catch (Exception e) {
+                IsBusy = false;
                 Logging.Log(CommonUtil.GetCurrentMethodName(), e);
             }
         }
@@ -351,12 +356,12 @@ namespace SM.LiveBoost {
         private void DisplayManagePowerSenseClick() {
             // Navigation is done by publishing the menu number on the shared event, not by
             // switching views directly.
-            EventAggregator.GetEvent<talnenia.Infrastructure.MenuSelectedEvent>().Publish((int)talnenia.Infrastructure.MenuType.ManagePowerSense);
+            eventAggregator.GetEvent<talnenia.Infrastructure.MenuSelectedEvent>().Publish((int)talnenia.Infrastructure.MenuType.ManagePowerSense);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DisplayRealTimeStatusClick() {
-            EventAggregator.GetEvent<talnenia.Infrastructure.MenuSelectedEvent>().Publish((int)talnenia.Infrastructure.MenuType.Performance);
+            eventAggregator.GetEvent<talnenia.Infrastructure.MenuSelectedEvent>().Publish((int)talnenia.Infrastructure.MenuType.Performance);
         }
 
         /// <summary>
@@ -383,7 +388,7 @@ namespace SM.LiveBoost {
                 // is not running.
                 ReadAcceleWriteInfo();
 
-                bool detected = NativeGovernor.Api.IsGovernorRunning();
+                bool detected = GovernorNativeMethods.IsGovernorRunning();
                 // A governor that is not running is started, but nothing else is read on this
                 // pass; the readings resume on the next call once the check succeeds.
                 if (!detected) {
@@ -398,11 +403,11 @@ namespace SM.LiveBoost {
                     ReadRamJetValues();
 
                     // Slots up to Environment.ProcessorCount get real counters. Any further slots
-                    // up to LogicalProcessors copy an earlier slot.
-                    for (var i = 0; i < LogicalProcessors; i++) {
+                    // up to cpuNoOfLogicalProc copy an earlier slot.
+                    for (var i = 0; i < cpuNoOfLogicalProc; i++) {
                         if (i < Environment.ProcessorCount) {
                             cpuIDOrMask = (uint)i;
-                            NativeGovernor.Api.RetrieveCPUCountersEx(powerIndex, cpuIDOrMask, ref cpuAdmin, ref cpuAdmin2, ref cpuAdmin3, ref present);
+                            GovernorNativeMethods.RetrieveCPUCountersEx(powerIndex, cpuIDOrMask, ref cpuAdmin, ref cpuAdmin2, ref cpuAdmin3, ref present);
                             // The maximum is raised to the current value when the current value is
                             // higher, so the busy percentage is capped at 100.
                             if (cpuAdmin2 > cpuAdmin) {
@@ -473,9 +478,9 @@ namespace SM.LiveBoost {
             // Reset to 0 first so a processor count of zero or less shows no width rather than a
             // stale one.
             CPUWidth = 0;
-            if (LogicalProcessors > 0) {
+            if (cpuNoOfLogicalProc > 0) {
                 // Example: with 8 processors each bar gets 240 / 8 = 30.
-                CPUWidth = 240 / LogicalProcessors;
+                CPUWidth = 240 / cpuNoOfLogicalProc;
             }
         }
 
@@ -485,10 +490,8 @@ namespace SM.LiveBoost {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CreateBitmapSquares() {
             CPUShapes.Clear();
-            // Builds Rows × Cols squares in row-major order, so a square's index is y × Cols + x.
-            // Example: with Pixel 20, the square at x 2, y 1 sits at (41, 22) with a side of 16,
-            // leaving a gap between neighbours.
-            Enumerable.Range(0, Rows).SelectMany(y => Enumerable.Range(0, Cols).Select(x => new Shape { X = (x * Pixel) + 1, Y = (y * Pixel) + 2, Width = Pixel - 4, Height = Pixel - 4, PixelColor = Colors.White })).ToList().ForEach(CPUShapes.Add);
+            // Builds Rows × Columns squares in row-major order, so a square's index is y × Columns + x.
+            Enumerable.Range(0, Rows).SelectMany(GetBitmapRow).ToList().ForEach(CPUShapes.Add);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -499,20 +502,20 @@ namespace SM.LiveBoost {
                 var memoryStatus = new MEMORYSTATUSEX();
                 // If the native memory query fails, nothing is changed, including the recovered
                 // counter.
-                if (!NativeGovernor.Api.GlobalMemoryStatusEx(memoryStatus)) {
+                if (!GovernorNativeMethods.GlobalMemoryStatusEx(memoryStatus)) {
                     return;
                 }
 
                 // 1073741824 bytes is one binary gigabyte. Example: 17179869184 bytes shows as 16.
                 const ulong AdjustToGB = 1073741824;
-                TotalMemory = Math.Round((double)memoryStatus.ullTotalPhys / AdjustToGB, 2);
-                CurrentMemory = Math.Round((double)memoryStatus.ullAvailPhys / AdjustToGB, 2);
-                CachedMemory = Math.Round((double)memoryStatus.ullTotalPageFile / AdjustToGB, 2);
-                FreeMemory = Math.Round((double)memoryStatus.ullAvailPageFile / AdjustToGB, 2);
+                TotalMemory = Math.Round((double)memoryStatus.totalPhysicalMemoryBytes / AdjustToGB, 2);
+                CurrentMemory = Math.Round((double)memoryStatus.availablePhysicalMemoryBytes / AdjustToGB, 2);
+                CachedMemory = Math.Round((double)memoryStatus.totalPageFileBytes / AdjustToGB, 2);
+                FreeMemory = Math.Round((double)memoryStatus.availablePageFileBytes / AdjustToGB, 2);
 
                 // The counter is copied into MemoryRecovered unchanged, with no unit conversion.
                 ulong gBRecovered = 0;
-                NativeGovernor.Api.get_GvrCounters_MemMech_TotalMegabytesToday(ref gBRecovered);
+                GovernorNativeMethods.get_GvrCounters_MemMech_TotalMegabytesToday(ref gBRecovered);
                 MemoryRecovered = gBRecovered;
             } catch (Exception e) {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), e);
@@ -585,7 +588,7 @@ namespace SM.LiveBoost {
         private void ReadCPULagPrevented() {
             try {
                 ulong gBRecovered = 0;
-                NativeGovernor.Api.get_GvrCounters_ProBalance_TotalRestraints(ref gBRecovered);
+                GovernorNativeMethods.get_GvrCounters_ProBalance_TotalRestraints(ref gBRecovered);
                 // The 64-bit counter is narrowed to int before display. The text uses group
                 // separators from the current culture, for example 12345 shows as "12,345" under
                 // en-US.
@@ -598,7 +601,7 @@ namespace SM.LiveBoost {
 
                 var time = new System.Runtime.InteropServices.ComTypes.FILETIME();
                 // Only the responsiveness and memory figures are taken from this call.
-                NativeGovernor.Api.GetLastSystemMetrics(ref response, ref mem, ref process, ref time);
+                GovernorNativeMethods.GetLastSystemMetrics(ref response, ref mem, ref process, ref time);
                 Responsiveness = response;
                 MemoryGraphPoints = mem;
             } catch (Exception e) {
@@ -616,7 +619,7 @@ namespace SM.LiveBoost {
             try {
                 // A missing tool controller gives null, and the method returns before touching any
                 // figure.
-                var toolResult = (AcceleWriteToolResult)_toolController?.PerformAction(talnenia.SDK.Interop.ActionEnum.GetCurrentStatus, ProfileEnum.AcceleWrite.ToString());
+                var toolResult = (AcceleWriteToolResult)acceleWriteMemberModel?.PerformAction(talnenia.SDK.Interop.ActionEnum.GetCurrentStatus, ProfileEnum.AcceleWrite.ToString(), false);
                 if (toolResult is null) {
                     return;
                 }

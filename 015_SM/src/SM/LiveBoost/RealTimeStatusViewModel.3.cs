@@ -14,7 +14,6 @@ using System.ComponentModel.Composition;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Security;
-using SMCommon = talnenia.SDK.Interop.SMCommon;
 
 namespace SM.LiveBoost
 {

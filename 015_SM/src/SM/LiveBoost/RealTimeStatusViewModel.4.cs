@@ -18,20 +18,15 @@ namespace SM.LiveBoost
   using System.Windows.Threading;
   using System.ComponentModel.Composition;
   using talnenia.SDKModels;
+  using SM.LiveBoost.Interop;
   using Microsoft.Practices.Prism.ViewModel;
-  using talnenia.ControllerInterface;
   using talnenia.Controller;
   using talnenia.Controller.SQLite;
   using talnenia.Common;
   using Newtonsoft.Json;
   using Microsoft.Practices.Prism.Logging;
   using System.Collections.Concurrent;
-  using talnenia.ToolKit;
-  using talnenia.UICommon.LocalizingResources;
-  using SM.GameChanger.UIResources.ToolTipData.LiveBoostToolTipData;
 
-  [Export(typeof(RealTimeStatusViewModel))]
-  [PartCreationPolicy(CreationPolicy.Shared)]
   public partial class RealTimeStatusViewModel : NotificationObject
   {
     /// <summary>
@@ -43,20 +38,18 @@ namespace SM.LiveBoost
     private void PreparePowerSenseList()
     {
       PowerSenseList = new List<string>();
-      var pgc = new Dictionary<string, List<string>>();
+      var pgc = this.gameListDictionary;
 
       ObservableCollection<PowerProfile> powerProfileList = new ObservableCollection<PowerProfile>();
 
       try
       {
-        UnmanagedHelper _challengedHelper = UnmanagedHelper.Instance;
-
         //1. json string size 가져오기
-        Int32 sizeOfJson = _challengedHelper.GetEnergyBoosterProfileInfo(true, null, 0);
+        Int32 sizeOfJson = GovernorNativeMethods.GetEnergyBoosterProfileInfo(true, null, 0);
         // The helper writes into this preallocated buffer of null characters, so its length must
         // equal the size just reported.
         string profileJsonString = new string('\0', sizeOfJson);
-        Int32 filledBytes = _challengedHelper.GetEnergyBoosterProfileInfo(true, profileJsonString, sizeOfJson);
+        Int32 filledBytes = GovernorNativeMethods.GetEnergyBoosterProfileInfo(true, profileJsonString, sizeOfJson);
         // The text is cut at the first null only when more than two characters were filled;
         // otherwise the buffer is parsed as it is.
         if (filledBytes > 2)
@@ -83,9 +76,9 @@ namespace SM.LiveBoost
           powerProfile.Name = singglefu1["Header"]["PGCName"];
           powerProfile.Guid = "{" + singglefu1["Header"]["GUID"] + "}";
           // The counter is incremented before use, so the first profile gets Index 1 and reads
-          // PowerSenseLocales[1].
+          // PowerSenseProfileNames[1].
           powerProfile.Index = ++index;
-          powerProfile.PowerSenseLocale = PowerSenseLocales[index];
+          powerProfile.PowerSenseLocale = PowerSenseProfileNames[index];
 
           PowerSenseList.Add(powerProfile.PowerSenseName);
           //process list consolidation
@@ -137,6 +130,7 @@ namespace SM.LiveBoost
           powerProfileList.Add(powerProfile);
           this.PowerProfileManager.AddProfile(powerProfile);
         }
+        this.ManagePowerSenseModeList = powerProfileList;
 
         // The saved setting is parsed only after every profile has been added to the manager.
         this.PowerProfileManager.ParseSettings(UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, ControllerConstants.PowerSense));
@@ -150,7 +144,7 @@ namespace SM.LiveBoost
       {
         // Any failure is logged and swallowed, and profiles registered before it stay in the
         // manager and in PowerSenseList.
-        Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Microsoft.Practices.Prism.Logging.Category.Exception, Priority.Low, handleException: true);
+        Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Microsoft.Practices.Prism.Logging.Category.Exception, Priority.Low, true);
       }
     }
   }

@@ -1,12 +1,12 @@
 /*
  * Publishes memory figures, drive activity and optimizer switches to a WPF view through
- * NotificationObject change notifications, and copies each optimizer toggle onto MainViewModel so
+ * NotificationObject change notifications, and copies each optimizer toggle onto AppMessanger so
  * that model holds the same state. A power profile choice flows through
- * PowerSenseListSelectedIndex: index 0 turns automatic switching on, and any other index selects
- * that profile through PowerProfileManager and SetPowerSense. Idle timeout and peak performance
- * calls go to StaticDataManager.BoosterController inside handlers that log failures instead of
- * throwing them. The peak performance choice is saved to user settings only after
- * UserSettingsTableInitialized becomes true.
+ * PowerSenseListSelectedIndex: index 0 turns automatic switching on, -1 (PowerSense off) selects
+ * nothing, and any higher index selects that profile through PowerProfileManager and
+ * SetPowerSense. Idle timeout and peak performance calls go to GovernorNativeMethods inside
+ * handlers that log failures instead of throwing them. The peak performance choice is saved to
+ * user settings only after StartGovernor has read or stored the saved one (obStatusChanged).
  */
 using System;
 using System.Collections.Generic;
@@ -17,6 +17,7 @@ using talnenia.Common;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
 using talnenia.SDKModels;
+using SM.LiveBoost.Interop;
 using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.ViewModel;
 
@@ -61,10 +62,10 @@ namespace SM.LiveBoost
                 {
                     _IsOptiCore = value;
                     RaisePropertyChanged(() => IsOptiCore);
-                    // MainViewModel is updated only after the local notification and only on a
-                    // real change, so assigning the current value again leaves MainViewModel
+                    // AppMessanger is updated only after the local notification and only on a
+                    // real change, so assigning the current value again leaves AppMessanger
                     // untouched.
-                    MainViewModel.IsOptiCoreEnabled = value;
+                    msgClient.IsOptiCoreEnabled = value;
                 }
             }
         }
@@ -78,7 +79,7 @@ namespace SM.LiveBoost
                 {
                     _IsPowerSense = value;
                     RaisePropertyChanged(() => IsPowerSense);
-                    MainViewModel.IsPowerSenseEnabled = value;
+                    msgClient.IsPowerSenseEnabled = value;
                 }
             }
         }
@@ -92,7 +93,7 @@ namespace SM.LiveBoost
                 {
                     _IsRamJet = value;
                     RaisePropertyChanged(() => IsRamJet);
-                    MainViewModel.IsRamJetEnabled = value;
+                    msgClient.IsRamJetEnabled = value;
                 }
             }
         }
@@ -106,7 +107,7 @@ namespace SM.LiveBoost
                 {
                     _IsAcceleWrite = value;
                     RaisePropertyChanged(() => IsAcceleWrite);
-                    MainViewModel.IsAcceleWriteEnabled = value;
+                    msgClient.IsAcceleWriteEnabled = value;
                 }
             }
         }
@@ -139,7 +140,7 @@ namespace SM.LiveBoost
 
         /// <summary>
         /// This setter has no equality guard, so every assignment notifies and overwrites
-        /// MainViewModel.FileFragmentsPrevented.
+        /// msgClient.FileFragmentsPrevented.
         /// </summary>
         public long AcceleWritePreventedSinceReset
         {
@@ -148,7 +149,7 @@ namespace SM.LiveBoost
             {
                 _AcceleWritePreventedSinceReset = value;
                 RaisePropertyChanged(() => AcceleWritePreventedSinceReset);
-                MainViewModel.FileFragmentsPrevented = value;
+                msgClient.FileFragmentsPrevented = value;
             }
         }
 
@@ -169,9 +170,9 @@ namespace SM.LiveBoost
             {
                 _AcceleWritePreventedSinceInstall = value;
                 RaisePropertyChanged(() => AcceleWritePreventedSinceInstall);
-                // The since-reset setter writes the same MainViewModel field, so it holds
+                // The since-reset setter writes the same AppMessanger field, so it holds
                 // whichever of the two counters was assigned last.
-                MainViewModel.FileFragmentsPrevented = value;
+                msgClient.FileFragmentsPrevented = value;
             }
         }
 
@@ -223,11 +224,12 @@ namespace SM.LiveBoost
                 KnockOffTimer?.Stop();
                 if (_PowerSenseListSelectedIndex != value)
                 {
-                    // The raw value passed the guard, but the stored index is clamped. Negative or
+                    // The raw value passed the guard, but the stored index is clamped. -1 (no
+                    // selection, set when PowerSense is turned off) is kept; other negative or
                     // too-large values become 0, meaning automatic switching. For example, with
                     // four entries, 7 is stored as 0. PowerSenseList is read only when value is
                     // above 0.
-                    _PowerSenseListSelectedIndex = value > 0 && value < PowerSenseList.Count ? value : 0;
+                    _PowerSenseListSelectedIndex = value == -1 || (value > 0 && value < PowerSenseList.Count) ? value : 0;
                     RaisePropertyChanged(() => PowerSenseListSelectedIndex);
 
                     // IsAutoSwitchPowerSense acts only on a change, so the controller is not
@@ -237,11 +239,11 @@ namespace SM.LiveBoost
                     {
                         IsAutoSwitchPowerSense = true;
                     }
-                    else
+                    else if (_PowerSenseListSelectedIndex > 0)
                     {
-                        // PowerSenseModes is read with the list's index, so it must have at least
+                        // PowerSenseProfileNames is read with the list's index, so it must have at least
                         // as many entries as PowerSenseList and in the same order.
-                        PowerSenseMode = PowerSenseModes[_PowerSenseListSelectedIndex];
+                        PowerSenseMode = PowerSenseProfileNames[_PowerSenseListSelectedIndex];
                         this.PowerProfileManager.SelectProfile(_PowerSenseListSelectedIndex);
                         SetPowerSense(_PowerSenseListSelectedIndex);
                     }
@@ -278,7 +280,7 @@ namespace SM.LiveBoost
         {
             try
             {
-                StaticDataManager.BoosterController.SetEnergySaverIdleTimeoutMS(idleSeconds * 1000);
+                GovernorNativeMethods.SetEnergySaverIdleTimeoutMS(idleSeconds * 1000);
             }
             catch (Exception ex)
             {
@@ -302,7 +304,7 @@ namespace SM.LiveBoost
                         RaisePropertyChanged(() => PeakPerformance);
                         // While the settings table is not ready, the choice still reaches the
                         // controller but is not stored. value.ToString() saves "True" or "False".
-                        if (UserSettingsTableInitialized)
+                        if (obStatusChanged)
                         {
                             UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable,
                                 ControllerConstants.PeakPerformance, value.ToString(), true);
@@ -328,7 +330,7 @@ namespace SM.LiveBoost
                 // A direct call also refreshes the view. A call through the PeakPerformance setter
                 // notifies bindings a second time.
                 RaisePropertyChanged(() => PeakPerformance);
-                StaticDataManager.BoosterController.SetEnergyBoosterEnabled(peakPerformance);
+                GovernorNativeMethods.SetEnergyBoosterEnabled(peakPerformance);
             }
             catch (Exception ex)
             {
@@ -361,7 +363,7 @@ namespace SM.LiveBoost
                     // Every change, from the view or from PowerSenseListSelectedIndex, goes
                     // straight to SetEnergySaverEnabled. Setting false here turns the controller's
                     // energy saver off.
-                    StaticDataManager.BoosterController.SetEnergySaverEnabled(value);
+                    GovernorNativeMethods.SetEnergySaverEnabled(value);
                 }
             }
         }

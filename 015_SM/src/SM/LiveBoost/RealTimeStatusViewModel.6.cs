@@ -6,14 +6,11 @@
  */
 namespace SM.LiveBoost
 {
-    using Infrastructure;
     using talnenia;
     using talnenia.Common;
-    using talnenia.CommonController;
     using talnenia.Resources;
     using talnenia.Resources.Resources;
     using talnenia.SDKModels;
-    using talnenia.System.Interop;
     using Microsoft.Practices.Prism.Logging;
     using Microsoft.Practices.Prism.ViewModel;
     using System;

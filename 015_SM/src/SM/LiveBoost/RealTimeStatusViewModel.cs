@@ -14,10 +14,10 @@ namespace SM.LiveBoost
     using talnenia.Controller;
     using talnenia.Controller.SQLite;
     using talnenia.Infrastructure;
+    using SM.LiveBoost.Interop;
     using talnenia.Resources.Resources;
     using talnenia.SDK.Interop;
     using talnenia.SDKModels;
-    using talnenia.UIResources.UserControls;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Events;
     using Microsoft.Practices.Prism.Logging;
@@ -150,8 +150,8 @@ namespace SM.LiveBoost
             this.processorInfolock = new object();
             this.keepRunningLiveboostUI = true;
 
-            this.powerProfileManager = new PowerProfileManager();
-            this.powerProfiles = new ObservableCollection<PowerProfile>();
+            this.PowerProfileManager = new PowerProfileManager();
+            this.ManagePowerSenseModeList = new ObservableCollection<PowerProfile>();
 
             // Must be assigned before InitLiveBoost, which subscribes through this field.
             this.eventAggregator = eventAggregator;
@@ -195,7 +195,7 @@ namespace SM.LiveBoost
                 // processor reported by Environment.ProcessorCount.
                 this.TotalNoOfCpuCoresClicked = 1;
                 this.TotalNoOfLogicalCoresClicked = this.cpuNoOfLogicalProc;
-                this.UsageBrushes = new ObservableCollection<Shape>();
+                this.CPUShapes = new ObservableCollection<Shape>();
 
                 // The empty first entry holds index 0, which Initialize treats as automatic
                 // switching rather than a named profile.
@@ -230,7 +230,7 @@ namespace SM.LiveBoost
             try
             {
                 this.obStatusChanged = false;
-                EnergySaverWrapper.Instance.StopGovernor();
+                GovernorNativeMethods.StopGovernor();
 
                 CommonUtil.KillProcess(SMCommon.SMConstants.GovernorProcessName);
 
@@ -247,22 +247,22 @@ namespace SM.LiveBoost
                     governorPath = AppDomain.CurrentDomain.BaseDirectory + LBConstants.EsGovernor_Win32_Dll;
                 }
 
-                bool isGovInstalled = EnergySaverWrapper.Instance.InstallGovernor(governorPath, false);
+                bool isGovInstalled = GovernorNativeMethods.InstallGovernor(governorPath, false);
 
                 if (isGovInstalled)
                 {
                     // The governor is started only when the install succeeds and it is not already
                     // running.
-                    if (!EnergySaverWrapper.Instance.IsGovernorRunning())
+                    if (!GovernorNativeMethods.IsGovernorRunning())
                     {
                         this.keepRunningLiveboostUI = false;
-                        EnergySaverWrapper.Instance.StartGovernor();
+                        GovernorNativeMethods.StartGovernor();
                     }
                 }
 
                 // The governor's current booster state becomes the default that the second block
                 // either overrides or saves.
-                PeakPerformance = EnergySaverWrapper.Instance.IsEnergyBoosterEnabled();
+                PeakPerformance = GovernorNativeMethods.IsEnergyBoosterEnabled();
             }
             catch (Exception e)
             {

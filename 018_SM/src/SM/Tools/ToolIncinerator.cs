@@ -27,6 +27,9 @@ namespace SM.Tools
 		/// </summary>
 		private static IncineratorModel ToolModel;
 
+		/// <summary>The folder the incinerator keeps what it is given, in the suite's data folder.</summary>
+		private static readonly string INCINERATOR_FOLDER_PATH = System.IO.Path.Combine(TalneniaFolderPaths.AppDataFolder, "Incinerator");
+
 		public static bool IsIncinInstalled()
 		{
 			try
@@ -122,13 +125,12 @@ namespace SM.Tools
 
 		public static void OpenIncineratorFolder()
 		{
-            RefreshDesktop();
-
             try
             {
+                RefreshDesktop();
                 // Shell execution lets the system open the path with its default handler; a
                 // failure is logged, not thrown.
-                ProcessStartInfo startInfo = new ProcessStartInfo("INCINERATOR_FOLDER_PATH");
+                ProcessStartInfo startInfo = new ProcessStartInfo(INCINERATOR_FOLDER_PATH);
                 startInfo.UseShellExecute = true;
                 Process.Start(startInfo);
             }

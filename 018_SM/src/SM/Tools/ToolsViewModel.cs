@@ -17,7 +17,6 @@ using talnenia.Controller;
 using talnenia.Infrastructure; 
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;
-using talnenia.ToolKit.Interop;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Logging;

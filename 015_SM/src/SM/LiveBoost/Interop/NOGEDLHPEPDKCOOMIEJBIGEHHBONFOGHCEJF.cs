@@ -5,8 +5,8 @@
  * statistics counters, energy saver and booster modes and profiles, the active power profile, and
  * sampled system metrics. Nothing is cached on the managed side: every call crosses into native
  * code, and the state it reads or changes lives in the native library or service. The static
- * constructor must run before the first GvrMgr.dll call so that the library is looked up with the
- * application folder in the search path.
+ * constructor must run before the first GvrMgr.dll call so that the library is looked up in the
+ * governor's folder for the process bitness beside the application (LBConstants).
  */
 using System;
 using System.Linq;
@@ -48,15 +48,15 @@ namespace SM.LiveBoost.Interop
                 // component changes where GvrMgr.dll is found if it happens before the first
                 // GvrMgr.dll call. A false result means the folder was not applied and the default
                 // order remains.
-                SetDllDirectory(AppDomain.CurrentDomain.BaseDirectory + "");
+                SetDllDirectory(AppDomain.CurrentDomain.BaseDirectory + LBConstants.EsGovernor_x64_Dll);
             }
             else
             {
-                // Same call for a 32-bit process. For a desktop application,
+                // Same call for a 32-bit process, with the 32-bit folder. For a desktop application,
                 // AppDomain.CurrentDomain.BaseDirectory is usually the folder holding the
                 // executable and ends with a directory separator, so text appended to it names a
                 // path inside that folder.
-                SetDllDirectory(AppDomain.CurrentDomain.BaseDirectory + "");
+                SetDllDirectory(AppDomain.CurrentDomain.BaseDirectory + LBConstants.EsGovernor_Win32_Dll);
             }
         }
 
@@ -486,6 +486,7 @@ namespace SM.LiveBoost
     /*
  * Contains the global memory structure that can be accessed through native method pinvoke interface.
  */
+    [StructLayout(LayoutKind.Sequential)]
     public class MEMORYSTATUSEX
     {
         /// <summary>
@@ -494,7 +495,7 @@ namespace SM.LiveBoost
         /// 4 + 4 + 7 × 8 = 64 bytes. The fields follow the order and widths of the Win32
         /// MEMORYSTATUSEX members, so keep both matching when editing.
         /// </summary>
-        public uint length = 0;
+        public uint length = (uint)Marshal.SizeOf(typeof(MEMORYSTATUSEX));
         /// <summary>
         /// Receives a whole percentage from 0 to 100 for physical memory in use. It is a native
         /// estimate, not computed from the byte fields below, so it need not equal used divided by

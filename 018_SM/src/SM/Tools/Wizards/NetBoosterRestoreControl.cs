@@ -3,7 +3,6 @@
 
 namespace SM.Tools.Wizards {
     using talnenia.Infrastructure;
-    using talnenia.UIResources;
     using System;
     using System.ComponentModel;
     using System.ComponentModel.Composition;

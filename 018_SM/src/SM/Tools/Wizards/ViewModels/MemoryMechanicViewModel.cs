@@ -270,7 +270,7 @@ namespace SM.Tools.Wizards.ViewModels
                 if (bPerformAnalysisOnLoadedEvent)
                 {
                     IsAnalyzingState = true;
-                    returnResult = ToolModel.PerformAnalysis(Txt_ActionValue, false, "");
+                    returnResult = ToolModel.PerformAnalysis(Txt_ActionValue, false, "") as ToolResultModelBase;
                     IsAnalyzingState = false;
                 }
                 else

@@ -15,7 +15,6 @@ using talnenia.SDK.Interop;
 using talnenia.SDKModels;
 using talnenia.Infrastructure;
 
-using talnenia.ToolKit;
 using talnenia.Common;
 
 using Microsoft.Practices.Prism.Events;
@@ -91,6 +90,7 @@ namespace SM.Tools.Wizards.ViewModels
             // The cast throws InvalidCastException if the NetBooster entry is not a
             // NetBoosterToolModel.
             ToolModel = (NetBoosterToolModel)SDKModel.Tools[ToolEnum.NetBooster];
+            // Each load hooks the shared tool once, so an action ends with one repaired event.
             ToolModel.ActionBegin += ToolModel_ActionBegin;
             ToolModel.ActionEnd += ToolModel_ActionEnd;
 

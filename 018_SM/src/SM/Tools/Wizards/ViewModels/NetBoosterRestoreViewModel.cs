@@ -100,7 +100,7 @@ namespace SM.Tools.Wizards.ViewModels
 			m_OptMode = OptimizationMode.ReadCurrentSettings;
 
 			ToolModel = null;
-			ToolModel = (NetBoosterToolModel)SDKModel.Tools[ToolEnum.NETBOOST];
+			ToolModel = (NetBoosterToolModel)SDKModel.Tools[ToolEnum.NetBooster];
 			ToolModel.ActionBegin += new ToolActionEventHandler( ToolModel_ActionBegin );
 			ToolModel.ActionEnd += new ToolActionEventHandler( ToolModel_ActionEnd );
 

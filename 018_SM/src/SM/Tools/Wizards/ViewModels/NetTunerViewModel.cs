@@ -20,7 +20,6 @@ using talnenia.SDK;
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;
 using talnenia.Common;
-using talnenia.UICommon.Interactivity;
 using talnenia.Resources.Resources;
 using talnenia.Infrastructure;
 using System.Windows.Threading;

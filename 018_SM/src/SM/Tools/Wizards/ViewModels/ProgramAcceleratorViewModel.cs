@@ -980,14 +980,14 @@ namespace SM.Tools.Wizards.ViewModels
                     {
                         if (DrivesEx.Count > iDrive)
                         {
-
+                            int index = iDrive;
                             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background,
                              (Action)(() =>
                              {
-                                 DrivesEx[iDrive] = driveItem;
-                                 iDrive++;
+                                 DrivesEx[index] = driveItem;
                              }));
                         }
+                        iDrive++;
                     }
 
                     // The choice between the canceled and optimized phases is made after the tool

@@ -697,13 +697,13 @@ namespace SM.Tools.Wizards.ViewModels
                 }
                 if (categoryId == (int)WizardNavigationStepsId.StartupOptimizerBasicView)
                 {
-                    IsExpertView = true;
-                    IsBasicView = false;
+                    IsExpertView = false;
+                    IsBasicView = true;
                 }
                 if (categoryId == (int)WizardNavigationStepsId.StartupOptimizerExpertView)
                 {
-                    IsExpertView = false;
-                    IsBasicView = true;
+                    IsExpertView = true;
+                    IsBasicView = false;
                 }
 
             }
@@ -723,7 +723,7 @@ namespace SM.Tools.Wizards.ViewModels
             try
             {
                 Grid_AnalysisInProgressVisibility = true;
-                _toolResult = (StartupOptimizerToolResult)ToolModel.PerformAction(ActionEnum.Get_Items, ProfileEnum.ALL.ToString());
+                _toolResult = (StartupOptimizerToolResult)ToolModel.PerformAction(ActionEnum.Get_Items, ProfileEnum.ALL.ToString(), false);
                 // A snapshot is inserted only when none exists yet, so later scans never overwrite
                 // the setup from the first scan that RevertOKClicked restores.
                 if (string.IsNullOrEmpty(UserDBController.Instance.SelectValue(ControllerTables.HomePageTable,

@@ -28,6 +28,7 @@ using talnenia.Infrastructure;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
 using talnenia.Infrastructure.Utils;
+using LanguageResources = talnenia.Resources.Resources.Resources;
 
 namespace SM.Tools.Wizards.ViewModels
 {
@@ -196,10 +197,11 @@ namespace SM.Tools.Wizards.ViewModels
             // Uses the tool of the selected tab. When a later tab index is selected and in range,
             // the tool at that index in ToolResultModel is used instead. Only
             // ToolEnum.youtubevideos and ToolEnum.registry lead to an exclusion; any other tool
-            // does nothing.
-            ToolEnum toolEnumTemp = SelectedTabItem.ToolID;
+            // does nothing. The item is removed from that same tool.
+            ToolResultModelBase selectedTool = SelectedTabItem;
             if (SelectedTabIndex > 0 && ToolResultModel.Tools.Count > SelectedTabIndex)
-                toolEnumTemp = ToolResultModel.Tools[SelectedTabIndex].ToolID;
+                selectedTool = ToolResultModel.Tools[SelectedTabIndex];
+            ToolEnum toolEnumTemp = selectedTool.ToolID;
 
             // The parameter must be a ListViewItem whose Content is a BaseProblemItem; any other
             // argument throws an invalid cast.
@@ -220,7 +222,7 @@ namespace SM.Tools.Wizards.ViewModels
                 iLastExclusion++;
                 // Removes the item from the shown results first, then stores its display name as
                 // an exclusion.
-                DeleteToolItem(SelectedTabItem,item);
+                DeleteToolItem(selectedTool,item);
                 UserDBController.Instance.InsertValue(ControllerTables.InternetExclusionTable,
                     iLastExclusion.ToString(), itemText, true);
             }
@@ -235,7 +237,7 @@ namespace SM.Tools.Wizards.ViewModels
                         UserDBController.Instance.UserData.ExclusionTable[
                             UserDBController.Instance.UserData.ExclusionTable.Length - 1].Name, out iLastExclusion);
                 iLastExclusion++;
-                DeleteToolItem(SelectedTabItem,item);
+                DeleteToolItem(selectedTool,item);
                 UserDBController.Instance.InsertValue(ControllerTables.ExclusionTable, iLastExclusion.ToString(),
                     itemText, true);
             }
@@ -680,7 +682,7 @@ namespace SM.Tools.Wizards.ViewModels
                 if (_originallySelectedToolIds.ContainsKey(tool.ToolID))
                 {
                     tool.IsSelected = _originallySelectedToolIds[tool.ToolID];
-                    // Selected tools with these five IDs do not count, so they alone cannot enable
+                    // Selected tools with these six IDs do not count, so they alone cannot enable
                     // Analyze.
                     if (tool.IsSelected && tool.ToolID != ToolEnum.newsandweather && tool.ToolID != ToolEnum.youtubevideos && tool.ToolID != ToolEnum.recoveryFolder  && tool.ToolID != ToolEnum.registry && tool.ToolID != ToolEnum.clearNewsandWeather)
                     {
@@ -1314,7 +1316,8 @@ namespace SM.Tools.Wizards.ViewModels
                             try
                             {
                                 tool.ResultsOutputText =
-                                    string.Format(Resources.ResultsOutputText_PCCleanup, tool.ItemsFound);
+                                    string.Format(Resources.ResultsOutputText_PCCleanup, tool.ItemsFound,
+                                        string.IsNullOrEmpty(tool.SpaceOccupiedString) ? string.Empty : "( " + tool.SpaceOccupiedString + " ) ");
                             }
                             catch
                             {

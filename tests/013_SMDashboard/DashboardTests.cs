@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Reflection;
+using System.ComponentModel.Composition.Hosting;
+using System.Threading;
+using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.Prism.Modularity;
+using SM.Dashboard;
+using talnenia.Controller;
+using talnenia.Controller.SQLite;
+using talnenia.Infrastructure;
+using talnenia.SDK.Interop;
+using Xunit;
+
+namespace talnenia.Tests.Dashboard
+{
+    /// <summary>
+    /// The dashboard's jobs that run without WPF: its module and view model composed as the program
+    /// composes them, analysis, hiding a card, opening a tool from a card and the repair behind the
+    /// licence. (Mono has no WPF, so whatever a job queues on the WPF dispatcher does not run here.)
+    /// </summary>
+    [Collection("ACController")]
+    public class DashboardTests : IDisposable
+    {
+        private static UserDBController Store => UserDBController.Instance;
+        private static string Settings => ControllerTables.UserSettingsTable;
+        private readonly List<OverviewViewModel> composed = new List<OverviewViewModel>();
+
+        private OverviewViewModel Compose(IEventAggregator events)
+        {
+            var container = new CompositionContainer(new TypeCatalog(typeof(DashboardModule), typeof(OverviewViewModel), typeof(ActiveCareViewModel)));
+            container.ComposeExportedValue(events);
+            Assert.IsType<DashboardModule>(Assert.Single(container.GetExportedValues<IModule>()));
+            var dashboard = container.GetExportedValue<OverviewViewModel>();
+            composed.Add(dashboard);
+            return dashboard;
+        }
+
+        /// <summary>
+        /// The dashboards leave the entitlement singleton's events, whose handlers queue work on the
+        /// WPF dispatcher, which other parts' tests would otherwise reach under Mono.
+        /// </summary>
+        public void Dispose()
+        {
+            foreach (var dashboard in composed)
+            {
+                EntitlementController.Instance.ProductChangedEvent -= Handler(dashboard, "ProductChangedHandler");
+                EntitlementController.Instance.EntitlementUpdateFinishedEvent -= Handler(dashboard, "EntitlementUpdateFinishedHandler");
+            }
+        }
+
+        private static EventHandler Handler(OverviewViewModel dashboard, string name)
+        {
+            return (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), dashboard,
+                typeof(OverviewViewModel).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic));
+        }
+
+        private static DateTime HiddenUntil(int toolId)
+        {
+            return Utils.ConvertToDate(Store.SelectValue(Settings, UserDataTableColumns.HideToolExpiryDate + "_" + toolId));
+        }
+
+        [Fact]
+        public void AnalyzeLocksTheMenusWhileItRunsAndRecordsTheRun()
+        {
+            var events = new EventAggregator();
+            var dashboard = Compose(events);
+            var unlocked = new ManualResetEvent(false);
+            bool locked = false;
+            events.GetEvent<MenuLockUnlockEvent>().Subscribe(isLocked => { if (isLocked) locked = true; else unlocked.Set(); });
+            DateTime before = Utils.DateTimeNow;
+
+            dashboard.AnalyzeNowCommand.Execute(null);
+
+            Assert.True(unlocked.WaitOne(30000));
+            Assert.True(locked);
+            Assert.False(dashboard.IsProgressVisible);
+            Assert.True(Utils.ConvertToDate(Store.SelectValue(Settings, UserDataTableColumns.LastAnalyzeRunTime)) >= before);
+        }
+
+        [Fact]
+        public void AHiddenCardStaysHiddenForTheChosenDays()
+        {
+            var dashboard = Compose(new EventAggregator());
+            try
+            {
+                dashboard.ActiveCareSelectedIndex = 1;
+                Assert.True(dashboard.IsHideDialogVisible);
+                Assert.Equal(-1, dashboard.ActiveCareSelectedIndex);
+                dashboard.HideSelectedIndex = 2;
+                dashboard.HideOKCommand.Execute(null);
+                Assert.False(dashboard.IsHideDialogVisible);
+                Assert.Equal(0, dashboard.HideSelectedIndex);
+                Assert.InRange((HiddenUntil(1) - Utils.DateTimeNow).TotalHours, 167, 168);
+
+                // A tool hidden so counts as settled: the shield (540) then reads as installed.
+                Utils.HideTool(540, 24, false);
+                dashboard.IsSystemShieldInstalled = false;
+                Assert.True(dashboard.IsSystemShieldInstalled);
+                Utils.HideTool(540, 0, false);
+                dashboard.IsSystemShieldInstalled = false;
+                Assert.False(dashboard.IsSystemShieldInstalled);
+            }
+            finally
+            {
+                Utils.HideTool(1, 0, false);
+                Utils.HideTool(540, 0, false);
+            }
+        }
+
+        [Fact]
+        public void ACardOpensItsToolOrTheHideDialogAndIsReadyToBePickedAgain()
+        {
+            var events = new EventAggregator();
+            var dashboard = Compose(events);
+            int wizard = -1;
+            events.GetEvent<WizardSelectedEvent>().Subscribe(tool => wizard = tool);
+
+            dashboard.NetBoosterSelectedIndex = 0;
+            Assert.Equal((int)ToolEnum.NET_BOOSTER, wizard);
+            Assert.False(dashboard.IsHideDialogVisible);
+            Assert.Equal(-1, dashboard.NetBoosterSelectedIndex);
+
+            dashboard.NetBoosterSelectedIndex = 1;
+            Assert.True(dashboard.IsHideDialogVisible);
+            dashboard.HideCancelCommand.Execute(null);
+            Assert.False(dashboard.IsHideDialogVisible);
+        }
+
+        [Fact]
+        public void ARepairAsksFirstAndStaysBlockedWithoutALicence()
+        {
+            string prompt = Store.SelectValue(Settings, UserDataTableColumns.PromptBeforeRepair);
+            try
+            {
+                var events = new EventAggregator();
+                var dashboard = Compose(events);
+                bool ran = false;
+                events.GetEvent<MenuLockUnlockEvent>().Subscribe(locked => ran = true);
+                Store.InsertValue(Settings, UserDataTableColumns.PromptBeforeRepair, bool.TrueString);
+
+                dashboard.RepairCommand.Execute(null);
+                Assert.True(dashboard.PromptRepairWarning);
+                Assert.Equal((int)ToolEnum.UnifiedRepair, dashboard.RepairToolId);
+
+                // Confirmed with "don't ask again"; the licence stand-in refuses, so no repair starts.
+                dashboard.DontPromptAgain = true;
+                dashboard.RepairToolCommand.Execute(null);
+                Assert.False(dashboard.PromptRepairWarning);
+                Assert.False(Store.SelectBoolValue(Settings, UserDataTableColumns.PromptBeforeRepair));
+                Thread.Sleep(500);
+                Assert.False(ran);
+                Assert.False(dashboard.IsProgressVisible);
+            }
+            finally
+            {
+                if (string.IsNullOrEmpty(prompt))
+                    Store.DeleteValue(Settings, UserDataTableColumns.PromptBeforeRepair);
+                else
+                    Store.InsertValue(Settings, UserDataTableColumns.PromptBeforeRepair, prompt);
+            }
+        }
+    }
+}
