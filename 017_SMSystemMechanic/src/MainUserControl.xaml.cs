@@ -9,6 +9,7 @@ namespace SM.SystemMechanic {
 
     [ViewExport(RegionName = "WorkspaceRegion")]
     [Export("MainUserControl")]
+    [Export("/Views/Home/Dashboard.xaml")]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public partial class MainUserControl : UserControl {
 

@@ -1,7 +1,8 @@
 /*
  * Stand-in for Prism 4's Microsoft.Practices.Prism.Regions (Prism 4 is not served). Own code: the
  * shell registers each named region with the action that shows a view in it; RequestNavigate takes
- * the view's MEF contract name from the Uri (its text up to any query), gets that export, shows it
+ * the view's MEF contract name from the Uri (its text up to any query), gets that export (or the
+ * view of that name the region already holds, as Prism keeps the views added to a region), shows it
  * in the region and reports the outcome to the callback.
  */
 using System;
@@ -35,6 +36,7 @@ namespace Microsoft.Practices.Prism.Regions
     {
         private readonly ExportProvider views;
         private readonly Dictionary<string, Action<object>> regions = new Dictionary<string, Action<object>>();
+        private readonly Dictionary<string, object> regionViews = new Dictionary<string, object>();
 
         public RegionManager(ExportProvider views)
         {
@@ -54,11 +56,16 @@ namespace Microsoft.Practices.Prism.Regions
                 if (!regions.TryGetValue(regionName, out var showView))
                     throw new InvalidOperationException("Region " + regionName + " is not registered.");
                 var contractName = source.OriginalString.Split('?')[0];
-                var import = new ContractBasedImportDefinition(contractName, null, null, ImportCardinality.ZeroOrMore, false, false, CreationPolicy.Any);
-                var view = views.GetExports(import).FirstOrDefault();
-                if (view == null)
-                    throw new InvalidOperationException("No view is exported as " + contractName + ".");
-                showView(view.Value);
+                var key = regionName + "/" + contractName;
+                if (!regionViews.TryGetValue(key, out var view))
+                {
+                    var import = new ContractBasedImportDefinition(contractName, null, null, ImportCardinality.ZeroOrMore, false, false, CreationPolicy.Any);
+                    var export = views.GetExports(import).FirstOrDefault();
+                    if (export == null)
+                        throw new InvalidOperationException("No view is exported as " + contractName + ".");
+                    view = regionViews[key] = export.Value;
+                }
+                showView(view);
                 result = new NavigationResult(true, null);
             }
             catch (Exception ex)

@@ -61,7 +61,8 @@ namespace talnenia.SDK.Interop
             get
             {
                 var ids = (ToolEnum[])Enum.GetValues(typeof(ToolEnum));
-                var profileNames = Enum.GetNames(typeof(talnenia.Common.ProfileEnum));
+                // "" is the default profile that the security callers ask for.
+                var profileNames = Enum.GetNames(typeof(talnenia.Common.ProfileEnum)).Concat(new[] { "" });
                 var tools = new JArray();
                 foreach (var id in ids.Distinct())
                 {

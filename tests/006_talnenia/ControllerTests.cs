@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -48,6 +49,9 @@ namespace talnenia.Tests.Controller
         public void SettingsAndHistorySurviveAReloadFromTheAppDataFolder()
         {
             string name = "Test_" + Guid.NewGuid().ToString("N");
+            // A default applies only to a setting the file lacks: drop the one another run may have set.
+            Store.UserData.UserSettingsTable = Store.UserData.UserSettingsTable.Where(nv => nv.Name != UserDataTableColumns.PromptBeforeRepair).ToArray();
+            Store.SaveUserData();
             Store.InsertValue(Settings, name, true);
             Store.InsertValue(ControllerTables.JunkFilePatternsTable, name, "*.tmp");
             Store.InsertHistory("1", name, "3", null, DateTime.Now.Ticks.ToString(), "");

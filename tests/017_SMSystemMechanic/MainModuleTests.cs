@@ -128,7 +128,7 @@ namespace talnenia.Tests.MainModule
         }
 
         [Fact]
-        public void WithoutTheActiveCareEntitlementATasterEventRunsNoPass()
+        public void WithoutTheActiveCareEntitlementAToasterEventRunsNoPass()
         {
             Assert.False(EntitlementController.ActiveCare);
             string lastRun = UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, UserDataTableColumns.ACLastTimeRunTicks);

@@ -49,7 +49,8 @@ namespace talnenia.Tests.Tools
         {
             new AppContext(new LoggerAdapter(), journal);
             var container = new CompositionContainer(new TypeCatalog(typeof(ToolsViewModel), typeof(WizardParentViewModel), typeof(AdvancedUninstallerViewModel),
-                typeof(WindowsDialogs), typeof(NetBoosterOptimizeViewModel), typeof(NetTunerViewModel), typeof(StartupOptimizerViewModel)));
+                typeof(WindowsDialogs), typeof(NetBoosterOptimizeViewModel), typeof(NetBoosterRestoreViewModel), typeof(NetTunerViewModel), typeof(StartupOptimizerViewModel),
+                typeof(MemoryMechanicViewModel), typeof(ProgramAcceleratorViewModel)));
             container.ComposeExportedValue(events);
             container.ComposeExportedValue<ILoggerFacade>(new LoggerAdapter());
             return container;
@@ -205,6 +206,26 @@ namespace talnenia.Tests.Tools
         }
 
         [Fact]
+        public void MemoryMechanicAndTheDiskToolsOpenOnTheirToolAndMode()
+        {
+            var events = new EventAggregator();
+            var container = Compose(events, new Journal());
+            var memory = container.GetExportedValue<MemoryMechanicViewModel>();
+            var disk = container.GetExportedValue<ProgramAcceleratorViewModel>();
+
+            events.GetEvent<MemoryMechanicSelectedEvent>().Publish(0);
+            Assert.True(memory.IsAnalyzeState);
+            Assert.Equal(SDKModel.Tools[ToolEnum.MEMORY_DEFRAG].DisplayName, memory.TxtHeaderToolName);
+
+            // 0 is Disk Defrag, any other id Program Accelerator; both start on the drive choice.
+            events.GetEvent<ProgramAcceleratorSelectedEvent>().Publish(0);
+            Assert.True(disk.DiskDefrag && !disk.ProgramAccelerator && disk.IsSelectDriveState);
+            events.GetEvent<ProgramAcceleratorSelectedEvent>().Publish(1);
+            Assert.True(disk.ProgramAccelerator && !disk.DiskDefrag);
+            Assert.Equal(SDKModel.Tools[ToolEnum.ActionAccelerator].DisplayName, disk.TxtHeaderToolName);
+        }
+
+        [Fact]
         public void NetBoosterOptimisesOnceConfirmedAndReportsTheRepairOnceAfterAReload()
         {
             var events = new EventAggregator();
@@ -219,10 +240,42 @@ namespace talnenia.Tests.Tools
             Assert.True(netBooster.NetBoosterConfirm);
             netBooster.OptimizeOKButtonCommand.Execute(null);
 
-            WaitFor(() => netBooster.OptimizeResultsState);
+            WaitFor(() => netBooster.OptimizeResultsState && repaired > 0);
             Thread.Sleep(200);
             Assert.Equal(1, repaired);
             Assert.False(netBooster.InitialState);
+        }
+
+        [Fact]
+        public void NetBoosterRestoresTheSettingsTheRadioNamesOnceConfirmed()
+        {
+            var events = new EventAggregator();
+            var restore = Compose(events, new Journal()).GetExportedValue<NetBoosterRestoreViewModel>();
+            var tool = SDKModel.Tools[ToolEnum.NetBooster];
+            var ended = new List<string>();
+            ToolActionEventHandler end = (t, e) => { lock (ended) ended.Add(e.Text); };
+            tool.ActionEnd += end;
+            try
+            {
+                events.GetEvent<NetBoosterRestoreSelectedEvent>().Publish(0);
+                Assert.True(restore.InitialState && restore.RadioRestoreOriginal);
+                restore.RestoreButtonCommand.Execute(null);
+                Assert.True(restore.NetBoosterConfirm);
+                restore.OptimizeOKButtonCommand.Execute(null);
+                WaitFor(() => restore.RestoreResultsState);
+
+                restore.RadioRestoreOriginal = false;
+                restore.RadioRestoreWindows = true;
+                restore.RestoreButtonCommand.Execute(null);
+                restore.OptimizeOKButtonCommand.Execute(null);
+                WaitFor(() => restore.RestoreResultsWindowsState);
+
+                Assert.Equal(new[] { "Original", "WindowsDefault" }, ended);
+            }
+            finally
+            {
+                tool.ActionEnd -= end;
+            }
         }
 
         [Fact]

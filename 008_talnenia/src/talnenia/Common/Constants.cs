@@ -254,14 +254,16 @@ namespace talnenia.Common
 
         /// <summary>
         /// Views the dashboard opens by name. ActiveCare is the name the dashboard's ActiveCare card
-        /// opens too; the others are views the tree doesn't hold, so each is its own name.
+        /// opens too, and Memory Mechanic and Program Accelerator are the tools module's views (the
+        /// names the tools page opens them by); the others are views the tree doesn't hold, so each
+        /// is its own name.
         /// </summary>
         public const string ActiveCareViewName = "ActiveCare";
         public const string LiveBoostHomeViewName = nameof(LiveBoostHomeViewName);
         public const string AddInviteCodeView = nameof(AddInviteCodeView);
         public const string AntiMalwareProViewName = nameof(AntiMalwareProViewName);
-        public const string MemoryMechanicViewName = nameof(MemoryMechanicViewName);
+        public const string MemoryMechanicViewName = "MemoryMechanic_Default";
         public const string PerformanceViewName = nameof(PerformanceViewName);
-        public const string ProgramAcceleratorViewName = nameof(ProgramAcceleratorViewName);
+        public const string ProgramAcceleratorViewName = "ProgAccelerator_Default";
     }
 }

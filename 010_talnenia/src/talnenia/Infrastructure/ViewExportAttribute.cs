@@ -32,13 +32,20 @@ namespace talnenia.Infrastructure
 
         /// <summary>
         /// The views exported for a region, ordered by their ViewSortHint (views without one
-        /// first); each is created (or, for a shared part, reused) by the container.
+        /// first); each is created (or, for a shared part, reused) by the container. A view that
+        /// can't be created is logged and left out, so one broken view doesn't keep the window
+        /// from loading.
         /// </summary>
         public static IList<object> GetViews(ExportProvider exports, string regionName)
         {
             return exports.GetExports<object, IViewExportMetadata>(ViewContract)
                 .Where(e => e.Metadata.RegionName == regionName)
-                .Select(e => e.Value)
+                .Select(e =>
+                {
+                    try { return e.Value; }
+                    catch (Exception ex) { talnenia.SDKModels.Logging.Log("View for " + regionName + " not created.", ex); return null; }
+                })
+                .Where(v => v != null)
                 .OrderBy(v => ((ViewSortHintAttribute)Attribute.GetCustomAttribute(v.GetType(), typeof(ViewSortHintAttribute)))?.Hint ?? "", StringComparer.Ordinal)
                 .ToList();
         }

@@ -91,6 +91,8 @@ namespace SM.Tools.Wizards.ViewModels
             // NetBoosterToolModel.
             ToolModel = (NetBoosterToolModel)SDKModel.Tools[ToolEnum.NetBooster];
             // Each load hooks the shared tool once, so an action ends with one repaired event.
+            ToolModel.ActionBegin -= ToolModel_ActionBegin;
+            ToolModel.ActionEnd -= ToolModel_ActionEnd;
             ToolModel.ActionBegin += ToolModel_ActionBegin;
             ToolModel.ActionEnd += ToolModel_ActionEnd;
 

@@ -120,7 +120,7 @@ namespace SM.Tools.Wizards.ViewModels
 
                     case OptimizationMode.WriteCurrentSettings:
                         // Sends the caller-filled prop bag with the Stop action.
-                        resultModel = ToolModel.PerformAction(ActionEnum.Stop, prop, true);
+                        resultModel = ToolModel.PerformNetTunerTCPAction(ActionEnum.Stop, prop, true);
                         break;
 
                     case OptimizationMode.UpdateDNS:

@@ -684,7 +684,7 @@ namespace SM.Tools.Wizards.ViewModels
                     tool.IsSelected = _originallySelectedToolIds[tool.ToolID];
                     // Selected tools with these six IDs do not count, so they alone cannot enable
                     // Analyze.
-                    if (tool.IsSelected && tool.ToolID != ToolEnum.newsandweather && tool.ToolID != ToolEnum.youtubevideos && tool.ToolID != ToolEnum.recoveryFolder  && tool.ToolID != ToolEnum.registry && tool.ToolID != ToolEnum.clearNewsandWeather)
+                    if (tool.IsSelected && tool.ToolID != ToolEnum.newsandweather && tool.ToolID != ToolEnum.youtubevideos && tool.ToolID != ToolEnum.recoveryFolder  && tool.ToolID != ToolEnum.registry && tool.ToolID != ToolEnum.clearNewsandWeather && tool.ToolID != ToolEnum.ToolsCommonInit)
                     {
                         _toolsSelectedInitial++;
                     }
