@@ -6,23 +6,29 @@ using System.ComponentModel.Composition.Hosting;
 using System.Threading;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Modularity;
+using Microsoft.Practices.Prism.Regions;
 using SM.Dashboard;
+using talnenia.Common;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
 using talnenia.Infrastructure;
 using talnenia.SDK.Interop;
 using Xunit;
+using AppContext = talnenia.Infrastructure.AppContext;
 
 namespace talnenia.Tests.Dashboard
 {
     /// <summary>
     /// The dashboard's jobs that run without WPF: its module and view model composed as the program
-    /// composes them, analysis, hiding a card, opening a tool from a card and the repair behind the
-    /// licence. (Mono has no WPF, so whatever a job queues on the WPF dispatcher does not run here.)
+    /// composes them, analysis, hiding a card, opening a tool from a card, activation and the repair
+    /// behind the licence. (Mono has no WPF: a method that touches the WPF dispatcher does not run.)
     /// </summary>
     [Collection("ACController")]
     public class DashboardTests : IDisposable
     {
+        [Export(Constants.AddInviteCodeView)]
+        public class InviteCodeView { }
+
         private static UserDBController Store => UserDBController.Instance;
         private static string Settings => ControllerTables.UserSettingsTable;
         private readonly List<OverviewViewModel> composed = new List<OverviewViewModel>();
@@ -160,6 +166,24 @@ namespace talnenia.Tests.Dashboard
                 else
                     Store.InsertValue(Settings, UserDataTableColumns.PromptBeforeRepair, prompt);
             }
+        }
+
+        [Fact]
+        public void ActivateNowOpensTheInviteCodeViewInTheWindow()
+        {
+            var events = new EventAggregator();
+            var dashboard = Compose(events);
+            var regions = new RegionManager(new CompositionContainer(new TypeCatalog(typeof(InviteCodeView))));
+            object window = null;
+            regions.RegisterRegion(RegionNames.AppWindowContent, view => window = view);
+            new AppContext(new LoggerAdapter(), regions);
+            int selected = -1;
+            events.GetEvent<ActivateNowSelectedEvent>().Subscribe(id => selected = id);
+
+            dashboard.ActivateNowCommand.Execute(null);
+
+            Assert.Equal(0, selected);
+            Assert.IsType<InviteCodeView>(window);
         }
     }
 }
