@@ -21,30 +21,6 @@ namespace talnenia.Tests.Controller
         private static UserDBController Store => UserDBController.Instance;
         private static string Settings => ControllerTables.UserSettingsTable;
 
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
-        /// <summary>Points the licence host setting at 127.0.0.1:port for the duration of a test.</summary>
-        private static void WithLicenceHost(int port, Action test)
-        {
-            string before = Store.SelectValue(Settings, ControllerConstants.HostUrl);
-            Store.InsertValue(Settings, ControllerConstants.HostUrl, "127.0.0.1:" + port);
-            try
-            {
-                test();
-            }
-            finally
-            {
-                Store.InsertValue(Settings, ControllerConstants.HostUrl, before);
-            }
-        }
-
         [Fact]
         public void SettingsAndHistorySurviveAReloadFromTheAppDataFolder()
         {
@@ -145,10 +121,10 @@ namespace talnenia.Tests.Controller
         [Fact]
         public void TheLicenceServerStandInRefusesAKeyAndNoFeatureIsGranted()
         {
-            int port = FreePort();
+            int port = TestSupport.FreePort();
             using (new LicenceServer.LicenceServer(port))
             {
-                WithLicenceHost(port, () =>
+                TestSupport.WithLicenceHost(port, () =>
                 {
                     var errors = new List<Dictionary<string, string>>();
                     EventHandler<EventArgs<Dictionary<string, string>>> onError = (o, e) => errors.Add(e.Item);
@@ -180,17 +156,17 @@ namespace talnenia.Tests.Controller
         [Fact]
         public void WithNoServerAtTheHostTheKeyCheckGivesNothing()
         {
-            WithLicenceHost(FreePort(), () =>
+            TestSupport.WithLicenceHost(TestSupport.FreePort(), () =>
                 Assert.Equal("", EntitlementController.Instance.CheckSerialNumber("ABCD-1234-EFGH-5678", "").Result));
         }
 
         [Fact]
         public void TheRenewalPostReachesTheLicenceHostAndIsAnsweredUnpaid()
         {
-            int port = FreePort();
+            int port = TestSupport.FreePort();
             using (new LicenceServer.LicenceServer(port))
             {
-                WithLicenceHost(port, () =>
+                TestSupport.WithLicenceHost(port, () =>
                 {
                     EntitlementController.Instance.Initialize(false);
                     string answer = CommLayer.PostSOLLATIARequest("prodVerifyRenewal", "{\"ecomAction\":\"REN\",\"psn\":\"PSN1\"}", "NVC PSN1.x.y");
@@ -204,7 +180,7 @@ namespace talnenia.Tests.Controller
         [Fact]
         public void PostRequestSendsTheBodyAndReturnsTheAnswerOrEmptyOnFailure()
         {
-            int port = FreePort();
+            int port = TestSupport.FreePort();
             string url = "http://127.0.0.1:" + port + "/api/process/transaction";
             var payload = new Payload();
             payload.Messages.Add(new Message { Key = "K", Data = "d" });

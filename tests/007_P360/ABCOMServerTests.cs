@@ -31,10 +31,7 @@ namespace talnenia.Tests.ABController
 
             public Host()
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
+                int port = TestSupport.FreePort();
                 licence = new LicenceServer.LicenceServer(port);
                 UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable, ControllerConstants.HostUrl, "127.0.0.1:" + port, true);
                 // The bridge activates before the host's server is up, so its signal opens the event.

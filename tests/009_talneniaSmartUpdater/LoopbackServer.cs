@@ -24,10 +24,7 @@ namespace talnenia.Tests.SmartUpdater
 
         public LoopbackServer()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
+            Url = "http://127.0.0.1:" + TestSupport.FreePort() + "/";
             listener.Prefixes.Add(Url);
             listener.Start();
             listener.BeginGetContext(Serve, null);

@@ -41,28 +41,13 @@ namespace talnenia.Tests.Infrastructure
         private static UserDBController Store => UserDBController.Instance;
         private static string Settings => ControllerTables.UserSettingsTable;
 
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         private static void WithLicenceHost(int port, Action test)
         {
-            string before = Store.SelectValue(Settings, ControllerConstants.HostUrl);
-            Store.InsertValue(Settings, ControllerConstants.HostUrl, "127.0.0.1:" + port);
-            try
+            TestSupport.WithLicenceHost(port, () =>
             {
                 EntitlementController.Instance.Initialize(false);
                 test();
-            }
-            finally
-            {
-                Store.InsertValue(Settings, ControllerConstants.HostUrl, before);
-            }
+            });
         }
 
         [Fact]
@@ -135,7 +120,7 @@ namespace talnenia.Tests.Infrastructure
         [Fact]
         public void TheStandInsRefusalShowsNotValidatedAndInputErrorsShowTheirOwnMessage()
         {
-            int port = FreePort();
+            int port = TestSupport.FreePort();
             using (new LicenceServer.LicenceServer(port))
             {
                 WithLicenceHost(port, () =>
@@ -168,7 +153,7 @@ namespace talnenia.Tests.Infrastructure
         [Fact]
         public void TheRenewalPostsItsRequestToTheLicenceHostSignedWithTheActivationCode()
         {
-            int port = FreePort();
+            int port = TestSupport.FreePort();
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
