@@ -1,9 +1,9 @@
 /*
  * Stand-in for Prism 4's Microsoft.Practices.Prism.Regions (Prism 4 is not served). Own code: the
  * shell registers each named region with the action that shows a view in it; RequestNavigate takes
- * the view's MEF contract name from the Uri (its text up to any query), gets that export (or the
- * view of that name the region already holds, as Prism keeps the views added to a region), shows it
- * in the region and reports the outcome to the callback.
+ * the view's MEF contract name from the Uri (its text up to any query), gets that export (or, as
+ * Prism does, the view the region already holds under that name or whose type has that name), shows
+ * it in the region and reports the outcome to the callback.
  */
 using System;
 using System.Collections.Generic;
@@ -46,6 +46,12 @@ namespace Microsoft.Practices.Prism.Regions
         public void RegisterRegion(string regionName, Action<object> showView)
         {
             regions[regionName] = showView;
+        }
+
+        /// <summary>Adds a view to the region's views, where navigation to its type's name finds it.</summary>
+        public void AddToRegion(string regionName, object view)
+        {
+            regionViews[regionName + "/" + view.GetType().Name] = view;
         }
 
         public void RequestNavigate(string regionName, Uri source, Action<NavigationResult> navigationCallback)

@@ -48,6 +48,25 @@ namespace talnenia.Tests.InternetSecurity
         }
 
         [Fact]
+        public void WithMonitoringOnTheCheckThroughTheEngineShowsTheFirewallOffAndOffersToEnableIt()
+        {
+            SetMonitoring(true);
+            var events = new EventAggregator();
+            var page = new FirewallViewModel(events);
+
+            events.GetEvent<FirewallReportSelectedEvent>().Publish(0);
+            for (int i = 0; i < 600 && page.FirewallScanningControl_Visibility; i++)
+                System.Threading.Thread.Sleep(100);
+
+            // The engine stand-in reports no firewall on.
+            Assert.True(page.FirewallDisabledControl_Visibility);
+            Assert.False(page.FirewallNotMonitoredControl_Visibility);
+            Assert.True(page.Btn_FW_Control_Enabled);
+            Assert.Equal(R.GeneralProperty_Enable, page.Btn_FW_Control_Content);
+            SetMonitoring(false);
+        }
+
+        [Fact]
         public void TheMonitoringButtonFlipsTheStoredSettingBothWays()
         {
             SetMonitoring(false);

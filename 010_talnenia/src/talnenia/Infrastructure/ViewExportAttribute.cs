@@ -3,9 +3,10 @@
  * contract with its region name as metadata. A region is an element in the window that the start
  * registers with the region manager under a name: RegionHost.RegionName on a ContentControl (or
  * ItemsControl) in XAML, or RegionHost.Register in code. When a region is registered it is filled
- * with the views exported for it (a ContentControl shows the first, an ItemsControl all, in
- * ViewSortHint order); AppContext's navigation later replaces what a region shows with the view
- * whose MEF contract name the Uri gives (RegionManager.RequestNavigate).
+ * with the views exported for it (all join the region; a ContentControl shows the first, an
+ * ItemsControl all, in ViewSortHint order); AppContext's navigation later replaces what a region
+ * shows with the view whose MEF contract name the Uri gives (RegionManager.RequestNavigate), the
+ * region's own view of that type name where it has one.
  */
 using System;
 using System.Collections.Generic;
@@ -106,7 +107,12 @@ namespace talnenia.Infrastructure
                     items.Items.Add(view);
             };
             regionManager.RegisterRegion(regionName, show);
-            foreach (object view in ViewExportAttribute.GetViews(exports, regionName).Take(items == null ? 1 : int.MaxValue))
+            var views = ViewExportAttribute.GetViews(exports, regionName);
+            foreach (object view in views)
+            {
+                regionManager.AddToRegion(regionName, view);
+            }
+            foreach (object view in views.Take(items == null ? 1 : int.MaxValue))
             {
                 show(view);
             }
