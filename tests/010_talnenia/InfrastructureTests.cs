@@ -79,6 +79,29 @@ namespace talnenia.Tests.Infrastructure
             AppContext.NavigationCallback(new NavigationResult(null, null));
         }
 
+        [Export("FirewallView")]
+        public class FirewallPage { }
+
+        [Fact]
+        public void TheMenusFirewallItemAnnouncesTheReportAndOpensItsPage()
+        {
+            var regions = new RegionManager(new CompositionContainer(new TypeCatalog(typeof(FirewallPage))));
+            object partial = null;
+            regions.RegisterRegion(RegionNames.AppContent, view => partial = view);
+            new AppContext(new LoggerAdapter(), regions);
+            var events = new EventAggregator();
+            int published = -1;
+            Action<int> onSelected = id => published = id;
+            events.GetEvent<FirewallReportSelectedEvent>().Subscribe(onSelected);
+
+            new MenuControlViewModel(events).InternetSecurityFirewallCommand.Execute(null);
+
+            Assert.Equal(0, published);
+            Assert.IsType<FirewallPage>(partial);
+            Assert.False(talnenia.Controller.Controller.IsDashBoardDisplayed);
+            GC.KeepAlive(onSelected);
+        }
+
         [Fact]
         public void ActiveCareSettingsAreStoredAndItRunsOnlyOutsideTheQuietHoursOnceItsIntervalHasPassed()
         {
