@@ -68,7 +68,7 @@ namespace talnenia.Tests.Dashboard
         }
 
         [Fact]
-        public void AnalyzeLocksTheMenusWhileItRunsAndRecordsTheRun()
+        public void AnalyzeLocksTheMenusRecordsTheRunAndCountsARepairOnlyForAListedTool()
         {
             var events = new EventAggregator();
             var dashboard = Compose(events);
@@ -83,6 +83,14 @@ namespace talnenia.Tests.Dashboard
             Assert.True(locked);
             Assert.False(dashboard.IsProgressVisible);
             Assert.True(Utils.ConvertToDate(Store.SelectValue(Settings, UserDataTableColumns.LastAnalyzeRunTime)) >= before);
+
+            // A repair that a tool screen reports counts only for a tool the analysis listed.
+            int history = 0;
+            events.GetEvent<HistorySelectedEvent>().Subscribe(id => history++);
+            events.GetEvent<HomePageToolRepairedEvent>().Publish((int)ToolEnum.GuardMode);
+            Assert.Equal(0, history);
+            events.GetEvent<HomePageToolRepairedEvent>().Publish((int)ToolEnum.NET_BOOSTER);
+            Assert.Equal(1, history);
         }
 
         [Fact]
