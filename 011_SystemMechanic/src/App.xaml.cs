@@ -1,8 +1,9 @@
 /*
  * The program's start: the single-instance check, the start-up checks and switches (which end an
  * unattended analyze/repair or a refused start here), then the splash while the composition builds
- * the shell, which is shown once the modules are initialised. An exception the window thread does
- * not catch is logged (AppUtils.HandleException) and the program goes on.
+ * the shell, which is shown once the modules are initialised; an ActiveCare run shows only its
+ * toaster. An exception the window thread does not catch is logged (AppUtils.HandleException) and
+ * the program goes on.
  */
 using System.Windows;
 using SystemMechanic.Views;
@@ -22,6 +23,13 @@ namespace SystemMechanic
             AppUtils.AppStart();
             AppUtils.ValidateArgs(e);
 
+            // Started with the ActiveCare command the pass runs alone: its toaster shows as the care
+            // settings ask, and its close ends the program.
+            if (talnenia.Controller.Controller.IsActiveCare)
+            {
+                Bootstrapper.Run();
+                return;
+            }
             SMSplashScreen splash = new SMSplashScreen();
             splash.Show();
             MainWindow = Bootstrapper.Run();
