@@ -252,6 +252,26 @@ namespace talnenia.Tests.Infrastructure
             }
         }
 
+        [Fact]
+        public void EnabledOutsideSecurityProductsConflictButDefenderAndTheSuitesOwnDoNot()
+        {
+            // Through the engine, which reports no products: the flags left from an earlier run are cleared.
+            InfrastructureUtils.MultipleAVsFound = true;
+            Assert.Equal("", InfrastructureUtils.AntivirusInfoAnalyze().Result);
+            Assert.False(InfrastructureUtils.MultipleAVsFound);
+
+            var av = new AntivirusItemList(JArray.Parse("[{DisplayName:'A',State:0},{DisplayName:'Off',State:1},{DisplayName:'talnenia AV',State:0},{DisplayName:'Windows Defender',State:0},{DisplayName:'B',State:0}]"));
+            var spyware = new AntiSpywareItemList(JArray.Parse("[{DisplayName:'Off',State:0,Enabled:false},{DisplayName:'C',State:0,Enabled:true},{DisplayName:'D',State:0,Enabled:true}]"));
+            Func<string, object, object> call = (name, list) => typeof(InfrastructureUtils).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { list });
+            InfrastructureUtils.ListOfConflictingAVs = (string)call("GetConflictingAntiViruses", av);
+            Assert.Equal("A;B", InfrastructureUtils.ListOfConflictingAVs);
+            Assert.True(InfrastructureUtils.MultipleAVsFound && InfrastructureUtils.IsAntiVirusFound);
+            // The spyware pass appends the first enabled product and stops there.
+            Assert.Equal(true, call("IsAnySpywareEnabled", spyware));
+            Assert.Equal("A;B;C", InfrastructureUtils.ListOfConflictingAVs);
+            InfrastructureUtils.MultipleAVsFound = false;
+        }
+
         private static string Hex(byte[] bytes)
         {
             return BitConverter.ToString(bytes).Replace("-", "").ToLowerInvariant();

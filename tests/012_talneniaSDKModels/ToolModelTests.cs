@@ -81,7 +81,6 @@ namespace talnenia.Tests.SDKModels
 
                 Assert.Equal(ErrorEnum.Failed, result.ErrorCode);
                 Assert.True(reset);
-                // A failed analysis is no ground for a repair.
             }
             finally
             {

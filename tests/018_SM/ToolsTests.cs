@@ -29,7 +29,7 @@ namespace talnenia.Tests.Tools
     public class ToolsTests
     {
         /// <summary>Records where AppContext navigates, in the order asked, with what the events carried.</summary>
-        private class Journal : IRegionManager
+        internal class Journal : IRegionManager
         {
             public readonly List<string> Lines = new List<string>();
 

@@ -64,6 +64,7 @@ namespace talnenia.Infrastructure
             ActiveCareAutomatedTasksCommand = new DelegateCommand(OnAutomatedTasksClicked);
             InternetSecurityAntiMalwareCommand = new DelegateCommand(OnAntiMalwareClicked);
             InternetSecurityFirewallCommand = new DelegateCommand(OnFirewallClicked);
+            ReportsIntelliStatusCommand = new DelegateCommand(OnReportsIntelliStatusClicked);
             ToolsCleanCommand = new DelegateCommand(OnToolsCleanClicked);
             ToolsSpeedUpCommand = new DelegateCommand(OnToolsSpeedUpClicked);
             ToolsProtectCommand = new DelegateCommand(OnToolsProtectClicked);
@@ -389,6 +390,14 @@ namespace talnenia.Infrastructure
             // Publishes the literal 0 rather than an InternetSecurityTools value.
             _eventAggregator.GetEvent<FirewallReportSelectedEvent>().Publish(0);
             OnMenuButtonClicked(Strings.R.FWReports_View_Name);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnReportsIntelliStatusClicked()
+        {
+            // Opens the PC status page first, so its view model is there to start its analysis.
+            OnMenuButtonClicked("PCStatusTabView");
+            _eventAggregator.GetEvent<IntelliStatusSelectedEvent>().Publish(0);
         }
         
         [MethodImpl(MethodImplOptions.NoInlining)]

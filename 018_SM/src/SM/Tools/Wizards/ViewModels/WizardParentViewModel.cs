@@ -669,7 +669,7 @@ namespace SM.Tools.Wizards.ViewModels
 
         /// <summary>
         /// Applies the saved selection to a tool and all of its descendants. Tools with no saved
-        /// entry are deselected. Each selected tool outside the five excluded IDs adds one to
+        /// entry are deselected. Each selected tool outside the six excluded IDs adds one to
         /// _toolsSelectedInitial.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
