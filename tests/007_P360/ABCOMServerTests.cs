@@ -27,6 +27,9 @@ namespace talnenia.Tests.ABController
             public readonly ABCOMServer Server;
             public int EntitlementChanges, UpdateStarts;
             private readonly LicenceServer.LicenceServer licence;
+            // Keeps the machine-wide licensing event alive until the server waits on it: the
+            // bridge's own handle is dropped when ActivateKey returns, and the signal with it.
+            private readonly EventWaitHandle licensingEvent = new EventWaitHandle(false, EventResetMode.AutoReset, CommonConstants.GLOBAL_ActiveBridgeLicensingEvent);
             private readonly string hostBefore = UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, ControllerConstants.HostUrl);
 
             public Host()
@@ -47,6 +50,7 @@ namespace talnenia.Tests.ABController
                 talnenia.Controller.Controller.Instance.Dispose();
                 UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable, ControllerConstants.HostUrl, hostBefore);
                 licence.Dispose();
+                licensingEvent.Dispose();
             }
         }
 

@@ -101,15 +101,18 @@ namespace talnenia.Controller
             }
         }
 
-        /// <summary>Tells the service that the application (AppProperties' current one) is uninstalled; returns the ids of the products it unregistered.</summary>
+        /// <summary>
+        /// Tells the service that the application (AppProperties' current one) is uninstalled;
+        /// returns the ids of the products still registered. The manager hands back no reply, so
+        /// none is known: the updater then looks for installed products itself.
+        /// </summary>
         public string[] UnRegisterApplication(string executableName)
         {
             JoinManager();
             EntitlementRequest request = CreateRequest(SerialNumber, EmailAddress);
             request.ApplicationName = executableName;
             EntitlementManager.Instance.Uninstall(request);
-            ApplicationInfo info = AppProperties.Instance.ApplicationInfo;
-            return info == null ? new string[0] : new[] { info.ApplicationId.ToString("B") };
+            return new string[0];
         }
 
         /// <summary>
