@@ -37,7 +37,7 @@ namespace talnenia.SDKModels
         {
             // Any keyPrefix passed in is ignored, so results are always stored without a prefix.
             base.StoreToolResult(DBTable, "");
-            if (UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SaveUndo + ToolEnum.RegistryCleaner)
+            if (UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SaveUndo + ControllerToolEnum.RegCleanerToolID)
                 && Action == ActionEnum.Clean)
             {
                 int RegSafetyNetID = 0;

@@ -305,9 +305,9 @@ namespace SM.SystemMechanic
                 PromptBeforeRepair = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.PromptBeforeRepair);
                 DisplaySummaryAfterRepair = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.DisplaySummaryAfterRepair);
                 // C# concatenation of a string and an enum uses the enum member name, so the
-                // column is SaveUndo followed by RegistryCleaner: the name the setter writes and
-                // the registry cleaner's result reads.
-                SaveUndoRegistryRepairProblems = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SaveUndo + ToolEnum.RegistryCleaner);
+                // column is SaveUndo followed by RegCleanerToolID: the name the setter writes, the
+                // registry cleaner's result reads and the store's default is kept under.
+                SaveUndoRegistryRepairProblems = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SaveUndo + ControllerToolEnum.RegCleanerToolID);
 
                 ShowHintsAndTips = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.ShowHintsAndTips);
                 DisplayDesktopMessages = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.DisplayDesktopMessages);
@@ -1795,7 +1795,7 @@ namespace SM.SystemMechanic
                     RaisePropertyChanged(() => this.SaveUndoRegistryRepairProblems);
                     // Uses the same column name that LoadCurrentSettings reads, so the stored and
                     // displayed values stay in step.
-                    SetOptionsSetting(UserDataTableColumns.SaveUndo + ToolEnum.RegistryCleaner, this.SaveUndoRegistryRepairProblems);
+                    SetOptionsSetting(UserDataTableColumns.SaveUndo + ControllerToolEnum.RegCleanerToolID, this.SaveUndoRegistryRepairProblems);
                 }
             }
         }
