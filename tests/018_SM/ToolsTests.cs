@@ -297,9 +297,16 @@ namespace talnenia.Tests.Tools
                 Assert.True(tuner.NetBoosterConfirm);
                 tuner.OptimizeOKButtonCommand.Execute(null);
 
-                // The write is followed by a read of what was written.
-                WaitFor(() => { lock (ended) return ended.Count == 3; });
-                Assert.Equal(new[] { "Start Optimized", "Stop PROFILE_WINOPTIMIZEDDEFAULTS", "Start Optimized" }, ended);
+                // The write is followed by a read of what was written. (Other tests' screens still
+                // listening to the shared tool may add reads of their own.)
+                const string write = "Stop PROFILE_WINOPTIMIZEDDEFAULTS", read = "Start Optimized";
+                WaitFor(() => { lock (ended) return ended.Contains(write) && ended.Skip(ended.IndexOf(write)).Contains(read); });
+                lock (ended)
+                {
+                    Assert.Equal(read, ended[0]);
+                    Assert.Single(ended, write);
+                    Assert.All(ended, action => Assert.Contains(action, new[] { read, write }));
+                }
             }
             finally
             {
