@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using P360.ABController;
 using talnenia.Common;
@@ -105,7 +106,7 @@ namespace talnenia.Tests.ABController
         }
 
         [Fact]
-        public void ActivationStartsTheBridgeWithTheApplicationAndThePage()
+        public void ActivationAndTheUpdateCheckStartTheBridgeAndActiveSyncWithTheApplicationAndTheirCommand()
         {
             string folder = Path.Combine(Path.GetTempPath(), "ab-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
@@ -120,8 +121,14 @@ namespace talnenia.Tests.ABController
                 string[] lines = WaitForLines(Path.Combine(folder, "args.txt"), 1);
                 host.Server.ActivateFree();
                 lines = WaitForLines(Path.Combine(folder, "args.txt"), 2);
+                // The update check starts ActiveSync with the command word it shows the result of.
+                File.Copy(bridge, Path.Combine(folder, CommonConstants.SyncExecutableName));
+                Process.Start("chmod", "+x \"" + Path.Combine(folder, CommonConstants.SyncExecutableName) + "\"").WaitForExit();
+                ((P360.ABController.ABController)typeof(ABCOMServer).GetField("mController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(host.Server)).CheckForUpdate();
+                lines = WaitForLines(Path.Combine(folder, "args.txt"), 3);
 
-                Assert.Equal(new[] { "ActiveCare ProductHelper.exe SMFOpenLoginDirectly", "ActiveCare ProductHelper.exe SMFOpenLogInActivationPurchasePage" }, lines);
+                Assert.Equal(new[] { "ActiveCare ProductHelper.exe SMFOpenLoginDirectly", "ActiveCare ProductHelper.exe SMFOpenLogInActivationPurchasePage",
+                    "ActiveCare ProductHelper.exe " + SmartUpdaterConstants.ManualCheckForUpdate }, lines);
             }
             finally
             {

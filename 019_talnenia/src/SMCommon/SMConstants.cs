@@ -10,7 +10,7 @@ namespace SMCommon
     public static class SMConstants
     {
         public static string AppLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-        public static string RunningInstanceName = "SystemMechanic";
+        public static string RunningInstanceName = "ProductHelper";
         public static string TalneniaToolServiceExe = Path.Combine(AppLocation, "talneniaToolService.exe");
         public static string TalneniaToolServiceArgs = "/" + RunningInstanceName;
         public static string SystemShieldDefsExecutableName = "SystemShieldDefs.exe";

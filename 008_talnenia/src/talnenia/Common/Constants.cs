@@ -78,8 +78,8 @@ namespace talnenia.Common
         /// <summary>Separates the arguments of the bridge and sync command lines (ActiveSync reads them as Args[0..]).</summary>
         public static string AppNameDelimiter = " ";
         public static string VerbRunAsExecutable = "runas";
-        /// <summary>Command words of those command lines.</summary>
-        public static string NotifyUpdateStatus = "NotifyUpdateStatus";
+        /// <summary>Command words of those command lines; the update check is the one ActiveSync shows the result of.</summary>
+        public static string NotifyUpdateStatus = SmartUpdaterConstants.ManualCheckForUpdate;
         public static string OpenLogInActivationPurchasePage = "OpenLogInActivationPurchasePage";
         public static string OpenLoginDirectly = "OpenLoginDirectly";
 
