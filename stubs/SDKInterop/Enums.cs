@@ -155,7 +155,8 @@ namespace talnenia.SDK.Interop
         ToolActionUndo = 3,
         Analyze = ToolActionAnalyze,
         Repair = ToolActionRepair,
-        ANALYZE = 10, ATO_CMD_REPAIR, AcceleWriteDisable, AcceleWriteEnable, Accelerate, Clean, DEFAULT, DIAGNOSTIC,
+        Clean = ToolActionRepair,
+        ANALYZE = 10, ATO_CMD_REPAIR, AcceleWriteDisable, AcceleWriteEnable, Accelerate, DEFAULT, DIAGNOSTIC,
         DisableIncinerator, EnableIncinerator, FirewallCheck, Fix, Full, GetCurrentStatus, GetIncineratorStatus,
         Get_Items, Measure, RESOLUTION, Recover, Remediate_DisabledFirewall, Remediate_InactiveFirewall,
         RetrieveProblems, Scan, Start, Stop, Uninstall

@@ -20,13 +20,13 @@ namespace talnenia.Tests.Reports
         private static UserDBController Store => UserDBController.Instance;
         private static string Settings => ControllerTables.UserSettingsTable;
 
-        /// <summary>A registry repair run through the engine stand-in, stored in the safety net as a repair keeps it.</summary>
+        private static ToolModelBase Registry => SDKModel.Tools[ToolEnum.REGISTRY_CLEANER];
+
+        /// <summary>A registry repair as 018's wizard runs it, saved; the registry undo option is on by default, so it adds a safety net row.</summary>
         private static void StoreBackup(ProfileEnum profile)
         {
-            var tool = SDKModel.Tools[ToolEnum.RegistrySafetyNetTool];
-            var analysis = (ToolResultModelBase)tool.PerformAnalysis(profile.ToString(), false);
-            var repair = (ToolResultModelBase)tool.PerformRepair(analysis, false);
-            repair.StoreToolResult(ControllerTables.RegistrySafetyNet, ControllerConstants.SafetyNetPrefix);
+            var analysis = (ToolResultModelBase)Registry.PerformAnalysis(profile.ToString(), false);
+            Registry.PerformRepair(analysis, true);
         }
 
         [Fact]
@@ -34,7 +34,7 @@ namespace talnenia.Tests.Reports
         {
             var before = Store.UserData.RegistrySafetyNet;
             var runs = new List<string>();
-            PendingActionHandler pending = (id, action, isPending) => { if (isPending) runs.Add((ToolEnum)id + " " + action); };
+            ToolActionEventHandler end = (t, e) => runs.Add((ToolEnum)e.ToolID + " " + (ActionEnum)e.Action);
             try
             {
                 Store.UserData.RegistrySafetyNet = new[] { new NameValueColumns { Name = "SafetyNet::empty" } };
@@ -53,14 +53,14 @@ namespace talnenia.Tests.Reports
                 Assert.Equal(ActionEnum.ToolActionRepair, safetyNet.SelectedResultModel.Action);
 
                 // The removal from the list after the rollback goes through WPF's dispatcher, which Mono lacks.
-                GlobalSDKEvents.PendingActionEvent += pending;
+                Registry.ActionEnd += end;
                 safetyNet.PerformUndoRepair();
 
-                Assert.Equal(new[] { ToolEnum.RegistrySafetyNetTool + " " + ActionEnum.ToolActionUndo }, runs);
+                Assert.Equal(new[] { ToolEnum.REGISTRY_CLEANER + " " + ActionEnum.ToolActionUndo }, runs);
             }
             finally
             {
-                GlobalSDKEvents.PendingActionEvent -= pending;
+                Registry.ActionEnd -= end;
                 Store.UserData.RegistrySafetyNet = before;
             }
         }
