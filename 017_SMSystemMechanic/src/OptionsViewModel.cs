@@ -308,6 +308,8 @@ namespace SM.SystemMechanic
                 // column is SaveUndo followed by RegCleanerToolID: the name the setter writes, the
                 // registry cleaner's result reads and the store's default is kept under.
                 SaveUndoRegistryRepairProblems = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SaveUndo + ControllerToolEnum.RegCleanerToolID);
+                SaveUndoInternetSettings = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SaveUndo + ToolEnum.mk_Toolbox_NetBooster_400);
+                SaveUndoSecurityVulnerabilities = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SaveUndo + ToolEnum.mk_SecurityOptimizer_130);
 
                 ShowHintsAndTips = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.ShowHintsAndTips);
                 DisplayDesktopMessages = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.DisplayDesktopMessages);
