@@ -1097,7 +1097,7 @@ namespace SM.Tools.Wizards.ViewModels
                 object StorageTest = (object)SDKModel.Tools[ToolEnum.StorageInfo];
                 // The call is bound at run time through dynamic, so a tool without a matching
                 // PerformAction method throws here, and the catch below logs it.
-                StorageInfoToolResult toolResult = ((dynamic)StorageTest).PerformAction(ActionEnum.Analyze, Constants.SuiteInstallPath, false);
+                StorageInfoToolResult toolResult = ((dynamic)StorageTest).PerformAction(ActionEnum.Analyze, talnenia.Infrastructure.Tools.LogicModel._STORAGEINFO, false);
                 Grid_AnalysisInProgressVisibility = false;
                 if (toolResult != null && toolResult.LDrives != null && toolResult.LDrives.Count > 0)
                 {
