@@ -6,10 +6,12 @@
  * sub-tool. A tool's PerformAction tells each advised sink begin, asks whether to cancel, reports
  * progress and end, and leaves a Result JSON built from the request (tool, action and profile, one
  * sub-result per requested sub-tool, undo data for a repair) with no problems found, and whether
- * this machine has a network.
+ * this machine has a network. The storage and memory profiles answer with this machine's drives
+ * (root, sizes, file system, fixed or not) and memory figures.
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
@@ -62,7 +64,7 @@ namespace talnenia.SDK.Interop
             {
                 var ids = (ToolEnum[])Enum.GetValues(typeof(ToolEnum));
                 // "" is the default profile that the security callers ask for.
-                var profileNames = Enum.GetNames(typeof(talnenia.Common.ProfileEnum)).Concat(new[] { "" });
+                var profileNames = Enum.GetNames(typeof(talnenia.Common.ProfileEnum)).Concat(new[] { "", Tool.StorageProfile, Tool.MemoryProfile });
                 var tools = new JArray();
                 foreach (var id in ids.Distinct())
                 {
@@ -94,6 +96,9 @@ namespace talnenia.SDK.Interop
 
     internal class Tool : ITool, IConnectionPointContainer, IConnectionPoint
     {
+        /// <summary>The profiles the PC status page and Program Accelerator ask for drives and memory.</summary>
+        internal const string StorageProfile = "_STORAGEINFO", MemoryProfile = "_MEMINFO";
+
         private readonly int toolId;
         private readonly Dictionary<int, IToolProgressSink> sinks = new Dictionary<int, IToolProgressSink>();
         private int nextCookie;
@@ -132,6 +137,25 @@ namespace talnenia.SDK.Interop
             var request = string.IsNullOrEmpty(param) ? new JObject() : JObject.Parse(param);
             var result = BuildResult(toolId, request["ToolConfig"], action, error);
             result["ProfileName"] = profileName;
+            if (profileName == StorageProfile)
+                result["LDrives"] = new JArray(DriveInfo.GetDrives().Where(d => d.IsReady).Select(d => new JObject
+                {
+                    ["drive"] = d.Name,
+                    ["totalSpace"] = d.TotalSize,
+                    ["freeSpace"] = d.TotalFreeSpace,
+                    ["isNTFS"] = d.DriveFormat == "NTFS",
+                    ["fixed"] = d.DriveType == DriveType.Fixed
+                }));
+            else if (profileName == MemoryProfile)
+            {
+                // No framework API gives the page file's figures, so the result has none.
+                var memory = new Microsoft.VisualBasic.Devices.ComputerInfo();
+                result["physicalTotal"] = memory.TotalPhysicalMemory;
+                result["physicalFree"] = memory.AvailablePhysicalMemory;
+                result["virtualTotal"] = memory.TotalVirtualMemory;
+                result["virtualFree"] = memory.AvailableVirtualMemory;
+                result["memoryLoad"] = 100 - (int)(100 * memory.AvailablePhysicalMemory / memory.TotalPhysicalMemory);
+            }
             Result = result.ToString();
         }
 

@@ -1,12 +1,17 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Logging;
 using SM.Reports.ViewModels;
 using SM.Tools.Wizards.ViewModels;
+using talnenia.Controller;
 using talnenia.Infrastructure;
+using talnenia.Infrastructure.Tools;
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;
 using Xunit;
@@ -38,6 +43,15 @@ namespace talnenia.Tests.Reports
             Assert.True(SpinWait.SpinUntil(() => { lock (analysing) return analysing.Count == 2; }, 30000));
             Assert.Equal(new[] { true, false }, analysing);
             Assert.True(status.BtnRefreshStatsEnabled);
+
+            // The memory step as the run takes it, and the storage figures' data (its drives go to WPF's dispatcher): this machine's.
+            typeof(PCStatusTabViewModel).GetMethod("MemoryInfoAnalyze", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(status, null);
+            Assert.Equal(Utils.FormatBytes((long)new Microsoft.VisualBasic.Devices.ComputerInfo().TotalPhysicalMemory), status.TxtPhysicalTotalMemValue);
+            Assert.NotEmpty(status.TxtPhysicalFreeMemValue);
+            var drives = ((StorageInfoToolModel)SDKModel.Tools[ToolEnum.StorageInfo]).PerformAction(ActionEnum.Full, LogicModel._STORAGEINFO, false).LDrives;
+            var machine = DriveInfo.GetDrives().Where(d => d.IsReady).ToList();
+            var freePercent = (int)(100 * machine.Sum(d => d.TotalFreeSpace) / machine.Sum(d => d.TotalSize));
+            Assert.InRange(drives.PctFreeSpace, freePercent - 1, freePercent + 1);
 
             status.BtnPCCleanUpCommand.Execute(null);
             Assert.Equal(ToolEnum.Cureit, container.GetExportedValue<WizardParentViewModel>().ToolId);

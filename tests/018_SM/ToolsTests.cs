@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Microsoft.Practices.Prism.Events;
@@ -223,6 +224,11 @@ namespace talnenia.Tests.Tools
             events.GetEvent<ProgramAcceleratorSelectedEvent>().Publish(1);
             Assert.True(disk.ProgramAccelerator && !disk.DiskDefrag);
             Assert.Equal(SDKModel.Tools[ToolEnum.ActionAccelerator].DisplayName, disk.TxtHeaderToolName);
+
+            // The drive list's query (its drives reach the list through WPF's dispatcher, which Mono lacks): this machine's drives.
+            StorageInfoToolResult storage = ((dynamic)SDKModel.Tools[ToolEnum.StorageInfo]).PerformAction(ActionEnum.Analyze, talnenia.Infrastructure.Tools.LogicModel._STORAGEINFO, false);
+            Assert.Equal(DriveInfo.GetDrives().Where(d => d.IsReady).Select(d => d.Name + " " + d.TotalSize + " " + (d.DriveType == DriveType.Fixed) + " " + d.DriveFormat.Equals("NTFS")),
+                storage.LDrives.Select(d => d.Drive + " " + d.TotalSpace + " " + d.Fixed + " " + d.IsNTFS));
         }
 
         [Fact]
