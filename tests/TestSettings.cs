@@ -1,7 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.PortableExecutable;
 using System.Runtime.CompilerServices;
 using talnenia.Common;
 using talnenia.Controller;
@@ -50,6 +56,41 @@ namespace talnenia.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             return port;
+        }
+
+        /// <summary>
+        /// A navigation journal's line ("Region contract") with the contract replaced by the one type
+        /// that the program's assemblies export under it, as the region manager would resolve it.
+        /// Read from their metadata: Mono can't load a WPF view type.
+        /// </summary>
+        internal static string ShownView(string line)
+        {
+            string[] words = line.Split(' ');
+            if (!words[0].EndsWith("Region"))
+                return line;
+            var types = new List<string>();
+            foreach (string part in new[] { "SystemMechanic", "talnenia.Infrastructure", "dashboard", "internetsecurity", "systemboost", "reports", "mainmodule", "tools" })
+            {
+                using (var pe = new PEReader(File.OpenRead(Assembly.Load(part).Location)))
+                {
+                    MetadataReader md = pe.GetMetadataReader();
+                    foreach (TypeDefinition type in md.TypeDefinitions.Select(md.GetTypeDefinition))
+                    {
+                        foreach (CustomAttribute export in type.GetCustomAttributes().Select(md.GetCustomAttribute))
+                        {
+                            if (export.Constructor.Kind != HandleKind.MemberReference)
+                                continue;
+                            EntityHandle attribute = md.GetMemberReference((MemberReferenceHandle)export.Constructor).Parent;
+                            BlobReader value = md.GetBlobReader(export.Value);
+                            value.ReadUInt16();
+                            if (attribute.Kind == HandleKind.TypeReference && md.GetString(md.GetTypeReference((TypeReferenceHandle)attribute).Name) == nameof(ExportAttribute)
+                                && value.RemainingBytes > 2 && value.ReadSerializedString() == words[1])
+                                types.Add(md.GetString(type.Name));
+                        }
+                    }
+                }
+            }
+            return words[0] + " " + Assert.Single(types);
         }
 
         /// <summary>Points the licence host setting at 127.0.0.1:port for the duration of a test.</summary>

@@ -15,6 +15,9 @@ namespace SM.SystemMechanic
     /// Interaction logic for SMOptionsControl.xaml
     /// </summary>
     [Export("SMOptionsControl")]
+    // Also the names that ActiveCare's Settings button and Program Accelerator's Options button open it by.
+    [Export("Setting")]
+    [Export("935")]
     [ViewExport(RegionName = "MainRegion")]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public partial class SMOptionsControl : UserControl

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -138,6 +139,19 @@ namespace talnenia.Tests.Infrastructure
             Store.InsertValue(Settings, UserDataTableColumns.ACLastTimeRunTicks, DateTime.Now.AddDays(-8).Ticks);
             Store.InsertValue(Settings, UserDataTableColumns.TimeFrameFrequencyIndex, (int)TimeFrameFrequency.Never);
             Assert.False(activeCare.IsActiveCareReadyToRun());
+        }
+
+        [Fact]
+        public void ActiveCaresSettingsButtonOpensOptionsOnItsSection()
+        {
+            var journal = new Tools.ToolsTests.Journal();
+            new AppContext(new LoggerAdapter(), journal);
+            var events = new EventAggregator();
+            events.GetEvent<OptionsSelectedEvent>().Subscribe(id => journal.Add("options " + id));
+
+            new ActiveCareViewModel(events).ButtonSettingsCommand.Execute(null);
+
+            Assert.Equal(new[] { "options 1", "WorkspaceRegion SMOptionsControl" }, journal.Lines.Select(TestSupport.ShownView));
         }
 
         [Fact]

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.Linq;
 using System.Reflection;
 using System.ComponentModel.Composition.Hosting;
 using System.Threading;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Prism.Regions;
 using SM.Dashboard;
 using talnenia.Common;
 using talnenia.Controller;
@@ -26,9 +26,6 @@ namespace talnenia.Tests.Dashboard
     [Collection("ACController")]
     public class DashboardTests : IDisposable
     {
-        [Export(Constants.AddInviteCodeView)]
-        public class InviteCodeView { }
-
         private static UserDBController Store => UserDBController.Instance;
         private static string Settings => ControllerTables.UserSettingsTable;
         private readonly List<OverviewViewModel> composed = new List<OverviewViewModel>();
@@ -177,21 +174,35 @@ namespace talnenia.Tests.Dashboard
         }
 
         [Fact]
-        public void ActivateNowOpensTheInviteCodeViewInTheWindow()
+        public void TheCardsAndActivationOpenTheViewsWhoseEventsTheyPublish()
         {
             var events = new EventAggregator();
             var dashboard = Compose(events);
-            var regions = new RegionManager(new CompositionContainer(new TypeCatalog(typeof(InviteCodeView))));
-            object window = null;
-            regions.RegisterRegion(RegionNames.AppWindowContent, view => window = view);
-            new AppContext(new LoggerAdapter(), regions);
-            int selected = -1;
-            events.GetEvent<ActivateNowSelectedEvent>().Subscribe(id => selected = id);
+            var journal = new Tools.ToolsTests.Journal();
+            new AppContext(new LoggerAdapter(), journal);
+            events.GetEvent<ActivateNowSelectedEvent>().Subscribe(id => journal.Add("activate " + id));
+            events.GetEvent<ActiveCareSelectedEvent>().Subscribe(id => journal.Add("activecare " + id));
+            events.GetEvent<LBRealTimeSelectedEvent>().Subscribe(id => journal.Add("liveboost " + id));
+            events.GetEvent<StartupOptimizerSelectedEvent>().Subscribe(id => journal.Add("startup " + id));
 
+            // Fix now takes the activation path too: the licence stand-in leaves no e-mail address.
             dashboard.ActivateNowCommand.Execute(null);
+            dashboard.FixNowCommand.Execute(null);
+            dashboard.ActiveCareViewCommand.Execute(null);
+            dashboard.ActiveCareSelectedIndex = 0;
+            dashboard.LiveBoostViewCommand.Execute(null);
+            dashboard.OptiCoreSelectedIndex = 0;
+            dashboard.RAMJetSelectedIndex = 0;
+            dashboard.StartupOptimizerSelectedIndex = 0;
+            dashboard.StartupOptimizerRecommendationSelectedIndex = 0;
 
-            Assert.Equal(0, selected);
-            Assert.IsType<InviteCodeView>(window);
+            Assert.Equal(new[]
+            {
+                "activate 0", "WorkspaceRegion MainUserControl", "activate 0", "WorkspaceRegion MainUserControl",
+                "activecare 4", "MainRegion ActiveCareView", "activecare 4", "MainRegion ActiveCareView",
+                "MainRegion RealTimeStatusView", "liveboost 11", "MainRegion RealTimeStatusView", "liveboost 11", "MainRegion RealTimeStatusView", "liveboost 11",
+                "startup 2", "WorkspaceRegion StartupOptimizerView", "startup 1", "WorkspaceRegion StartupOptimizerView"
+            }, journal.Lines.Select(TestSupport.ShownView));
         }
     }
 }

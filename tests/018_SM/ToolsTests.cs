@@ -232,6 +232,30 @@ namespace talnenia.Tests.Tools
         }
 
         [Fact]
+        public void TheToolScreensOptionsButtonsOpenOptionsAndStartOverReturnsToTheDriveChoice()
+        {
+            var events = new EventAggregator();
+            var journal = new Journal();
+            var container = Compose(events, journal);
+            events.GetEvent<OptionsSelectedEvent>().Subscribe(i => journal.Add("options " + i));
+            events.GetEvent<ProgramAcceleratorSelectedEvent>().Subscribe(i => journal.Add("accelerator " + i));
+
+            container.GetExportedValue<WizardParentViewModel>().OptionsButtonCommand.Execute(null);
+            container.GetExportedValue<AdvancedUninstallerViewModel>().OptionsButtonCommand.Execute(null);
+            container.GetExportedValue<MemoryMechanicViewModel>().OptionsButtonCommand.Execute(null);
+            var disk = container.GetExportedValue<ProgramAcceleratorViewModel>();
+            disk.OptionsButtonCommand.Execute(null);
+            disk.StartoverButtonCommand.Execute(null);
+
+            Assert.Equal(new[]
+            {
+                "options 0", "WorkspaceRegion SMOptionsControl", "options 0", "WorkspaceRegion SMOptionsControl",
+                "options 0", "WorkspaceRegion SMOptionsControl", "options 0", "WorkspaceRegion SMOptionsControl",
+                "WorkspaceRegion MainUserControl", "WorkspaceRegion ProgramAcceleratorView", "accelerator 0"
+            }, journal.Lines.Select(TestSupport.ShownView));
+        }
+
+        [Fact]
         public void NetBoosterOptimisesOnceConfirmedAndReportsTheRepairOnceAfterAReload()
         {
             var events = new EventAggregator();

@@ -254,13 +254,13 @@ namespace talnenia.Common
 
         /// <summary>
         /// Views the dashboard opens by name. ActiveCare is the name the dashboard's ActiveCare card
-        /// opens too, and Memory Mechanic and Program Accelerator are the tools module's views (the
-        /// names the tools page opens them by); the others are views the tree doesn't hold, so each
-        /// is its own name.
+        /// opens too; Live Boost's real-time status page, the main control (which shows the
+        /// activation panel), Memory Mechanic and Program Accelerator are named as their views are
+        /// exported; the others are views the tree doesn't hold, so each is its own name.
         /// </summary>
         public const string ActiveCareViewName = "ActiveCare";
-        public const string LiveBoostHomeViewName = nameof(LiveBoostHomeViewName);
-        public const string AddInviteCodeView = nameof(AddInviteCodeView);
+        public const string LiveBoostHomeViewName = "LiveBoostRTSView";
+        public const string AddInviteCodeView = "MainUserControl";
         public const string AntiMalwareProViewName = nameof(AntiMalwareProViewName);
         public const string MemoryMechanicViewName = "MemoryMechanic_Default";
         public const string PerformanceViewName = nameof(PerformanceViewName);

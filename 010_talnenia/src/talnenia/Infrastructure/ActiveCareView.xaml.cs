@@ -9,6 +9,7 @@ using System.Windows.Controls;
 namespace talnenia.Infrastructure
 {
     [Export(Strings.R.AO_View_Name)]
+    [Export("ActiveCare")]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class ActiveCareView : UserControl
     {

@@ -9,6 +9,7 @@ using talnenia.Infrastructure;
 namespace SM.LiveBoost
 {
     [Export(ViewNames.LiveBoostRTSView)]
+    [Export("Utilities")]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public partial class RealTimeStatusView : UserControl
     {

@@ -12,6 +12,8 @@ namespace SM.Tools.Wizards
     [ViewExport(RegionName = RegionNames.AppWindowContent)]
     [ViewSortHint("900")]
     [Export(WinSizeID.ProgAccelerator_Default)]
+    // Also the name its Start over button opens it by.
+    [Export("934")]
     public partial class ProgramAcceleratorView : UserControl
     {
         public ProgramAcceleratorView() => InitializeComponent();

@@ -13,6 +13,7 @@ namespace SM.Tools.Wizards
     [ViewSortHint("900")]
     [Export(WinSizeID.StartupOptimizer_Default)]
     [Export("StartupOptimizerPage")]
+    [Export("Workspace")]
     public partial class StartupOptimizerView : UserControl
     {
         public StartupOptimizerView() => InitializeComponent();
