@@ -69,7 +69,7 @@ namespace talnenia.Tests
             if (!words[0].EndsWith("Region"))
                 return line;
             var types = new List<string>();
-            foreach (string part in new[] { "SystemMechanic", "talnenia.Infrastructure", "dashboard", "internetsecurity", "systemboost", "reports", "mainmodule", "tools" })
+            foreach (string part in new[] { "ProductHelper", "talnenia.Infrastructure", "dashboard", "internetsecurity", "systemboost", "reports", "mainmodule", "tools" })
             {
                 using (var pe = new PEReader(File.OpenRead(Assembly.Load(part).Location)))
                 {
