@@ -49,6 +49,8 @@ namespace talnenia.SDKModels
         };
         /// <summary>
         /// The model class each tool is built as; a tool not listed here is a plain ToolModelBase.
+        /// Names that share a number are listed once (ActionAccelerator is DISK_DEFRAG, NetBooster is
+        /// NET_BOOSTER).
         /// </summary>
         internal static readonly Dictionary<talnenia.SDK.Interop.ToolEnum, Type> ToolKindMap = new Dictionary<talnenia.SDK.Interop.ToolEnum, Type>
         {
@@ -59,13 +61,11 @@ namespace talnenia.SDKModels
             {talnenia.SDK.Interop.ToolEnum.junkCleanup, typeof(HomePageToolModel)},
             {talnenia.SDK.Interop.ToolEnum.AcceleWrite, typeof(AcceleWriteToolModel)},
             {talnenia.SDK.Interop.ToolEnum.AcceleWriteNew, typeof(AcceleWriteToolModel)},
-            {talnenia.SDK.Interop.ToolEnum.ActionAccelerator, typeof(DiskDefragToolModel)},
             {talnenia.SDK.Interop.ToolEnum.DISK_DEFRAG, typeof(DiskDefragToolModel)},
             {talnenia.SDK.Interop.ToolEnum.DISK_DEFRAG_DLL, typeof(DiskDefragToolModel)},
             {talnenia.SDK.Interop.ToolEnum.NETBOOST, typeof(NetBoosterToolModel)},
             {talnenia.SDK.Interop.ToolEnum.NETBOOSTER, typeof(NetBoosterToolModel)},
             {talnenia.SDK.Interop.ToolEnum.NET_BOOSTER, typeof(NetBoosterToolModel)},
-            {talnenia.SDK.Interop.ToolEnum.NetBooster, typeof(NetBoosterToolModel)},
             {talnenia.SDK.Interop.ToolEnum.NET_BOOSTER_DLL, typeof(NetBoosterToolModel)},
             {talnenia.SDK.Interop.ToolEnum.Incinerator, typeof(IncineratorModel)},
             {talnenia.SDK.Interop.ToolEnum.REPAIR_CONNECTION_DLL, typeof(ConnectionRepairToolModel)},

@@ -1,7 +1,7 @@
 /*
  * Stand-in for talnenia.SDK.Interop, the COM interface of the native engine that does the system
  * work (Windows only). A plain stand-in that lets the tree run: MetaData lists one tool entry per
- * ToolEnum member, each with one profile per talnenia.Common.ProfileEnum name, with no options and
+ * ToolEnum value, each with one profile per talnenia.Common.ProfileEnum name, with no options and
  * no targets; the profiles of the home tools that run other tools hold every other tool as a
  * sub-tool. A tool's PerformAction tells each advised sink begin, asks whether to cancel, reports
  * progress and end, and leaves a Result JSON built from the request (tool, action and profile, one

@@ -22,7 +22,7 @@ namespace talnenia.Tests.SDKModels
         {
             var tools = SDKModel.Tools;
 
-            Assert.Equal(Enum.GetValues(typeof(ToolEnum)).Length, tools.Count);
+            Assert.Equal(Enum.GetValues(typeof(ToolEnum)).Cast<ToolEnum>().Distinct().Count(), tools.Count);
             Assert.IsType<NetBoosterToolModel>(tools[ToolEnum.NetBooster]);
             Assert.IsType<StartupOptimizerToolModel>(tools[ToolEnum.Get_StarupItems]);
             Assert.IsType<ToolModelBase>(tools[(int)ToolEnum.CMD]);
