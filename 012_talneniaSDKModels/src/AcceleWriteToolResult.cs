@@ -84,23 +84,23 @@ namespace talnenia.SDKModels
         public AcceleWriteToolResult(object RawResult) : base(RawResult)
         {
             // The JValue test skips fields that are absent or hold a JSON object or array, so
-            // those leave the count unset.
-            if (this.RawData.FragmentsPreventedSinceReset is JValue)
+            // those leave the count unset, as does an empty record (no raw data).
+            if (this.RawData?.FragmentsPreventedSinceReset is JValue)
             {
                 FragmentsPreventedSinceReset = this.RawData.FragmentsPreventedSinceReset;
             }
-            if (this.RawData.FragmentsPreventedSinceInstall is JValue)
+            if (this.RawData?.FragmentsPreventedSinceInstall is JValue)
             {
                 FragmentsPreventedSinceInstall = this.RawData.FragmentsPreventedSinceInstall;
             }
             // Defaults to false first, so a missing State reads as disabled rather than unknown.
             IsDriverEnabled = false;
-            if (this.RawData.State is JValue)
+            if (this.RawData?.State is JValue)
             {
                 IsDriverEnabled = (bool)this.RawData.State;
             }
             IsDriverInstalled = false;
-            if (this.RawData.Installed is JValue)
+            if (this.RawData?.Installed is JValue)
             {
                 IsDriverInstalled = (bool)this.RawData.Installed;
             }

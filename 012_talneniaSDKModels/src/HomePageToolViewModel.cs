@@ -334,8 +334,9 @@ namespace talnenia.SDKModels
             base.Deserialize();
 
             // The networkpresent flag is read from the dynamic raw data after the base
-            // deserialization has run.
-            ConnectionAvailable = (bool)RawData.networkpresent;
+            // deserialization has run; an empty record leaves it false.
+            if (RawData is JObject)
+                ConnectionAvailable = (bool)RawData.networkpresent;
         }
     }
 

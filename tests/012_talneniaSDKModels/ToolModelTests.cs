@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Prism.Logging;
 using talnenia.Common;
+using talnenia.Controller.SQLite;
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;
 using Xunit;
@@ -110,17 +111,28 @@ namespace talnenia.Tests.SDKModels
         }
 
         [Fact]
-        public void HomeResultIsRebuiltFromEachSubToolsStoredResult()
+        public void HomeResultIsRebuiltFromEachSubToolsStoredResultAfterAPartialRun()
         {
             var all = (HomePageToolModel)SDKModel.Tools[ToolEnum.All];
-            all.PerformAnalysis(Home, true);
+            var subTools = all.Profiles[Home].Tools;
+            // Only two tools are ticked; the others (AcceleWrite, connection repair...) have an empty record.
+            foreach (var tool in subTools)
+                UserDBController.Instance.InsertOrReplace(tool.DBTable, tool.ToolID + "_" + tool.ActiveProfileName, "");
+            all.SelectTools(Home, new[] { ToolEnum.CMD, ToolEnum.DRAW });
+            try
+            {
+                all.PerformAnalysis(Home, true);
 
-            var home = all.ReadToolResult(ActionEnum.ToolActionAnalyze, Home);
+                var home = all.ReadToolResult(ActionEnum.ToolActionAnalyze, Home);
 
-            var ids = all.Profiles[Home].Tools.Select(t => t.ToolID).ToList();
-            Assert.Equal(ids, home.Tools.Select(t => t.ToolID).ToList());
-            Assert.All(home.Tools, t => Assert.Equal(ActionEnum.ToolActionAnalyze, t.Action));
-            Assert.Equal(0, home.ItemsFound);
+                Assert.Equal(subTools.Count, home.Tools.Count);
+                Assert.Equal(new[] { ToolEnum.CMD, ToolEnum.DRAW }, home.Tools.Where(t => t.Action == ActionEnum.ToolActionAnalyze).Select(t => t.ToolID).OrderBy(t => t).ToArray());
+                Assert.Equal(0, home.ItemsFound);
+            }
+            finally
+            {
+                all.SelectTools(Home, subTools.Select(t => t.ToolID).ToArray());
+            }
         }
 
         [Fact]
