@@ -81,29 +81,34 @@ namespace talnenia.Tests.Dashboard
             Assert.False(dashboard.IsProgressVisible);
             Assert.True(Utils.ConvertToDate(Store.SelectValue(Settings, UserDataTableColumns.LastAnalyzeRunTime)) >= before);
 
-            // A repair that a tool screen reports counts only for a tool the analysis listed.
+            // A repair that a tool screen reports counts only for a tool the analysis listed, and
+            // takes that tool's card off (018's NetBooster screen reports its own name for it).
             int history = 0;
             events.GetEvent<HistorySelectedEvent>().Subscribe(id => history++);
             events.GetEvent<HomePageToolRepairedEvent>().Publish((int)ToolEnum.GuardMode);
             Assert.Equal(0, history);
-            events.GetEvent<HomePageToolRepairedEvent>().Publish((int)ToolEnum.NET_BOOSTER);
+            dashboard.IsNetBooster = true;
+            events.GetEvent<HomePageToolRepairedEvent>().Publish((int)ToolEnum.NetBooster);
             Assert.Equal(1, history);
+            Assert.False(dashboard.IsNetBooster);
         }
 
         [Fact]
         public void AHiddenCardStaysHiddenForTheChosenDays()
         {
             var dashboard = Compose(new EventAggregator());
+            // The internet cleaner's card is hidden under the id Options lists it with.
+            int card = (int)ToolEnum.mk_Toolbox_InternetCleaner_30;
             try
             {
-                dashboard.ActiveCareSelectedIndex = 1;
+                dashboard.InternetCleanerSelectedIndex = 1;
                 Assert.True(dashboard.IsHideDialogVisible);
-                Assert.Equal(-1, dashboard.ActiveCareSelectedIndex);
+                Assert.Equal(-1, dashboard.InternetCleanerSelectedIndex);
                 dashboard.HideSelectedIndex = 2;
                 dashboard.HideOKCommand.Execute(null);
                 Assert.False(dashboard.IsHideDialogVisible);
                 Assert.Equal(0, dashboard.HideSelectedIndex);
-                Assert.InRange((HiddenUntil(1) - Utils.DateTimeNow).TotalHours, 167, 168);
+                Assert.InRange((HiddenUntil(card) - Utils.DateTimeNow).TotalHours, 167, 168);
 
                 // A tool hidden so counts as settled: the shield (540) then reads as installed.
                 Utils.HideTool(540, 24, false);
@@ -115,7 +120,7 @@ namespace talnenia.Tests.Dashboard
             }
             finally
             {
-                Utils.HideTool(1, 0, false);
+                Utils.HideTool(card, 0, false);
                 Utils.HideTool(540, 0, false);
             }
         }
