@@ -132,6 +132,10 @@ namespace talnenia.Tests.Dashboard
             var dashboard = Compose(events);
             int wizard = -1;
             events.GetEvent<WizardSelectedEvent>().Subscribe(tool => wizard = tool);
+            Assert.All(new[] { dashboard.InternetCleanerSelectedIndex, dashboard.WindowsCleanerSelectedIndex,
+                dashboard.RegistryCleanerSelectedIndex, dashboard.MemoryDefragSelectedIndex, dashboard.SecurityOptimizerSelectedIndex,
+                dashboard.PrivacyShieldSelectedIndex, dashboard.NetBoosterSelectedIndex, dashboard.RepairBrokenInternetIndex,
+                dashboard.StartupOptimizerSelectedIndex, dashboard.DiskDefragSelectedIndex }, index => Assert.Equal(-1, index));
 
             dashboard.NetBoosterSelectedIndex = 0;
             Assert.Equal((int)ToolEnum.NET_BOOSTER, wizard);
