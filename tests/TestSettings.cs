@@ -61,14 +61,22 @@ namespace talnenia.Tests
         /// <summary>
         /// A navigation journal's line ("Region contract") with the contract replaced by the one type
         /// that the program's assemblies export under it, as the region manager would resolve it.
-        /// Read from their metadata: Mono can't load a WPF view type.
         /// </summary>
         internal static string ShownView(string line)
         {
             string[] words = line.Split(' ');
             if (!words[0].EndsWith("Region"))
                 return line;
-            var types = new List<string>();
+            return words[0] + " " + Assert.Single(Exports.Value[words[1]]);
+        }
+
+        /// <summary>
+        /// Each export name in the program's assemblies with the types exported under it, read once
+        /// from their metadata: Mono can't load a WPF view type.
+        /// </summary>
+        private static readonly Lazy<ILookup<string, string>> Exports = new Lazy<ILookup<string, string>>(() =>
+        {
+            var exports = new List<KeyValuePair<string, string>>();
             foreach (string part in new[] { "ProductHelper", "talnenia.Infrastructure", "dashboard", "internetsecurity", "systemboost", "reports", "mainmodule", "tools" })
             {
                 using (var pe = new PEReader(File.OpenRead(Assembly.Load(part).Location)))
@@ -84,14 +92,14 @@ namespace talnenia.Tests
                             BlobReader value = md.GetBlobReader(export.Value);
                             value.ReadUInt16();
                             if (attribute.Kind == HandleKind.TypeReference && md.GetString(md.GetTypeReference((TypeReferenceHandle)attribute).Name) == nameof(ExportAttribute)
-                                && value.RemainingBytes > 2 && value.ReadSerializedString() == words[1])
-                                types.Add(md.GetString(type.Name));
+                                && value.RemainingBytes > 2)
+                                exports.Add(new KeyValuePair<string, string>(value.ReadSerializedString(), md.GetString(type.Name)));
                         }
                     }
                 }
             }
-            return words[0] + " " + Assert.Single(types);
-        }
+            return exports.ToLookup(e => e.Key, e => e.Value);
+        });
 
         /// <summary>Points the licence host setting at 127.0.0.1:port for the duration of a test.</summary>
         internal static void WithLicenceHost(int port, Action test)
