@@ -38,11 +38,12 @@ namespace SystemMechanic
         public static CompositionContainer Compose(ComposablePartCatalog catalog)
         {
             CompositionContainer container = new CompositionContainer(catalog);
-            container.ComposeExportedValue<IEventAggregator>(new EventAggregator());
+            IEventAggregator events = new EventAggregator();
+            container.ComposeExportedValue(events);
             container.ComposeExportedValue<IRegionManager>(new RegionManager(container));
             container.ComposeExportedValue<ILoggerFacade>(new LoggerAdapter());
             // The licence's periodic update and activations reach the shell and the menu.
-            talnenia.Controller.EntitlementController.Instance.EntitlementUpdateFinishedEvent += (o, e) => container.GetExportedValue<IEventAggregator>().GetEvent<EntitlementUpdatedEvent>().Publish(0);
+            talnenia.Controller.EntitlementController.Instance.EntitlementUpdateFinishedEvent += (o, e) => events.GetEvent<EntitlementUpdatedEvent>().Publish(0);
             return container;
         }
 
