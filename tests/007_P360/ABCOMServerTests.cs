@@ -31,6 +31,7 @@ namespace talnenia.Tests.ABController
             // Keeps the machine-wide licensing event alive until the server waits on it: the
             // bridge's own handle is dropped when ActivateKey returns, and the signal with it.
             private readonly EventWaitHandle licensingEvent = new EventWaitHandle(false, EventResetMode.AutoReset, CommonConstants.GLOBAL_ActiveBridgeLicensingEvent);
+            private readonly EventWaitHandle updateStartedEvent = new EventWaitHandle(false, EventResetMode.ManualReset, CommonConstants.GLOBAL_UpdateStartedEvent);
             private readonly string hostBefore = UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, ControllerConstants.HostUrl);
 
             public Host()
@@ -40,6 +41,9 @@ namespace talnenia.Tests.ABController
                 UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable, ControllerConstants.HostUrl, "127.0.0.1:" + port, true);
                 // The bridge activates before the host's server is up, so its signal opens the event.
                 KeyAccepted = ABManager.Instance.ActivateKey("AAAA-BBBB-CCCC-DDDD", "user@example.com");
+                // The updater tests' signal stays set in this process while its handle lives; left
+                // set, the controller would take it before the server wires its handler.
+                updateStartedEvent.Reset();
                 Server = new ABCOMServer();
                 Server.OnEntlitementChanged += () => Interlocked.Increment(ref EntitlementChanges);
                 Server.OnUpdateStarted += () => Interlocked.Increment(ref UpdateStarts);
@@ -52,6 +56,7 @@ namespace talnenia.Tests.ABController
                 UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable, ControllerConstants.HostUrl, hostBefore);
                 licence.Dispose();
                 licensingEvent.Dispose();
+                updateStartedEvent.Dispose();
             }
         }
 
