@@ -82,7 +82,7 @@ namespace Bootstrap
 
                 try
                 {
-                    using ( FileStream MyStream = new FileStream( DotNetInstallerFilepath, FileMode.OpenOrCreate, FileAccess.Write ) )
+                    using ( FileStream MyStream = new FileStream( DotNetInstallerFilepath, FileMode.Create, FileAccess.Write ) )
                     {
                         using ( BinaryWriter MyBinaryWriter = new BinaryWriter( MyStream ) )
                         {
@@ -103,7 +103,7 @@ namespace Bootstrap
                 ProcessStartInfo myProcStartInfo = new ProcessStartInfo( DotNetInstallerFilepath );
                 myProcStartInfo.Arguments = "";
                 myProcStartInfo.CreateNoWindow = true;
-                myProcStartInfo.UseShellExecute = false;
+                myProcStartInfo.UseShellExecute = true;
                 myProcStartInfo.RedirectStandardError = false;
                 myProcStartInfo.RedirectStandardOutput = false;
                 myProcStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
