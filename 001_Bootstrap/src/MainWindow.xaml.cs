@@ -171,7 +171,6 @@ namespace Bootstrap
                                 {
                                     ((Run)run).Text = replacedruns[run];
                                 }
-                                break;
                             }
                             var str = Command.Locale.GetString(prefix);
                             // The text is kept when the key is missing and the block already has
@@ -691,7 +690,7 @@ namespace Bootstrap
 
         void InitializeTalneniaUpgradeScreen2(object sender, RoutedEventArgs e)
         {
-            this.InstallProgressDetail.Text = $"Preparing To Install {ProductName}";
+            this.UpgradeProgressDetail.Text = $"Preparing To Upgrade {ProductName}";
             this.UpgradeScreen1.Visibility = Visibility.Hidden;
             this.UpgradeScreen2.Visibility = Visibility.Visible;
             this.UpgradeScreen3.Visibility = Visibility.Hidden;
@@ -1077,6 +1076,7 @@ namespace Bootstrap
                 }
                 P.Unload();
 
+                this.IUButton.Click -= SMStubClick;
                 this.IUButton.Click += SMStubClick;
 
                 return true;
