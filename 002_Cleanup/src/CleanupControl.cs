@@ -141,11 +141,16 @@ namespace Cleanup
             string[] subkeys = basekey.GetSubKeyNames();
             foreach (var subkey in subkeys)
             {
-                // Subkeys opened here are never disposed, so a deep tree holds one open handle per
-                // visited key until finalisation.
-                WriteKeyRecursivelyToXML(basekey.OpenSubKey(subkey), x);
+                // Each subkey opened here is disposed once its tree has been written.
+                WriteSubKeyToXML(basekey, subkey, x);
             }
             x.WriteEndElement();
+        }
+
+        private static void WriteSubKeyToXML(RegistryKey parent, string path, XmlTextWriter x)
+        {
+            using (RegistryKey key = parent.OpenSubKey(path))
+                WriteKeyRecursivelyToXML(key, x);
         }
 
         /// <summary>
@@ -160,14 +165,17 @@ namespace Cleanup
                 {
                     writer.WriteStartDocument();
                     writer.WriteStartElement("RegistryData");
-                    WriteKeyRecursivelyToXML(RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64).OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion\AppCompatFlags\Compatibility Assistant\Persisted"), writer);
+                    using (RegistryKey hive = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64))
+                        WriteSubKeyToXML(hive, @"Software\Microsoft\Windows NT\CurrentVersion\AppCompatFlags\Compatibility Assistant\Persisted", writer);
                     // The 32-bit view is opened explicitly so the lookups land under WOW6432Node
                     // on a 64-bit system, whatever the bitness of the calling process.
-                    RegistryKey leski = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                    // Inside an interpolated verbatim string the doubled braces produce single
-                    // literal braces around the GUID.
-                    WriteKeyRecursivelyToXML(leski.OpenSubKey($@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{{5E8CEF9E-8C14-4DEC-86E8-435E2A9194F2}}"), writer);
-                    WriteKeyRecursivelyToXML(leski.OpenSubKey(@"SOFTWARE\Phoenix360"), writer);
+                    using (RegistryKey leski = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+                    {
+                        // Inside an interpolated verbatim string the doubled braces produce single
+                        // literal braces around the GUID.
+                        WriteSubKeyToXML(leski, $@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{{5E8CEF9E-8C14-4DEC-86E8-435E2A9194F2}}", writer);
+                        WriteSubKeyToXML(leski, @"SOFTWARE\Phoenix360", writer);
+                    }
                     writer.WriteEndElement();
                     writer.WriteEndDocument();
                     writer.Close();
@@ -195,14 +203,20 @@ namespace Cleanup
                 {
                     writer.WriteStartDocument();
                     writer.WriteStartElement("RegistryData");
-                    WriteKeyRecursivelyToXML(RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry64).OpenSubKey(@"P360.ABController.ABCOMServer"), writer);
-                    WriteKeyRecursivelyToXML(RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry32).OpenSubKey(@"CLSID\{1898CAC2-D9D7-4318-9187-AA9CC2721A4C}"), writer);
-                    WriteKeyRecursivelyToXML(RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64).OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion\AppCompatFlags\Compatibility Assistant\Persisted"), writer);
-                    WriteKeyRecursivelyToXML(RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Classes\P360.ABController.ABCOMServer"), writer);
-                    RegistryKey leski = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                    WriteKeyRecursivelyToXML(leski.OpenSubKey(@"SOFTWARE\Classes\CLSID\{1898CAC2-D9D7-4318-9187-AA9CC2721A4C}"), writer);
-                    WriteKeyRecursivelyToXML(leski.OpenSubKey($@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{{5E8CEF9E-8C14-4DEC-86E8-435E2A9194F2}}"), writer);
-                    WriteKeyRecursivelyToXML(leski.OpenSubKey(@"SOFTWARE\Phoenix360"), writer);
+                    using (RegistryKey hive = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry64))
+                        WriteSubKeyToXML(hive, @"P360.ABController.ABCOMServer", writer);
+                    using (RegistryKey hive = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry32))
+                        WriteSubKeyToXML(hive, @"CLSID\{1898CAC2-D9D7-4318-9187-AA9CC2721A4C}", writer);
+                    using (RegistryKey hive = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64))
+                        WriteSubKeyToXML(hive, @"Software\Microsoft\Windows NT\CurrentVersion\AppCompatFlags\Compatibility Assistant\Persisted", writer);
+                    using (RegistryKey hive = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+                        WriteSubKeyToXML(hive, @"SOFTWARE\Classes\P360.ABController.ABCOMServer", writer);
+                    using (RegistryKey leski = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+                    {
+                        WriteSubKeyToXML(leski, @"SOFTWARE\Classes\CLSID\{1898CAC2-D9D7-4318-9187-AA9CC2721A4C}", writer);
+                        WriteSubKeyToXML(leski, $@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{{5E8CEF9E-8C14-4DEC-86E8-435E2A9194F2}}", writer);
+                        WriteSubKeyToXML(leski, @"SOFTWARE\Phoenix360", writer);
+                    }
                     writer.WriteEndElement();
                     writer.WriteEndDocument();
                     writer.Close();
@@ -249,8 +263,11 @@ namespace Cleanup
                     {
                         // A hive or view that cannot be opened is skipped, and the scan carries on
                         // with the rest.
+                        baseKey?.Dispose();
                         continue;
                     }
+                    using (baseKey)
+                    using (rootKey)
                     if (baseKey != null && rootKey != null)
                         foreach (string KeyName in rootKey.GetSubKeyNames())
                         {
