@@ -42,9 +42,7 @@ namespace Locale_de_de
                 // from a lookup.
                 if (int.TryParse(group.Value, out index))
                 {
-                    // An index past args leaves the token as is. Each arg must be a string.
-                    if (args.Length > index)
-                        S = S.Replace(match.Value, (string)args[index]);
+                    // Args are filled in once, after the last pass, so their text is never expanded.
                 }
                 else if (_localReplacements.ContainsKey(group.Value))
                     S = S.Replace(match.Value, _localReplacements[group.Value]);
@@ -60,7 +58,14 @@ namespace Locale_de_de
             if (S.Contains("{") && S != origS)
                 return ReplaceRecurse(S, args);
 
-            return S;
+            // An index past args leaves the token as is. Each arg must be a string.
+            return regex.Replace(S, m =>
+            {
+                int argIndex;
+                return (int.TryParse(m.Groups["Token"].Value, out argIndex) && args.Length > argIndex)
+                    ? (string)args[argIndex]
+                    : m.Value;
+            });
         }
 
         public static string LocalizeString(string label, params object[] args)
