@@ -216,6 +216,7 @@ namespace GoogleChromeInstaller
 		private bool DeletePluginHelperFilesIfPresent()
 		{
 			AppendToLog(string.Format("Removing Chrome Plugin Helper Files"));
+			bool removed = false;
 			try
 			{
 				if (File.Exists(IDLL))
@@ -251,7 +252,7 @@ namespace GoogleChromeInstaller
 					catch
 					{
 					}
-					return true;
+					removed = true;
 				}
 				if (File.Exists(LEXE))
 				{
@@ -269,7 +270,7 @@ namespace GoogleChromeInstaller
 			catch
 			{
 			}
-			return false;
+			return removed;
 		}
 
 		private bool writeDataToFile(byte[] fileData, string fileName)
@@ -327,10 +328,12 @@ namespace GoogleChromeInstaller
 				Info.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
 				Info.Verb = "runas";
 				// Setup executable and parameters
-				System.Diagnostics.Process proc = System.Diagnostics.Process.Start(Info);
-				proc.WaitForExit(5000);
+				using (System.Diagnostics.Process proc = System.Diagnostics.Process.Start(Info))
+				{
+					proc.WaitForExit();
 
-				returnCode = proc.ExitCode;
+					returnCode = proc.ExitCode;
+				}
 				DeletePluginHelperFilesIfPresent();
 			}
 			catch (Exception ex)
@@ -383,6 +386,7 @@ namespace GoogleChromeInstaller
 					System.Threading.Thread.Sleep(2000);
 					DeletePluginHelperFilesIfPresent();
 					post_AppInstallEvent(true);
+					((System.Diagnostics.Process)sender).Dispose();
 				};
 
 				proc.Start();
@@ -430,10 +434,12 @@ namespace GoogleChromeInstaller
 				Info.RedirectStandardOutput = false;
 				Info.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
 				Info.Verb = "runas";
-				System.Diagnostics.Process proc = new System.Diagnostics.Process();
-				proc.StartInfo = Info;
-				proc.Start();
-				proc.WaitForExit(10000);
+				using (System.Diagnostics.Process proc = new System.Diagnostics.Process())
+				{
+					proc.StartInfo = Info;
+					proc.Start();
+					proc.WaitForExit(10000);
+				}
 				post_AppLaunchEvent(true);
 				DeletePluginHelperFilesIfPresent();
 			}
