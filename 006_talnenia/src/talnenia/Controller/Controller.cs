@@ -51,6 +51,11 @@ namespace talnenia.Controller
 
                 // The feature value is in seconds. Zero or negative falls back to 20, so the timer
                 // is 20 * 1000 = 20000 ms.
+                if (this.entitlementTimer != null)
+                {
+                    this.entitlementTimer.Stop();
+                    this.entitlementTimer.Dispose();
+                }
                 this.entitlementTimer = new Timer(entitlementInterval * 1000);
                 this.entitlementTimer.Elapsed += delegate(object sender, ElapsedEventArgs e)
                 {
