@@ -58,9 +58,9 @@ namespace talnenia.Controller.EntitlementLib
 					 EntitlementClient.Instance.UseHost(hostUrl);
 
 					 EntitlementClient.Instance.RegisterHandler(MessageKey.ENTITLEMENT_REQUEST_KEY, OnEntitlementsReceived);
-					 // E-commerce id responses go through the same callback as plain entitlements,
-					 // so they raise GetEntitlementsEvent.
-					 EntitlementClient.Instance.RegisterHandler(MessageKey.GET_ECOMMID, OnEntitlementsReceived);
+					 // E-commerce id responses go through their own callback,
+					 // so they raise GetEcommIdEvent.
+					 EntitlementClient.Instance.RegisterHandler(MessageKey.GET_ECOMMID, OnGetEcommIdReceived);
 					 EntitlementClient.Instance.RegisterHandler(MessageKey.GET_SN_REQUEST_KEY, OnGetSNReceived);
 					 EntitlementClient.Instance.RegisterHandler(MessageKey.GET_REGISTRATION_REQUEST_TOKEN, OnGetRegistrationReceived);
 					 EntitlementClient.Instance.RegisterHandler(MessageKey.CREATE_SN_REQUEST_KEY, OnCreateSNReceived);
