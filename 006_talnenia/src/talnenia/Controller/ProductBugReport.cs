@@ -123,8 +123,21 @@ namespace talnenia.Controller
             {
                 // Takes the Caption of the first Win32_OperatingSystem instance, or null when the
                 // query returns none.
-                var name = (from x in new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem").Get().OfType<ManagementObject>()
-                            select x.GetPropertyValue("Caption")).FirstOrDefault();
+                object name;
+                using (var searcher = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem"))
+                using (var results = searcher.Get())
+                {
+                    var objects = results.OfType<ManagementObject>().ToList();
+                    try
+                    {
+                        name = (from x in objects
+                                select x.GetPropertyValue("Caption")).FirstOrDefault();
+                    }
+                    finally
+                    {
+                        foreach (var o in objects) o.Dispose();
+                    }
+                }
 
                 if (name != null)
                 {
@@ -148,11 +161,13 @@ namespace talnenia.Controller
         {
             try
             {
-                RegistryKey rk = Registry.LocalMachine.OpenSubKey(path);
-                // A missing key gives "", but a missing or non-string value is not guarded the
-                // same way: a non-string is caught as "", while a missing value returns null.
-                if (rk == null) return "";
-                return (string)rk.GetValue(key);
+                using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(path))
+                {
+                    // A missing key gives "", but a missing or non-string value is not guarded the
+                    // same way: a non-string is caught as "", while a missing value returns null.
+                    if (rk == null) return "";
+                    return (string)rk.GetValue(key);
+                }
             }
             catch { return ""; }
         }
