@@ -84,10 +84,20 @@ namespace talnenia.Tests.Controller
 
                 Assert.Equal(new[] { "1:web" }, Array.ConvertAll(store.UserData.InternetExclusionTable, nv => nv.Name + ":" + nv.Value));
                 Assert.Equal(new[] { "1:a", "2:b" }, Array.ConvertAll(store.UserData.ExclusionTable, nv => nv.Name + ":" + nv.Value));
+
+                // Without a user file, the safety net rows the home page still holds are moved out too.
+                File.Delete(file);
+                store = new UserDBController();
+                store.HomePage.Data = new[] { new NameValueColumns { Name = ControllerConstants.SafetyNetPrefix + "7", Value = "backup" }, new NameValueColumns { Name = "Home", Value = "kept" } };
+                store.PrepareUserData();
+
+                Assert.Equal(new[] { "1:backup" }, Array.ConvertAll(store.UserData.RegistrySafetyNet, nv => nv.Name + ":" + nv.Value));
+                Assert.Equal(new[] { "Home:kept" }, Array.ConvertAll(store.HomePage.Data, nv => nv.Name + ":" + nv.Value));
             }
             finally
             {
                 Store.SaveUserData();
+                Store.SaveHomePage();
             }
         }
 

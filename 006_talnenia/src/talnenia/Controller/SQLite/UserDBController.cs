@@ -112,7 +112,8 @@ namespace talnenia.Controller.SQLite
                 }
 
                 // Reached when there is no file, when the file could not be read, or when it
-                // failed to parse. All tables start empty and older settings are imported once.
+                // failed to parse. All tables except the safety net start empty, and older
+                // settings are imported once. The safety net is filled by the migration below.
                 if (!isLoadSaved)
                 {
                     this.UserData.ExclusionTable = (new List<NameValueColumns>()).ToArray();
@@ -122,7 +123,7 @@ namespace talnenia.Controller.SQLite
                     this.UserData.ActiveCareInternetTools = (new List<NameValueColumns>()).ToArray();
                     this.UserData.ActiveCareWindowsTools = (new List<NameValueColumns>()).ToArray();
                     this.UserData.WizardToolSelection = (new List<NameValueColumns>()).ToArray();
-                    this.UserData.RegistrySafetyNet = (new List<NameValueColumns>()).ToArray();
+                    this.UserData.RegistrySafetyNet = null;
                     this.UserData.SSExclusionFilePath = (new List<string>()).ToArray();
                     this.UserData.SSExclusionFolderPath = (new List<string>()).ToArray();
                     this.UserData.SSExclusionExtensionTable = (new List<NameValueColumns>()).ToArray();
