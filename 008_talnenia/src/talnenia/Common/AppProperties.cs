@@ -132,7 +132,7 @@ namespace talnenia.Common
             get
             {
 
-                return @"/qn /x """ + DefsFolder + @"\" + CommonConstants.AVEngineMSI;
+                return @"/qn /x """ + DefsFolder + @"\" + CommonConstants.AVEngineMSI + @"""";
             }
         }
 
