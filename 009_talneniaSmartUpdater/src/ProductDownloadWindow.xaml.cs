@@ -65,20 +65,27 @@ namespace talnenia.SmartUpdater
                 Downloading_Product_Txt = productParameters.ProductTxt;
                 mInstallController = new ProductInstaller(productParameters, installerParameter);
 
+                e.Result = true;
                 if (!mInstallController.InstallProduct())
                 {
-                    mInstallController.InstallProduct();
+                    e.Result = mInstallController.InstallProduct();
                 }
             }
             catch (Exception ex)
             {
                 UpdaterUtil.Log("failed to download new tool version" + ex, 0, 0);
+                e.Result = false;
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void backgroundInstaller_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null || !true.Equals(e.Result))
+            {
+                Dispatcher.Invoke(Close);
+                Environment.Exit(1);
+            }
             Dispatcher.Invoke(enableWindow);
             btnClose_Click(null, null);
         }
