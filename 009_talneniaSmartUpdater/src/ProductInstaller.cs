@@ -84,6 +84,7 @@ namespace talnenia.SmartUpdater
 
                     UpdateInstallStatus(productParameters.Installed);
                     UpdaterUtil.Log("Product Installed.", 0, 0);
+                    return true;
                 }
                 else
                 {
@@ -94,7 +95,7 @@ namespace talnenia.SmartUpdater
             {
                 UpdaterUtil.Log("Failed to install new tool version.", ex, 0, 0);
             }
-            return true;
+            return false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
