@@ -60,14 +60,17 @@ namespace talnenia.SmartUpdater
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                UpdateStatusInfo("Update failed!!", ex);
+            }
 
             return false;
         }
 
         /// <summary>
-        /// Returns true on every path, including a missing updater file or an exception, so
-        /// InstallUpdates reports success whenever the download succeeded.
+        /// Returns false when the updater file is missing or an exception occurs, so
+        /// InstallUpdates reports success only when the updater was launched.
         /// </summary>
         private bool InstallUpdateFiles()
         {
@@ -93,11 +96,13 @@ namespace talnenia.SmartUpdater
                 else
                 {
                     UpdateStatusInfo("Update files not found.");
+                    return false;
                 }
             }
             catch (Exception ex)
             {
                 UpdateStatusInfo("Installing Update failed!!", ex);
+                return false;
             }
 
             return true;
