@@ -158,12 +158,14 @@ namespace talnenia.SmartUpdater
                 string jsonString = JsonConvert.SerializeObject(t);
 
                 Utils.PostToURL(BackendConstants.TUD_Upload_URL, jsonString, "application/json");
-                // The archive is deleted once PostToURL returns without throwing. If the post
-                // throws, the file stays and the empty catch swallows the error.
+                // The archive is deleted once PostToURL returns without throwing. If anything here
+                // throws, the file stays and the error is passed on to the caller, which then
+                // leaves the upload marker unset so the archive is posted again next time.
                 CommonUtil.DeleteFile(tudsSizeZipPath);
             }
             catch
             {
+                throw;
             }
         }
 
