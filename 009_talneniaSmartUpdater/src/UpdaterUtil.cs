@@ -29,8 +29,8 @@ namespace talnenia.SmartUpdater
 
                 try
                 {
-                    DownloadFile(appUrl, updaterAppFile);
-                    return DownloadFile(updateUrl, updaterFile);
+                    bool appDownloaded = DownloadFile(appUrl, updaterAppFile);
+                    return DownloadFile(updateUrl, updaterFile) && appDownloaded;
                 }
                 catch
                 {
@@ -108,13 +108,14 @@ namespace talnenia.SmartUpdater
                     if (fileInfo.Length == size)
                     {
                         SHA256 crypt = SHA256.Create();
-                        FileStream fileStream = new FileStream(updaterFile, FileMode.Open);
-                        fileStream.Position = 0;
-                        if (BitConverter.ToString(crypt.ComputeHash(fileStream)).Replace("-", string.Empty).Equals(iniSHA256))
+                        using (FileStream fileStream = new FileStream(updaterFile, FileMode.Open))
                         {
-                            isDownloaded = true;
+                            fileStream.Position = 0;
+                            if (BitConverter.ToString(crypt.ComputeHash(fileStream)).Replace("-", string.Empty).Equals(iniSHA256))
+                            {
+                                isDownloaded = true;
+                            }
                         }
-                        fileStream.Close();
                     }
                     if(!isDownloaded)
                         CommonUtil.DeleteFile(updaterFile);

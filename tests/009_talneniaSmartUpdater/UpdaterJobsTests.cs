@@ -67,6 +67,10 @@ namespace talnenia.Tests.SmartUpdater
                 Assert.Equal(new[] { "/updates/talneniaUpdaterApp.exe", "/updates/talneniaUpdater.exe" }, server.Requests);
                 Assert.Equal(Bytes("app"), File.ReadAllBytes(Path.Combine(AppProperties.Instance.SmartUpdaterFolder, SmartUpdaterConstants.talneniaUpdaterAppFile)));
                 Assert.Equal(Bytes("updater"), File.ReadAllBytes(Path.Combine(AppProperties.Instance.SmartUpdaterFolder, SmartUpdaterConstants.talneniaUpdaterFile)));
+
+                // Without the app beside it the update is not reported as fetched.
+                server.Files.Remove("/updates/talneniaUpdaterApp.exe");
+                Assert.False(UpdaterUtil.DownloadUpdate(server.Url + "updates/talneniaUpdater.exe"));
             }
         }
 
