@@ -56,6 +56,10 @@ namespace talnenia.Infrastructure
             // History shifts before navigating, and the full-window flag moves with it: going from
             // the full-window dashboard to a partial view X leaves previous = dashboard and
             // m_isParentFull = true.
+            string savedPreviousName = m_previousViewName;
+            string savedCurrentName = _currentViewName;
+            bool savedParentFull = m_isParentFull;
+            bool savedCurrentFull = m_isCurrentFull;
             m_previousViewName = _currentViewName;
             _currentViewName = viewName;
 
@@ -73,8 +77,8 @@ namespace talnenia.Infrastructure
                 m_isParentFull = false;
             }
 
-            // Any exception from building the URI or requesting navigation is swallowed here, so
-            // callers of DisplayView see no error.
+            // Any exception from building the URI or requesting navigation is logged and the
+            // history restored here, so callers of DisplayView see no error.
             try
             {
                 var viewUri = new Uri(viewName, UriKind.Relative);
@@ -82,7 +86,14 @@ namespace talnenia.Infrastructure
                 // AppWindowContent.
                 regionManager.RequestNavigate(RegionNames.AppContent, viewUri, navigationCallback);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                m_previousViewName = savedPreviousName;
+                _currentViewName = savedCurrentName;
+                m_isParentFull = savedParentFull;
+                m_isCurrentFull = savedCurrentFull;
+                Logging.Log("DisplayView - " + ex.Message, Category.Exception, Priority.Low);
+            }
         }
 
         public static void DisplayFullView(string viewName)
