@@ -65,6 +65,8 @@ namespace talnenia.Infrastructure
             {
                 this.isOptiCoreEnabled = value;
                 this.RaisePropertyChanged(() => this.IsOptiCoreEnabled);
+                this.CpuLagsPrevented = "";
+                this.FileFragmentsPreventedInfo = "";
             }
         }
 
