@@ -77,7 +77,10 @@ namespace talnenia.Infrastructure.Utils
             // Stays false until Initalize sets it back to true.
             IsCancelEnabled = false;
 
-            m_CanceledToolIdList.Add(m_ToolId);
+            lock (m_CanceledToolIdList)
+            {
+                m_CanceledToolIdList.Add(m_ToolId);
+            }
 
             foreach (ToolProgressModel toolProgress in ToolProgressList)
             {
@@ -158,7 +161,10 @@ namespace talnenia.Infrastructure.Utils
         /// </summary>
         void ToolCancelClick(ToolEnum toolId)
         {
-            m_CanceledToolIdList.Add(toolId);
+            lock (m_CanceledToolIdList)
+            {
+                m_CanceledToolIdList.Add(toolId);
+            }
         }
 
         bool m_IsCancelEnabled = true;
