@@ -73,10 +73,11 @@ namespace Phoenix360.Shared
             {
                 // Only simple names before the first comma are compared, so version, culture and
                 // key token are ignored.
-                if (assemblyName.FullName.Substring(0, assemblyName.FullName.IndexOf(',')) == args.Name.Substring(0, args.Name.IndexOf(',')))
+                if (assemblyName.FullName.Split(',')[0] == args.Name.Split(',')[0])
                 {
+                    execPath = System.IO.Path.GetDirectoryName(execPath);
                     if (!execPath.EndsWith("\\")) execPath += "\\";
-                    execPath += args.Name.Substring(0, args.Name.IndexOf(',')) + ".dll";
+                    execPath += args.Name.Split(',')[0] + ".dll";
                     break;
                 }
             }
