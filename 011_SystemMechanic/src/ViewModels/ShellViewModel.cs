@@ -99,6 +99,8 @@ namespace SystemMechanic.ViewModels
 
         private bool _isEnglishLanguage;
 
+        private readonly HashSet<Tuple<ToolEnum, ActionEnum>> _pendingActions = new HashSet<Tuple<ToolEnum, ActionEnum>>();
+
         [ImportingConstructor]
         public ShellViewModel(IEventAggregator eventAggregator, AppContext menuController)
         {
@@ -166,7 +168,12 @@ namespace SystemMechanic.ViewModels
         /// </summary>
         private void GlobalSDKEvents_PendingActionEvent(ToolEnum toolId, ActionEnum action, bool pending)
         {
-            OptionsEnabled = !pending;
+            var key = Tuple.Create(toolId, action);
+            lock (_pendingActions)
+            {
+                if (pending) _pendingActions.Add(key); else _pendingActions.Remove(key);
+                OptionsEnabled = _pendingActions.Count == 0;
+            }
         }
 
         /// <summary>
@@ -585,11 +592,11 @@ namespace SystemMechanic.ViewModels
                     try
                     {
                         // Falls back to the operating system UI culture, mapped to the menu entry
-                        // it starts with, e.g. "de-de" matches "de-DE". Single throws when two
-                        // entries match, and the catch then keeps the lower-cased OS culture name.
+                        // it starts with, e.g. "de-de" matches "de-DE". When several entries
+                        // match, the longest (most specific) one is taken.
                         language = CultureInfo.InstalledUICulture.Name.ToLower();
                         if (items.Any((l) => { return language.StartsWith(l.CommandParameter.ToLower()); }))
-                            language = items.Single((l) => { return language.StartsWith(l.CommandParameter.ToLower()); }).CommandParameter;
+                            language = items.Where((l) => { return language.StartsWith(l.CommandParameter.ToLower()); }).OrderByDescending(l => l.CommandParameter.Length).First().CommandParameter;
                     }
                     catch { }
                     if (string.IsNullOrEmpty(language))
