@@ -160,17 +160,16 @@ namespace talnenia.SDKModels {
         public long? FragmentedFilesLeftSize {
 
             get {
-                // Returns the full fragmented size with no defragmented size subtracted. The value
-                // falls only when FragmentedFilesSize itself is set lower.
-                return FragmentedFilesSize;
+                // Returns the fragmented size less the defragmented size, if one has been stored.
+                return FragmentedFilesSize - (DeFragmentedFilesSize ?? 0L);
             }
         }
 
         public long? DataFragmentedFilesLeftSize {
 
             get {
-                // Data-area mirror that passes DataFragmentedFilesSize through unchanged.
-                return DataFragmentedFilesSize;
+                // Data-area mirror that subtracts DataDeFragmentedFilesSize, if set.
+                return DataFragmentedFilesSize - (DataDeFragmentedFilesSize ?? 0L);
             }
         }
 
@@ -304,8 +303,8 @@ namespace talnenia.SDKModels {
         public long? DeFragmentedFilesAndFolders {
 
             get {
-                // Reads the backing fields directly. deFragmentedFoldersCount is a separate field
-                // from the DeFragmentedFolders property used by FragmentedFilesLeft. If either
+                // Reads the backing fields directly. deFragmentedFoldersCount is the field behind
+                // the DeFragmentedFolders property used by FragmentedFilesLeft. If either
                 // part is null the sum is null, and unlike the Left properties it is neither
                 // clamped nor defaulted to 0.
                 long? files = deFragmentedFiles;
@@ -359,8 +358,8 @@ namespace talnenia.SDKModels {
 
             set {
                 dataDeFragmentedFilesSize = value;
-                // Setting this leaves DataFragmentedFilesLeftSize unchanged, because that property
-                // reads only DataFragmentedFilesSize.
+                // Setting this lowers DataFragmentedFilesLeftSize, because that property
+                // subtracts this value from DataFragmentedFilesSize.
                 base.RaisePropertyChanged(() => DataDeFragmentedFilesSize);
             }
         }
