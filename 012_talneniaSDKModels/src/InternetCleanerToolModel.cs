@@ -44,7 +44,7 @@ namespace talnenia.SDKModels
 			// whole object is passed on as a string.
 			JParams["ProtectedCookies"] = JToken.FromObject(ProtectedCookies);
 			// The cast throws InvalidCastException if the profile returns any other result type.
-			return (InternetCleanerToolResult)profile.PerformAction(ActionEnum.ANALYZE, JParams.ToString(), true, "");
+			return (InternetCleanerToolResult)profile.PerformAction(ActionEnum.ANALYZE, JParams.ToString(), SaveResult, "");
 		}
 
 		public InternetCleanerToolResult PerformAction(ActionEnum action, string Profile, bool SaveResult)
