@@ -147,9 +147,12 @@ namespace talnenia.SDKModels
                         Debug.WriteLine("Toolservice re-registration (from SDKModel) complete");
 #endif
                     }
+                    finally
+                    {
+                        waitHandle.Reset();
+                        waitHandle.Close();
+                    }
                     AddRefInstance();
-                    waitHandle.Reset();
-                    waitHandle.Close();
                 }
             }
             return _tim;
@@ -182,7 +185,7 @@ namespace talnenia.SDKModels
                         if (instanceCounter == 0)
                         {
                             Marshal.FinalReleaseComObject(_tim);
-                            tools = null;
+                            tools = new ToolList();
                             _tim = null;
                         }
                     }
