@@ -30,7 +30,7 @@ namespace talnenia.SDKModels
 
         /// <summary>
         /// Copies the stored keep-on table into a new list; any failure is swallowed and leaves
-        /// KeepOnList as it was.
+        /// KeepOnList empty.
         /// </summary>
         private void ReadKeepOnValues()
         {
@@ -40,7 +40,7 @@ namespace talnenia.SDKModels
             }
             catch
             {
-                /* ignored */
+                KeepOnList = new List<NameValueColumns>();
             }
         }
 
