@@ -102,7 +102,7 @@ namespace talnenia.SDKModels
                 ToolId = ToolEnum.NETBOOSTER,
                 DataItems = new string[] { "DiskFree", "RegistryError" },
                 NumberItems = new string[] { "Discount" },
-                ChildListName = "ProcessList <= Need To Be Child Process List",
+                ChildListName = "ProcessList",
                 Children =
                 {
                     new ToolDefinition() { DataItems = new string[] { "Name" } }
