@@ -66,7 +66,7 @@ namespace talnenia.SDKModels
             ToolResultData result = new ToolResultData();
             // Only the first array element is read; input that is neither an array nor an object
             // leaves Data and Number empty.
-            if (toolData is JArray)
+            if (toolData is JArray && toolData.Count > 0)
             {
                 for (int i = 0; i < toolDef.DataItems.Length; i++)
                 {
