@@ -310,7 +310,7 @@ namespace talnenia.SDKModels
 					{
 						if(tool.ActiveProfile != null)
 						{
-							var subTool = tool.GetSelectedTools(tool.ActiveProfile.Tools);
+							dynamic subTool = tool.GetSelectedTools(tool.ActiveProfile.Tools);
 							config.SubTools.Add(subTool);
 						}
 						else
