@@ -367,20 +367,26 @@ namespace talnenia.SDKModels
             // Sub-results override this too, so cleanup recurses through the whole tree.
             base.CleanupRawData();
 
-            foreach (BaseProblemItem problem in Items)
+            if (Items != null)
             {
-                if (problem == null)
-                    continue;
+                foreach (BaseProblemItem problem in Items)
+                {
+                    if (problem == null)
+                        continue;
 
-                problem.CleanupRawData();
+                    problem.CleanupRawData();
+                }
             }
 
-            foreach (BaseProblemItem tool in Tools)
+            if (Tools != null)
             {
-                if (tool == null)
-                    continue;
+                foreach (BaseProblemItem tool in Tools)
+                {
+                    if (tool == null)
+                        continue;
 
-                tool.CleanupRawData();
+                    tool.CleanupRawData();
+                }
             }
         }
 
