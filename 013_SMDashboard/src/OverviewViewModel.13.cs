@@ -251,7 +251,10 @@ namespace SM.Dashboard
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Logging.Log(Common.CommonUtil.GetCurrentMethodName(), ex, Logging_category.Exception, Logging_priority.Medium, true);
+            }
         }
 
         async void AnalyzeNowClick()
