@@ -161,7 +161,7 @@ namespace SM.Dashboard
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async void StartRepairThread(ToolEnum toolId)
         {
-                    PerformToolRepair(toolId);
+                    await System.Threading.Tasks.Task.Run(() => PerformToolRepair(toolId));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -269,6 +269,7 @@ namespace SM.Dashboard
             catch (Exception e)
             {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), e, Microsoft.Practices.Prism.Logging.Category.Exception, Microsoft.Practices.Prism.Logging.Priority.Low);
+                this.eventAggregator.GetEvent<MenuLockUnlockEvent>().Publish(false);
             }
             // Progress is hidden whether the repair succeeded, returned null or threw.
             IsProgressVisible = false;
