@@ -206,6 +206,7 @@ namespace SM.Dashboard
             // The first-time branch clears EntitlementController.IsFirstTimeUse through
             // FirstTimeUseResponse or FirstTimeProInstall when the System Shield entitlement
             // applies, so the next selection takes the normal branch.
+            bool proInstallShown = false;
             if (EntitlementController.IsFirstTimeUse)
             {
                 this.isPreScan = true;
@@ -217,6 +218,7 @@ namespace SM.Dashboard
                     if (!this.IsSystemShieldInstalled)
                     {
                         this.FirstTimeProInstall();
+                        proInstallShown = true;
                     }
                     else
                     {
@@ -241,9 +243,9 @@ namespace SM.Dashboard
 
                 this.eventAggregator.GetEvent<HistorySelectedEvent>().Publish(0);
             }
-            // This check runs after both branches, so it applies on first runs as well as later
-            // ones. The user setting decides whether the install prompt is shown again.
-            if (EntitlementController.IsSystemShield && !this.IsSystemShieldInstalled)
+            // This check runs after both branches, unless the first-run branch has already shown
+            // the install prompt. The user setting decides whether the install prompt is shown again.
+            if (!proInstallShown && EntitlementController.IsSystemShield && !this.IsSystemShieldInstalled)
             {
                 bool ShowInstallSSDialog = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.ShowInstallSystemShieldDialog);
                 if (ShowInstallSSDialog)
@@ -257,6 +259,10 @@ namespace SM.Dashboard
         {
             try
             {
+                if (null != this.startupOptimizerThread && this.startupOptimizerThread.IsAlive)
+                {
+                    return;
+                }
                 // A Thread created this way is a foreground thread by default, so it can keep the
                 // process alive. SOResetCancelCallback aborts it when the app is closing.
                 this.startupOptimizerThread = new Thread(new ThreadStart(delegate
@@ -287,6 +293,8 @@ namespace SM.Dashboard
                     // tool.
                     this.startupOptimizer.QueryCancel -= new ToolCancelEventHandler(this.SOQueryCancelCallback);
                     this.startupOptimizer.ResetCancel -= new ToolResetCancelEventHandler(this.SOResetCancelCallback);
+                    this.startupOptimizer.QueryCancel += new ToolCancelEventHandler(this.SOQueryCancelCallback);
+                    this.startupOptimizer.ResetCancel += new ToolResetCancelEventHandler(this.SOResetCancelCallback);
                 }
                 // The analysis runs synchronously on the worker thread with the all-entries
                 // profile.
@@ -300,11 +308,6 @@ namespace SM.Dashboard
                     // The result is stored as the text returned by its ToString.
                     string soSnapshot = soResult.ToString();
                     UserDBController.Instance.InsertValue(ControllerTables.HomePageTable, UserDataTableColumns.SOSnapshot, soSnapshot, true);
-                }
-                if (null != this.startupOptimizer)
-                {
-                    this.startupOptimizer.QueryCancel += new ToolCancelEventHandler(this.SOQueryCancelCallback);
-                    this.startupOptimizer.ResetCancel += new ToolResetCancelEventHandler(this.SOResetCancelCallback);
                 }
             }
             catch (Exception exception)
