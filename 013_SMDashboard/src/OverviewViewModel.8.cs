@@ -58,6 +58,7 @@ namespace SM.Dashboard
 			// signal.
 			EventWaitHandle refreshAccountsEvent = new EventWaitHandle(false, EventResetMode.ManualReset, CommonConstants.GLOBAL_ActivePanelBPRefreshEvent);
 			refreshAccountsEvent.Set();
+			refreshAccountsEvent.Close();
 
 			// The browser receives whatever URL the entitlement controller builds, and
 			// WebBrowsers.Unknown leaves the choice of browser to StartBrowserProcess.
@@ -217,6 +218,7 @@ namespace SM.Dashboard
 			// woken before the installer event is handled.
 			EventWaitHandle refreshAccountsEvent = new EventWaitHandle(false, EventResetMode.ManualReset, CommonConstants.GLOBAL_ActivePanelPGRefreshEvent);
 			refreshAccountsEvent.Set();
+			refreshAccountsEvent.Close();
 
 			this.eventAggregator.GetEvent<InstallPrivacyGuardianEvent>().Publish(0);
 		}
@@ -228,6 +230,7 @@ namespace SM.Dashboard
 			// for its own product.
 			EventWaitHandle refreshAccountsEvent = new EventWaitHandle(false, EventResetMode.ManualReset, CommonConstants.GLOBAL_ActivePanelPGRefreshEvent);
 			refreshAccountsEvent.Set();
+			refreshAccountsEvent.Close();
 
 			this.eventAggregator.GetEvent<InstallMalwareKillerEvent>().Publish(0);
 		}
