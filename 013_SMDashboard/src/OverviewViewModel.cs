@@ -300,7 +300,7 @@ namespace SM.Dashboard
                 // The second entry, at low priority, adds the home-page tool model's ID.
                 Logging.Log(
                     CommonUtil.GetCurrentMethodName() +
-                    "<unreadable>" + homePageToolModel.ToolID,
+                    "<unreadable>" + homePageToolModel?.ToolID,
                     e, Category.Exception, Priority.Low, true);
             }
         }
