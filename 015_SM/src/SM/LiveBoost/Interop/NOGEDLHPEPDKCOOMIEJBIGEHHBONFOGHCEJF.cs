@@ -152,8 +152,8 @@ namespace SM.LiveBoost.Interop
         */
         [DllImport("GvrMgr.dll", EntryPoint = "_GetLocalizedProfiles", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         internal static extern void _GetLocalizedProfiles(
-            [In][Out][MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPArray, SizeParamIndex = 1, ArraySubType = UnmanagedType.LPWStr)] string[] powerProfiles,
-            [In][Out][MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPArray, SizeParamIndex = 1, ArraySubType = UnmanagedType.LPWStr)] string[] ebProfiles);
+            [In][Out][MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPWStr)] string[] powerProfiles,
+            [In][Out][MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPWStr)] string[] ebProfiles);
 
         /*
         * IsProBalanceEnabled 
