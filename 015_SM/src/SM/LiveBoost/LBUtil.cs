@@ -16,7 +16,7 @@ namespace SM.LiveBoost
 
         public void InitialiseCPUCounter()
         {
-            cpuc = new PerformanceCounter("Sysem", "Processor Queue", "", true);
+            cpuc = new PerformanceCounter("System", "Processor Queue Length", "", true);
         }
 
         /// <summary>
@@ -30,13 +30,11 @@ namespace SM.LiveBoost
             availbleMem = ramc.NextValue();
             ramc = new PerformanceCounter("Memory", "Cache Bytes", true);
             cachedMem = ramc.NextValue();
-            ramc = new PerformanceCounter("Memory", "Commited Bytes", true);
-            cachedMem = ramc.NextValue();
-            ramc = new PerformanceCounter("Memory", "Pool Nonpaged Bytes ", true);
-            cachedMem = ramc.NextValue();
-            ramc = new PerformanceCounter("Memory", "Pool Paged Bytes ", true);
-            cachedMem = ramc.NextValue();
-            ramc = new PerformanceCounter("Memory", "Total Bytes ", true);
+            ramc = new PerformanceCounter("Memory", "Pool Nonpaged Bytes", true);
+            cachedMem += ramc.NextValue();
+            ramc = new PerformanceCounter("Memory", "Pool Paged Bytes", true);
+            cachedMem += ramc.NextValue();
+            ramc = new PerformanceCounter("Memory", "Committed Bytes", true);
             usedMem = ramc.NextValue();
         }
     }
