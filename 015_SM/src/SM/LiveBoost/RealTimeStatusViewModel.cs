@@ -65,6 +65,10 @@ namespace SM.LiveBoost
 
         // Timer 
         private System.Timers.Timer lbTimer;
+
+        // True while the live-tune screen wants the timer running; the tick handler restarts the
+        // timer only while this is set.
+        private volatile bool isLiveTuneTimerActive;
         /// <summary>
         /// Taken from SDKModel.Tools in the constructor with a direct cast, so an entry of another
         /// type throws there.
@@ -339,6 +343,8 @@ namespace SM.LiveBoost
             {
                 try
                 {
+                    this.isLiveTuneTimerActive = true;
+
                     // Start the Timer 
                     if (this.lbTimer != null)
                     {
@@ -384,22 +390,27 @@ namespace SM.LiveBoost
 
                 this.isProcessorInfoUpdating = true;
 
-                lock (this.processorInfolock)
+                try
                 {
-                    // initializes the whole member functions of liveboost
-                    this.CalculateCPUWidth();
-                    this.PreparePowerSenseList();
-                    this.GetProcessorName();
+                    lock (this.processorInfolock)
+                    {
+                        // initializes the whole member functions of liveboost
+                        this.CalculateCPUWidth();
+                        this.PreparePowerSenseList();
+                        this.GetProcessorName();
 
-                    // SetProcessorActivity is queued on the UI thread and may run after the lock
-                    // has been released.
-                    Application.Current.Dispatcher.BeginInvoke(new Action(() => this.SetProcessorActivity()));
+                        // SetProcessorActivity is queued on the UI thread and may run after the lock
+                        // has been released.
+                        Application.Current.Dispatcher.BeginInvoke(new Action(() => this.SetProcessorActivity()));
 
-                    this.GetDriveInfo();
-                    this.RetrieveProcessorInfo();
+                        this.GetDriveInfo();
+                        this.RetrieveProcessorInfo();
+                    }
                 }
-
-                this.isProcessorInfoUpdating = false;
+                finally
+                {
+                    this.isProcessorInfoUpdating = false;
+                }
 
                 this.NumberOfCores = this.cpuNoOfLogicalProc;
                 // Proc1Activity is reset on the UI thread at background priority, behind the work
@@ -448,14 +459,23 @@ namespace SM.LiveBoost
                 // RetrieveProcessorInfo call can't cause ticks to pile up; the next tick comes
                 // four seconds after it finishes.
                 this.lbTimer.Stop();
-                lock (this.processorInfolock)
+                try
                 {
-                    // Get the CPU Utilization and RAM information 
-                    this.RetrieveProcessorInfo();
+                    lock (this.processorInfolock)
+                    {
+                        // Get the CPU Utilization and RAM information 
+                        this.RetrieveProcessorInfo();
+                    }
                 }
+                finally
+                {
+                    if (this.isLiveTuneTimerActive)
+                    {
+                        this.lbTimer.Start();
+                    }
 
-                this.lbTimer.Start();
-                this.isProcessorInfoUpdating = false;
+                    this.isProcessorInfoUpdating = false;
+                }
             }
             catch (Exception ex)
             {
@@ -473,6 +493,7 @@ namespace SM.LiveBoost
         {
             // The timer is null until the first live-tune selection, and it is only stopped here,
             // not disposed, so OnViewLoadedEvent can restart it.
+            this.isLiveTuneTimerActive = false;
             if (this.lbTimer != null)
             {
                 this.lbTimer.Stop();
