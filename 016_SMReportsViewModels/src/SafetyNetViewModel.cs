@@ -214,7 +214,7 @@ namespace SM.Reports.ViewModels
 
 				// The bound collection must change on the UI thread, and this method is also
 				// reached from the pool thread in PerformUndoRepair. The queued action reads
-				// SelectedResultModel only when it runs.
+				// the row name, not the current selection, when it runs.
 				Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => RemoveUndoItems(key)));
             }
             catch (Exception ex)
@@ -225,7 +225,10 @@ namespace SM.Reports.ViewModels
 
         private void RemoveUndoItems(string key)
         {
-            SafetyNetItems.Remove(SelectedResultModel);
+            if (_dicSafetyNetItems.TryGetValue(key, out var removedModel))
+            {
+                SafetyNetItems.Remove(removedModel);
+            }
 
 			// The stored array is read again rather than the loaded copy, so rows saved after
 			// loading are kept.
