@@ -520,6 +520,7 @@ namespace SM.SystemMechanic
                         _eventAggregator.GetEvent<ActiveCareHideEvent>().Publish(0);
                     }
 
+                    PrepareRepairMultiProgressBar();
                     SetViewState(ViewState.RepairProgress);
                     performsAnalyze = true;
                     try
