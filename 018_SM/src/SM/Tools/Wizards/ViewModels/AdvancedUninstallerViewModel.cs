@@ -54,6 +54,10 @@ namespace SM.Tools.Wizards.ViewModels
         /// </summary>
         private SoftwareInventoryToolResult _toolResultModelCopy;
 
+        private readonly object _loadLock = new object();
+
+        private int _loadGeneration;
+
         private BaseProblemItem _selectedProblemItem;
 
         private ToolEnum _toolId;
@@ -357,6 +361,8 @@ namespace SM.Tools.Wizards.ViewModels
         /// </summary>
         private void SortDataView(SoftwareInventoryToolResult.SortOrder order, SortDirection direction)
         {
+            lock (this._loadLock)
+            {
             if (this._toolResultModelCopy == null)
             {
                 return;
@@ -372,6 +378,7 @@ namespace SM.Tools.Wizards.ViewModels
             {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Category.Exception, Priority.Low, true);
             }
+            }
         }
 
         /// <summary>
@@ -380,12 +387,24 @@ namespace SM.Tools.Wizards.ViewModels
         /// </summary>
         private void SetupSpecificToolView()
         {
+            int generation;
+            lock (this._loadLock)
+            {
+                generation = ++this._loadGeneration;
+                this.IsProgressState = true;
+            }
             try
             {
-                this.IsProgressState = true;
                 // RetrieveProblems with the selected profile key. A null result ends the method at
-                // the next check, before the list, the button state or the progress flag change.
-                this._toolResultModelCopy = (SoftwareInventoryToolResult)this.ToolModel.PerformAction(ActionEnum.RetrieveProblems, this._uninstallerProfileKey, false, "");
+                // the next check, before the list or the button state change.
+                SoftwareInventoryToolResult result = (SoftwareInventoryToolResult)this.ToolModel.PerformAction(ActionEnum.RetrieveProblems, this._uninstallerProfileKey, false, "");
+                lock (this._loadLock)
+                {
+                if (generation != this._loadGeneration)
+                {
+                    return;
+                }
+                this._toolResultModelCopy = result;
                 if (this._toolResultModelCopy == null)
                 {
                     return;
@@ -399,11 +418,21 @@ namespace SM.Tools.Wizards.ViewModels
                 // Disables the button until the user picks an item, since a new list starts with
                 // nothing selected.
                 this.IsButtonEnabled = false;
-                this.IsProgressState = false;
+                }
             }
             catch (Exception ex)
             {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Category.Exception, Priority.Low, true);
+            }
+            finally
+            {
+                lock (this._loadLock)
+                {
+                    if (generation == this._loadGeneration)
+                    {
+                        this.IsProgressState = false;
+                    }
+                }
             }
         }
 
@@ -630,8 +659,8 @@ namespace SM.Tools.Wizards.ViewModels
         }
 
         /// <summary>
-        /// Set true when a load starts and false only after a non-null result has been sorted,
-        /// published and hooked up.
+        /// Set true when a load starts and false when the latest load ends, with or without a
+        /// result.
         /// </summary>
         public bool IsProgressState
         {
