@@ -182,6 +182,8 @@ namespace SM.Tools.Wizards.ViewModels
                 SetAnalyzeState();
 
                 ToolModel = SDKModel.Tools[ToolEnum.MEMORY_DEFRAG];
+                ToolModel.QueryCancel -= new ToolCancelEventHandler(ToolModel_QueryCancel);
+                ToolModel.ResetCancel -= new ToolResetCancelEventHandler(ToolModel_ResetCancel);
                 ToolModel.QueryCancel += new ToolCancelEventHandler(ToolModel_QueryCancel);
                 ToolModel.ResetCancel += new ToolResetCancelEventHandler(ToolModel_ResetCancel);
 
@@ -328,14 +330,19 @@ namespace SM.Tools.Wizards.ViewModels
             catch (Exception ex)
             {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Category.Exception, Priority.Low, true);
+                if (IsProgressState)
+                {
+                    SetAnalyzeState();
+                }
             }
         }
         #region Markup Views and Text
         /// <summary>
-        /// Shows only the analyze panel; IsCanceledState is not changed here.
+        /// Shows only the analyze panel.
         /// </summary>
         private void SetAnalyzeState()
         {
+            IsCanceledState = false;
             IsAnalyzeState = true;
             IsProgressState = false;
             IsAnalyzingState = false;
@@ -347,6 +354,7 @@ namespace SM.Tools.Wizards.ViewModels
         /// </summary>
         private void SetProgressState()
         {
+            IsCanceledState = false;
             IsAnalyzeState = false;
             IsProgressState = true;
             IsAnalyzingState = false;
