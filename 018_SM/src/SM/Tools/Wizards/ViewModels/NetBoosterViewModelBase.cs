@@ -133,7 +133,8 @@ namespace SM.Tools.Wizards.ViewModels
             }
             catch(Exception e)
             {
-                // A throwing call skips its assignment, so resultModel keeps its previous value.
+                // A throwing call skips its assignment, so resultModel is cleared rather than kept.
+                resultModel = null;
                 Logging.Log(CommonUtil.GetCurrentMethodName(), e, Category.Exception, Priority.Low, true);
             }            
         }
