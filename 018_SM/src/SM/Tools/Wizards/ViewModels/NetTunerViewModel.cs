@@ -1286,6 +1286,7 @@ namespace SM.Tools.Wizards.ViewModels
             // The cast throws InvalidCastException if this entry is not a NetBoosterToolModel.
             ToolModel = (NetBoosterToolModel)SDKModel.Tools[ToolEnum.NetBooster];
 
+            ToolModel.ActionEnd -= new ToolActionEventHandler(ToolModel_ActionEnd);
             ToolModel.ActionEnd += new ToolActionEventHandler(ToolModel_ActionEnd);
 
             Grid_AnalysisInProgressVisibility = true;
@@ -1391,6 +1392,7 @@ namespace SM.Tools.Wizards.ViewModels
                 // runs, not as it was when queued.
                 System.Windows.Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)(() =>
                 {
+                    bool okEnabled = OKButtonCommandEnabled;
                     // A faster server exists: both entries are shown with their server names, and
                     // the combo is enabled so that index 0 on Apply picks the DNS update.
                     if (resultModel.FasterDNSServerFound != null)
@@ -1413,6 +1415,7 @@ namespace SM.Tools.Wizards.ViewModels
                         DNS_Use_OptimalVisible = true;
                         DNSComboEnabled = false;
                     }
+                    OKButtonCommandEnabled = okEnabled;
                 }));
 
                 // Set inline, so it changes before the queued DNS labels.
