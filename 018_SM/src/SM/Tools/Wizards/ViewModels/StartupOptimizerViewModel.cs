@@ -132,7 +132,7 @@ namespace SM.Tools.Wizards.ViewModels
         /// Restores the startup setup saved by the first scan, then rescans so the screen shows the
         /// result; it is public and is also bound through RevertOKCommand.
         /// </summary>
-        public void RevertOKClicked()
+        public async void RevertOKClicked()
         {
             RevertDlgVisible = false;
             try
@@ -158,11 +158,17 @@ namespace SM.Tools.Wizards.ViewModels
                     }
                     // Clears the stored keep-on choices before the revert runs.
                     UserDBController.Instance.ClearTable(ControllerTables.StartupOptimizerKeepOnTable);
-                    // The revert runs synchronously on the calling thread, so the progress grid
-                    // stays visible only while RevertStartupItems is working.
+                    // The revert runs on a worker thread, so the progress grid stays visible only
+                    // while RevertStartupItems is working.
                     Grid_AnalysisInProgressVisibility = true;
-                    ToolModel.RevertStartupItems(revertModel);
-                    Grid_AnalysisInProgressVisibility = false;
+                    try
+                    {
+                        await Task.Run(() => ToolModel.RevertStartupItems(revertModel));
+                    }
+                    finally
+                    {
+                        Grid_AnalysisInProgressVisibility = false;
+                    }
                     // A fresh scan is started without being awaited; its exceptions are logged
                     // inside StartToolActionThread.
                     StartToolActionThread();
@@ -726,7 +732,7 @@ namespace SM.Tools.Wizards.ViewModels
                 _toolResult = (StartupOptimizerToolResult)ToolModel.PerformAction(ActionEnum.Get_Items, ProfileEnum.ALL.ToString(), false);
                 // A snapshot is inserted only when none exists yet, so later scans never overwrite
                 // the setup from the first scan that RevertOKClicked restores.
-                if (string.IsNullOrEmpty(UserDBController.Instance.SelectValue(ControllerTables.HomePageTable,
+                if (_toolResult != null && string.IsNullOrEmpty(UserDBController.Instance.SelectValue(ControllerTables.HomePageTable,
                                                                                UserDataTableColumns.SOSnapshot)))
                 {
                     var toolResultString = _toolResult.ToString();
