@@ -34,19 +34,19 @@ namespace talnenia.Resources
 
             public IntPtr hIcon;
 
-            [MarshalAs(UnmanagedType.LPWStr)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 128)]
             public string szTip;
 
             public int dwState;
 
             public int dwStateMask;
 
-            [MarshalAs(UnmanagedType.LPWStr)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
             public string szInfo;
 
             public int uTimeoutOrVersion;
 
-            [MarshalAs(UnmanagedType.LPWStr)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
             public string szInfoTitle;
 
             public int dwInfoFlags;
