@@ -101,6 +101,8 @@ namespace SM.Tools.Wizards.ViewModels
 
 			ToolModel = null;
 			ToolModel = (NetBoosterToolModel)SDKModel.Tools[ToolEnum.NetBooster];
+			ToolModel.ActionBegin -= new ToolActionEventHandler( ToolModel_ActionBegin );
+			ToolModel.ActionEnd -= new ToolActionEventHandler( ToolModel_ActionEnd );
 			ToolModel.ActionBegin += new ToolActionEventHandler( ToolModel_ActionBegin );
 			ToolModel.ActionEnd += new ToolActionEventHandler( ToolModel_ActionEnd );
 
