@@ -123,8 +123,8 @@ namespace SM.Dashboard
             // RepairToolClick. The next two fields are reset so values from an earlier repair do
             // not carry over.
             RepairToolId = (int)toolId;
-            CAFFMOGKODBODMMEBPOEMOMKHJBGONIELHCF = false;
-            GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG = null;
+            isThreatRepair = false;
+            toolIdsToSelect = null;
 
             // With PromptBeforeRepair set, only the warning is raised here and the repair waits
             // for the user's choice.
@@ -169,7 +169,7 @@ namespace SM.Dashboard
         {
             // Cleared at the start and set below when the repair involves tools needing further
             // action. At the end it decides between the help item and the markups handler.
-            FBOGBEOBMKKJHDFBOONPOMJJGGMOLBAOEMNF =false;
+            isFurtherActionNeeded =false;
             try
             {
                 eventAggregator.GetEvent<MenuLockUnlockEvent>().Publish(true);
@@ -183,7 +183,7 @@ namespace SM.Dashboard
                 PrepareRepairMultiProgressBar();
                 this.MultiProgressBarModel.Initalize();
                 // Reset here because the list is rebuilt from this repair's results.
-                GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG = null;
+                toolIdsToSelect = null;
 
                 // A null result skips all result handling, and the startup page view is closed
                 // instead.
@@ -200,8 +200,8 @@ namespace SM.Dashboard
                     // sets both flags even if the results list no tools.
                     if (RepairToolId == (int)ToolEnum.Threat)
                     {
-                        CAFFMOGKODBODMMEBPOEMOMKHJBGONIELHCF = true;
-                      FBOGBEOBMKKJHDFBOONPOMJJGGMOLBAOEMNF = true;
+                        isThreatRepair = true;
+                      isFurtherActionNeeded = true;
                     }
                     if (result.Tools != null && result.Tools.Count > 0)
                     {
@@ -212,24 +212,24 @@ namespace SM.Dashboard
                         {
                             if (res.ToolID == ToolEnum.Threat)
                             {
-                                CAFFMOGKODBODMMEBPOEMOMKHJBGONIELHCF = true;
+                                isThreatRepair = true;
                             }
                             if (res.ToolID == ToolEnum.Threat || res.ToolID == ToolEnum.Cleaner
                                 || res.ToolID == ToolEnum.Update || res.ToolID == ToolEnum.Security
                                 || (int)res.ToolID == 8050)
                             {
-                                FBOGBEOBMKKJHDFBOONPOMJJGGMOLBAOEMNF = true;
+                                isFurtherActionNeeded = true;
                                 tempcanceledToolId.Add(res.ToolID);
                             }
                         }
                             // With no matching tool the field is left null, not an empty array.
                             if (tempcanceledToolId.Count > 0)
                         {
-                            GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG = tempcanceledToolId.ToArray();
+                            toolIdsToSelect = tempcanceledToolId.ToArray();
                         }
                         else
                         {
-                            GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG = null;
+                            toolIdsToSelect = null;
                         }
                     }
 
@@ -248,7 +248,7 @@ namespace SM.Dashboard
                     // With no tool needing further action, the help repair item is added and the
                     // results are reread. The overview page is selected unless a summary will be
                     // shown.
-                    if (FBOGBEOBMKKJHDFBOONPOMJJGGMOLBAOEMNF == false)
+                    if (isFurtherActionNeeded == false)
                     {
                         Application.Current.Dispatcher.BeginInvoke(new Action(()
                                     => AddBrowserItem(talnenia.Resources.Resources.Resources.HelpLabelRepair)));
@@ -276,7 +276,7 @@ namespace SM.Dashboard
 
             // When a tool needs further action and no summary is due, the markups handler is
             // queued on the dispatcher and the overview page is selected.
-            if (FBOGBEOBMKKJHDFBOONPOMJJGGMOLBAOEMNF && this.DisplayRepairSummary == false)
+            if (isFurtherActionNeeded && this.DisplayRepairSummary == false)
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(()
                             => MarkupsButtonHandler(null)));

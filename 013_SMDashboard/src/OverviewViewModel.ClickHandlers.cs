@@ -126,9 +126,9 @@ namespace SM.Dashboard
 
             // This flag is one-shot: it is cleared before OnAfterRepairControl is queued, so a
             // second close does not queue it again.
-            if (FBOGBEOBMKKJHDFBOONPOMJJGGMOLBAOEMNF)
+            if (isFurtherActionNeeded)
             {
-                FBOGBEOBMKKJHDFBOONPOMJJGGMOLBAOEMNF = false;
+                isFurtherActionNeeded = false;
                 // BeginInvoke queues OnAfterRepairControl on the UI dispatcher, so it runs after
                 // this handler returns, once DisplayRepairSummary has been cleared and
                 // OverviewSelectedEvent has been published.
@@ -238,20 +238,20 @@ namespace SM.Dashboard
         public int HideSelectedIndex
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return this.ONNODGHMKLPFJLLHKBOFJIFBJKIAEMGKNMHA; }
+            get { return this.hideSelectedIndex; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // A plain stored value with a change notification. Unlike the tool index setters
                 // below, it is not reset.
-                this.ONNODGHMKLPFJLLHKBOFJIFBJKIAEMGKNMHA = value; this.RaisePropertyChanged(() => this.HideSelectedIndex);
+                this.hideSelectedIndex = value; this.RaisePropertyChanged(() => this.HideSelectedIndex);
             }
         }
 
         public int InternetCleanerSelectedIndex
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return this.JHIELHNBEPGFELBENLEMKMMEAAMNJAMJIJDM; }
+            get { return this.internetCleanerSelectedIndex; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
@@ -275,7 +275,7 @@ namespace SM.Dashboard
 				// Resetting to -1 and raising the change makes the bound selector show no choice,
 				// so picking the same entry again sets the value again. The getter therefore
 				// returns -1 after any set.
-				this.JHIELHNBEPGFELBENLEMKMMEAAMNJAMJIJDM = -1;
+				this.internetCleanerSelectedIndex = -1;
 	            this.RaisePropertyChanged(() => this.InternetCleanerSelectedIndex);
             }
         }
@@ -283,7 +283,7 @@ namespace SM.Dashboard
         public int WindowsCleanerSelectedIndex
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return this.JLLHFJHMDCJCLHKCJKDDGLPJMDAGGMHNEMGL; }
+            get { return this.windowsCleanerSelectedIndex; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
@@ -301,7 +301,7 @@ namespace SM.Dashboard
 		            hideDialogToolId = (int) currentTool;
 	            }
 
-				this.JLLHFJHMDCJCLHKCJKDDGLPJMDAGGMHNEMGL = -1;
+				this.windowsCleanerSelectedIndex = -1;
 	            this.RaisePropertyChanged(() => this.WindowsCleanerSelectedIndex);
             }
         }
@@ -309,7 +309,7 @@ namespace SM.Dashboard
         public int RegistryCleanerSelectedIndex
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return this.ACAFMELBFBNPLMOPLODDOLCBHICJHAMJPDNI; }
+            get { return this.registryCleanerSelectedIndex; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
@@ -326,7 +326,7 @@ namespace SM.Dashboard
 		            hideDialogToolId = (int) currentTool;
 	            }
 
-	            this.ACAFMELBFBNPLMOPLODDOLCBHICJHAMJPDNI = -1;
+	            this.registryCleanerSelectedIndex = -1;
 	            this.RaisePropertyChanged(() => this.RegistryCleanerSelectedIndex);
             }
         }
@@ -334,7 +334,7 @@ namespace SM.Dashboard
         public int RegistryCompactorSelectedIndex
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return this.MBIODPJGCEKDOEFHIPLLNKJOPFEPBFEEFALP; }
+            get { return this.registryCompactorSelectedIndex; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
@@ -352,7 +352,7 @@ namespace SM.Dashboard
 		            hideDialogToolId = (int) currentTool;
 	            }
 
-	            this.MBIODPJGCEKDOEFHIPLLNKJOPFEPBFEEFALP = -1;
+	            this.registryCompactorSelectedIndex = -1;
 	            this.RaisePropertyChanged(() => this.RegistryCompactorSelectedIndex);
             }
         }
@@ -360,7 +360,7 @@ namespace SM.Dashboard
         public int MemoryDefragSelectedIndex
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return this.PCFBNNFJBGAIEIFEAOLEGHKDINEBPFDLKCNO; }
+            get { return this.memoryDefragSelectedIndex; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
@@ -380,7 +380,7 @@ namespace SM.Dashboard
 		            hideDialogToolId = (int) currentTool;
 	            }
 
-	            this.PCFBNNFJBGAIEIFEAOLEGHKDINEBPFDLKCNO = -1;
+	            this.memoryDefragSelectedIndex = -1;
 	            this.RaisePropertyChanged(() => this.MemoryDefragSelectedIndex);
             }
         }
@@ -388,7 +388,7 @@ namespace SM.Dashboard
         public int PrivacyShieldSelectedIndex
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return this.EAPNHMPBCDBBMLMMIOLDMMIAAPAOBALCELAF; }
+            get { return this.privacyShieldSelectedIndex; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
@@ -408,7 +408,7 @@ namespace SM.Dashboard
 		            hideDialogToolId = (int) currentTool;
 	            }
 
-	            this.EAPNHMPBCDBBMLMMIOLDMMIAAPAOBALCELAF = -1;
+	            this.privacyShieldSelectedIndex = -1;
 	            this.RaisePropertyChanged(() => this.PrivacyShieldSelectedIndex);
             }
         }
@@ -416,7 +416,7 @@ namespace SM.Dashboard
         public int DiskDefragSelectedIndex
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return this.HCCAPADJHPDHLNKLEKPCJHFOMBBLOIODICAE; }
+            get { return this.diskDefragSelectedIndex; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
@@ -438,7 +438,7 @@ namespace SM.Dashboard
 
 	            // Resets to -1 like every tool selector, so the next pick of any entry fires
 	            // again.
-	            this.HCCAPADJHPDHLNKLEKPCJHFOMBBLOIODICAE = -1;
+	            this.diskDefragSelectedIndex = -1;
 	            this.RaisePropertyChanged(() => this.DiskDefragSelectedIndex);
             }
         }
@@ -446,7 +446,7 @@ namespace SM.Dashboard
         public int RepairBrokenInternetIndex
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return this.AHFKGHJDONPCGNOGAEKNBDEFDCMNDMNFAHCJ; }
+            get { return this.repairBrokenInternetIndex; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
@@ -464,7 +464,7 @@ namespace SM.Dashboard
 		            hideDialogToolId = (int) currentTool;
 	            }
 
-	            this.AHFKGHJDONPCGNOGAEKNBDEFDCMNDMNFAHCJ = -1;
+	            this.repairBrokenInternetIndex = -1;
 	            this.RaisePropertyChanged(() => this.RepairBrokenInternetIndex);
             }
         }
@@ -472,7 +472,7 @@ namespace SM.Dashboard
         public int NetBoosterSelectedIndex
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return this.FAPMAIFNMGAAIJOANKNOAHCCFDKDPLPGMLEM; }
+            get { return this.netBoosterSelectedIndex; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
@@ -491,7 +491,7 @@ namespace SM.Dashboard
 
 	            // The reset and change notification happen whatever the value, including values
 	            // other than 0 or 1.
-	            this.FAPMAIFNMGAAIJOANKNOAHCCFDKDPLPGMLEM = -1;
+	            this.netBoosterSelectedIndex = -1;
                 this.RaisePropertyChanged(() => this.NetBoosterSelectedIndex);
             }
         }

@@ -82,16 +82,16 @@ namespace SM.Dashboard
         {
             get
             {
-                return JFIGJBNCFKAJNIAPBACIGLIJHLBIICIGKCHG;
+                return activeCareVM;
             }
             set
             {
                 // Compares references so that assigning the same view model again raises no
                 // redundant PropertyChanged. The lambda form gives a property name that is checked
                 // at compile time.
-                if (JFIGJBNCFKAJNIAPBACIGLIJHLBIICIGKCHG != value)
+                if (activeCareVM != value)
                 {
-                    JFIGJBNCFKAJNIAPBACIGLIJHLBIICIGKCHG = value;
+                    activeCareVM = value;
                     RaisePropertyChanged(() => ActiveCareVM);
                 }
             }
@@ -109,7 +109,7 @@ namespace SM.Dashboard
             AppContext.DisplayFullView("Advanced"); 
         }
 
-        public ICommand RepairCommand { get { return ECMIEHAOCOEBKCBICEAHCMLFILMLBBBEBBNG; } set { ECMIEHAOCOEBKCBICEAHCMLFILMLBBBEBBNG = value; } }
+        public ICommand RepairCommand { get { return repairCommand; } set { repairCommand = value; } }
         /// <summary>
         /// Always passes ToolEnum.UnifiedRepair, whatever tool might be selected elsewhere.
         /// </summary>
@@ -136,7 +136,7 @@ namespace SM.Dashboard
             // Casts the int payload back to ToolEnum and wraps it in a one-element array. This
             // replaces any earlier contents of that field before AnalyzeNowClick runs, so whatever
             // that call reads from the field holds only this tool.
-            GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG = new ToolEnum[] { (ToolEnum)toolId };
+            toolIdsToSelect = new ToolEnum[] { (ToolEnum)toolId };
             AnalyzeNowClick();
         }
 
@@ -155,36 +155,36 @@ namespace SM.Dashboard
         /// without raising PropertyChanged, so a button that is already bound keeps the old
         /// command.
         /// </summary>
-        public ICommand FixNowCommand { get { return JNKMKAIBAMJMCPIHBDKIHPFCGPHFFANDOGMK; } set { JNKMKAIBAMJMCPIHBDKIHPFCGPHFFANDOGMK = value; } }
-        public ICommand ActivateNowCommand { get { return CKHPKPLJKPKHOOIPJGNADBBBCGKFEMEFMJJA; } set { CKHPKPLJKPKHOOIPJGNADBBBCGKFEMEFMJJA = value; } }
-        public ICommand ReactivateNowCommand { get { return FOPCFFPLIADHBNIPCDCIGJIHKPJEFCBCHNPA; } set { FOPCFFPLIADHBNIPCDCIGJIHKPJEFCBCHNPA = value; } }
-        public ICommand AddTimeCommand { get { return FFDJAEDKOCHIEDEMPOKKHICIFBNMHNADHOJA; } set { FFDJAEDKOCHIEDEMPOKKHICIFBNMHNADHOJA = value; } }
-        public ICommand UpgradeTimeCommand { get { return GBGAPGJBMHGAADIIDFKCFJOBPLOLNCDNHAJB; } set { GBGAPGJBMHGAADIIDFKCFJOBPLOLNCDNHAJB = value; } }
-        public ICommand HideOKCommand { get { return PEBLLHMDDHGDDLLHNEBLMDCIBPELCHCANKCK; } set { PEBLLHMDDHGDDLLHNEBLMDCIBPELCHCANKCK = value; } }
-        public ICommand HideCancelCommand { get { return ABMKFCCLIPKICENOIBAIFGJDBOBIFJACEHNE; } set { ABMKFCCLIPKICENOIBAIFGJDBOBIFJACEHNE = value; } }
-        public ICommand RepairToolCommand { get { return BLDHOFOAJGNKBKBMEJPNFEHOKLIKEDELNDPE; } set { BLDHOFOAJGNKBKBMEJPNFEHOKLIKEDELNDPE = value; } }
-        public ICommand DontRepairToolCommand { get { return LFCADKEOIKFOKIAJOEIJFCJGBCBHNGEPMJIA; } set { LFCADKEOIKFOKIAJOEIJFCJGBCBHNGEPMJIA = value; } }
-        public ICommand SummaryCloseCommand { get { return FMNPKABLFBJFKDBCGBLNFNKPJCNNACHPDLAK; } set { FMNPKABLFBJFKDBCGBLNFNKPJCNNACHPDLAK = value; } }
-        public ICommand RepairSelectedToolCommand { get { return NIABDFHKGBFHFLFFPNDOCDCFLFPCBIFBNNNM; } set { NIABDFHKGBFHFLFFPNDOCDCFLFPCBIFBNNNM = value; } }
-        public ICommand StartWizardCommand { get { return BDMHHEHFEDGJLLDDMNGLDLCILBNGJPOFHDLI; } set { BDMHHEHFEDGJLLDDMNGLDLCILBNGJPOFHDLI = value; } }
-        public ICommand StartupOptimizerWizardCommand { get { return EELHENHNIMMAFPLGLPDHHNMEEJHEGMDOHAJA; } set { EELHENHNIMMAFPLGLPDHHNMEEJHEGMDOHAJA = value; } }
-        public ICommand ActiveCareViewCommand { get { return MOKCLKBJNDCCJPDDEMGKGFPMPJMINEGFDBNI; } set { MOKCLKBJNDCCJPDDEMGKGFPMPJMINEGFDBNI = value; } }
-        public ICommand LiveBoostViewCommand { get { return COHDOJKGDKMFMOBOINJIHNANADHMPBANGNKF; } set { COHDOJKGDKMFMOBOINJIHNANADHMPBANGNKF = value; } }
-        public ICommand StoredPasswordsViewCommand { get { return KNEDGMECLLHHBCAMPBLKPIBCBODJMPIINONH; } set { KNEDGMECLLHHBCAMPBLKPIBCBODJMPIINONH = value; } }
-        public ICommand InternetJunkCannotCleanOverlayOKButtonCommand { get { return DKMHFKIJFGBIEBGGKLBMEFBLMIEMJEINPJJO; } set { DKMHFKIJFGBIEBGGKLBMEFBLMIEMJEINPJJO = value; } }
-        public ICommand HistoryCommand { get { return CEBGCBHIJIGMNGDNMOACEKAFODJNCNCHGCLF; } set { CEBGCBHIJIGMNGDNMOACEKAFODJNCNCHGCLF = value; } }
-        public ICommand PrivacyShieldWizardCommand { get { return FDKEELKJEEGIIBIKFAAMCPIPOHIFFMDOPMEG; } set { FDKEELKJEEGIIBIKFAAMCPIPOHIFFMDOPMEG = value; } }
-        public ICommand PCStatusCommand { get { return HCHPCDNFMNPGKNJADFHKIFACFCCFMMHGDLGN; } set { HCHPCDNFMNPGKNJADFHKIFACFCCFMMHGDLGN = value; } }
-        public ICommand InstallSystemShieldCommand { get { return OFMJMPJBNEEKEHJCMDNGGDOBMKGMDCLNECHD; } set { OFMJMPJBNEEKEHJCMDNGGDOBMKGMDCLNECHD = value; } }
-        public ICommand LearnAboutAVCommand { get { return BJALIINMIJHOFBFFNBBLEPPLGNGIIPHIAELB; } set { BJALIINMIJHOFBFFNBBLEPPLGNGIIPHIAELB = value; } }
-        public ICommand DisableRTPMoreInfoCommand { get { return MJCEDOJMHIDMDGOBCFNEMDPEOCEMHNOOIIBG; } set { MJCEDOJMHIDMDGOBCFNEMDPEOCEMHNOOIIBG = value; } }
-        public ICommand UpdateAVDefsCommand { get { return EJBGEAADLAEBKONONLACIGGDOEIALJPGBKNJ; } set { EJBGEAADLAEBKONONLACIGGDOEIALJPGBKNJ = value; } }
-        public ICommand NavToAVScreenCommand { get { return GPCHMHNAFOBDKBKEFDEGJMDICHOPIHGLNOLO; } set { GPCHMHNAFOBDKBKEFDEGJMDICHOPIHGLNOLO = value; } }
+        public ICommand FixNowCommand { get { return fixNowCommand; } set { fixNowCommand = value; } }
+        public ICommand ActivateNowCommand { get { return activateNowCommand; } set { activateNowCommand = value; } }
+        public ICommand ReactivateNowCommand { get { return reactivateNowCommand; } set { reactivateNowCommand = value; } }
+        public ICommand AddTimeCommand { get { return addTimeCommand; } set { addTimeCommand = value; } }
+        public ICommand UpgradeTimeCommand { get { return upgradeTimeCommand; } set { upgradeTimeCommand = value; } }
+        public ICommand HideOKCommand { get { return hideOKCommand; } set { hideOKCommand = value; } }
+        public ICommand HideCancelCommand { get { return hideCancelCommand; } set { hideCancelCommand = value; } }
+        public ICommand RepairToolCommand { get { return repairToolCommand; } set { repairToolCommand = value; } }
+        public ICommand DontRepairToolCommand { get { return dontRepairToolCommand; } set { dontRepairToolCommand = value; } }
+        public ICommand SummaryCloseCommand { get { return summaryCloseCommand; } set { summaryCloseCommand = value; } }
+        public ICommand RepairSelectedToolCommand { get { return repairSelectedToolCommand; } set { repairSelectedToolCommand = value; } }
+        public ICommand StartWizardCommand { get { return startWizardCommand; } set { startWizardCommand = value; } }
+        public ICommand StartupOptimizerWizardCommand { get { return startupOptimizerWizardCommand; } set { startupOptimizerWizardCommand = value; } }
+        public ICommand ActiveCareViewCommand { get { return activeCareViewCommand; } set { activeCareViewCommand = value; } }
+        public ICommand LiveBoostViewCommand { get { return liveBoostViewCommand; } set { liveBoostViewCommand = value; } }
+        public ICommand StoredPasswordsViewCommand { get { return storedPasswordsViewCommand; } set { storedPasswordsViewCommand = value; } }
+        public ICommand InternetJunkCannotCleanOverlayOKButtonCommand { get { return internetJunkCannotCleanOverlayOKButtonCommand; } set { internetJunkCannotCleanOverlayOKButtonCommand = value; } }
+        public ICommand HistoryCommand { get { return historyCommand; } set { historyCommand = value; } }
+        public ICommand PrivacyShieldWizardCommand { get { return privacyShieldWizardCommand; } set { privacyShieldWizardCommand = value; } }
+        public ICommand PCStatusCommand { get { return pCStatusCommand; } set { pCStatusCommand = value; } }
+        public ICommand InstallSystemShieldCommand { get { return installSystemShieldCommand; } set { installSystemShieldCommand = value; } }
+        public ICommand LearnAboutAVCommand { get { return learnAboutAVCommand; } set { learnAboutAVCommand = value; } }
+        public ICommand DisableRTPMoreInfoCommand { get { return disableRTPMoreInfoCommand; } set { disableRTPMoreInfoCommand = value; } }
+        public ICommand UpdateAVDefsCommand { get { return updateAVDefsCommand; } set { updateAVDefsCommand = value; } }
+        public ICommand NavToAVScreenCommand { get { return navToAVScreenCommand; } set { navToAVScreenCommand = value; } }
      
-        public ICommand LicenseAbusedOKCommand { get { return FDJGKKEDOAHJEBBKGGKEGLPDPLJKKPAFPICA; } set { FDJGKKEDOAHJEBBKGGKEGLPDPLJKKPAFPICA = value; } }
+        public ICommand LicenseAbusedOKCommand { get { return licenseAbusedOKCommand; } set { licenseAbusedOKCommand = value; } }
      
-        public ICommand InstallPrivacyGuardianCommand { get { return DFFHCCJPMNGJIMCAHIKEKJDOIPFPKBIJCBOL; } set { DFFHCCJPMNGJIMCAHIKEKJDOIPFPKBIJCBOL = value; } }
-        public ICommand MKInstallCommand { get { return NJMLJJDANMEAFNHNPAPFEABDPDNGPPFKJNNK; } set { NJMLJJDANMEAFNHNPAPFEABDPDNGPPFKJNNK = value; } }
+        public ICommand InstallPrivacyGuardianCommand { get { return installPrivacyGuardianCommand; } set { installPrivacyGuardianCommand = value; } }
+        public ICommand MKInstallCommand { get { return mKInstallCommand; } set { mKInstallCommand = value; } }
         #endregion
 
         /// <summary>
@@ -193,12 +193,12 @@ namespace SM.Dashboard
         /// </summary>
         public string ReactivateText
         {
-            get { return DFBGPKMJLGMBOMJLMEMDPIHDJKMEMDGDHLNN; }
+            get { return reactivateText; }
             set
             {
-                if (DFBGPKMJLGMBOMJLMEMDPIHDJKMEMDGDHLNN != value)
+                if (reactivateText != value)
                 {
-                    DFBGPKMJLGMBOMJLMEMDPIHDJKMEMDGDHLNN = value;
+                    reactivateText = value;
                     RaisePropertyChanged(() => ReactivateText);
                 }
             }

@@ -155,12 +155,12 @@ namespace SM.Dashboard
             // a clean state.
             IsRepairAll = false;
             IsRepairSelected = false;
-            DNBMMGBPAJCDNFIKFDFMMJDGGDDMFOACGCOJ = false;
+            isAllScanned = false;
             // All returns true for an empty list, so a result that holds only Renew_License or
             // null tools also takes this branch.
             if (objecttoHomeTool.All(tool => tool.IsScanned))
             {
-                DNBMMGBPAJCDNFIKFDFMMJDGGDDMFOACGCOJ = true;
+                isAllScanned = true;
                 CheckAVDefsOutofDateSelection(false);
             }
             else if (IsActivateNow == false)
@@ -322,20 +322,20 @@ namespace SM.Dashboard
         {
             try
             {
-                if (GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG == null)
+                if (toolIdsToSelect == null)
                 {
-                    GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG = homePageToolModel.GetSubToolIds(profileName);
-                    if (GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG != null && GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG.Contains(ToolEnum.Blue_Screen_Protection)
+                    toolIdsToSelect = homePageToolModel.GetSubToolIds(profileName);
+                    if (toolIdsToSelect != null && toolIdsToSelect.Contains(ToolEnum.Blue_Screen_Protection)
                         && !CommonUtil.IsWindows10())
                     {
                         // The id array cannot shrink, so it is copied to a list, the item is
                         // removed, and the list is turned back into an array.
-                        var tempList = new List<ToolEnum>(GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG);
+                        var tempList = new List<ToolEnum>(toolIdsToSelect);
                         tempList.Remove(ToolEnum.Blue_Screen_Protection);
-                        GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG = tempList.ToArray();
+                        toolIdsToSelect = tempList.ToArray();
                     }
                 }
-                homePageToolModel.SelectTools(profileName, GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG);
+                homePageToolModel.SelectTools(profileName, toolIdsToSelect);
                 ToolProgressModel toolProgressModel =
                         homePageToolModel.GetToolProgressModel(profileName, false, true);
 
@@ -352,7 +352,7 @@ namespace SM.Dashboard
                 MultiProgressBarModel.ParentToolProgress = toolProgressModel;
                 // Clearing the cache makes the next call read the ids again. If an exception
                 // occurs earlier, the cache stays filled and is reused on the next call.
-                GMOLIKNJBIGEHFICBLHIFBMCEANENNHAIAIG = null;
+                toolIdsToSelect = null;
             }
             catch
             {

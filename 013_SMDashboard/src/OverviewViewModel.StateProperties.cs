@@ -26,12 +26,12 @@ namespace SM.Dashboard
         /// </summary>
         public MemoryDefragToolResult MemoryDefrag
         {
-            get { return GOCAIFPDOFPLFDMFOMFAFJOFOBGMHBEDLLBM; }
+            get { return memoryDefrag; }
             set
             {
-                if (GOCAIFPDOFPLFDMFOMFAFJOFOBGMHBEDLLBM != value)
+                if (memoryDefrag != value)
                 {
-                    GOCAIFPDOFPLFDMFOMFAFJOFOBGMHBEDLLBM = value;
+                    memoryDefrag = value;
                     this.RaisePropertyChanged(() => this.MemoryDefrag);
                 }
             }
@@ -43,12 +43,12 @@ namespace SM.Dashboard
         /// </summary>
         public ConnectionRepairToolResult RepairConnection
         {
-            get { return BEFAPGJLEMHGBCFCOIEINMPMMMGBJIHJJNJI; }
+            get { return repairConnection; }
             set
             {
-                if (BEFAPGJLEMHGBCFCOIEINMPMMMGBJIHJJNJI != value)
+                if (repairConnection != value)
                 {
-                    BEFAPGJLEMHGBCFCOIEINMPMMMGBJIHJJNJI = value;
+                    repairConnection = value;
                     this.RaisePropertyChanged(() => this.RepairConnection);
                 }
             }
@@ -61,20 +61,20 @@ namespace SM.Dashboard
         /// </summary>
         public bool IsHideDialogVisible
         {
-            get { return MJHPPEJIIANLPEMPAONJGMLOJGAGEPDHOJIA; }
+            get { return isHideDialogVisible; }
             set
             {
-                MJHPPEJIIANLPEMPAONJGMLOJGAGEPDHOJIA = value;
+                isHideDialogVisible = value;
                 this.RaisePropertyChanged(() => this.IsHideDialogVisible);
             }
         }
 
         public bool IsHintsVisible
         {
-            get { return KMGHNBHADCLIKOIOPBLKIFEFHALEOLFGGLII; }
+            get { return isHintsVisible; }
             set
             {
-                KMGHNBHADCLIKOIOPBLKIFEFHALEOLFGGLII = value;
+                isHintsVisible = value;
                 this.RaisePropertyChanged(() => this.IsHintsVisible);
             }
         }
@@ -86,50 +86,50 @@ namespace SM.Dashboard
         /// </summary>
         public bool IsGoodState
         {
-            get { return AMEEGFDGGJFHKPENEKDLFMLKIEFKMNCAPBOI; }
+            get { return isGoodState; }
             set
             {
-                AMEEGFDGGJFHKPENEKDLFMLKIEFKMNCAPBOI = value;
+                isGoodState = value;
                 this.RaisePropertyChanged(() => this.IsGoodState);
             }
         }
 
         public bool IsLowState
         {
-            get { return HMEIGJBMBGHJEMDEIJJBDJJGBHGHCILHOMNL; }
+            get { return isLowState; }
             set
             {
-                HMEIGJBMBGHJEMDEIJJBDJJGBHGHCILHOMNL = value;
+                isLowState = value;
                 this.RaisePropertyChanged(() => this.IsLowState);
             }
         }
 
         public bool IsFairState
         {
-            get { return OBGNHNALKIDNPGCFHMLNJIKNCBILPMKOPHPO; }
+            get { return isFairState; }
             set
             {
-                OBGNHNALKIDNPGCFHMLNJIKNCBILPMKOPHPO = value;
+                isFairState = value;
                 this.RaisePropertyChanged(() => this.IsFairState);
             }
         }
         
         public bool IsCriticalState
         {
-            get { return LPBJICELHEJNCJNCDLCEMNPFOFOBHCKHNMBK; }
+            get { return isCriticalState; }
             set
             {
-                LPBJICELHEJNCJNCDLCEMNPFOFOBHCKHNMBK = value;
+                isCriticalState = value;
                 this.RaisePropertyChanged(() => this.IsCriticalState);
             }
         }
 
         public bool IsUnknownState
         {
-            get { return PNAMIKPNPLJAHDMAEIDCIKCPDANKNNOEGKNE; }
+            get { return isUnknownState; }
             set
             {
-                PNAMIKPNPLJAHDMAEIDCIKCPDANKNNOEGKNE = value;
+                isUnknownState = value;
                 this.RaisePropertyChanged(() => this.IsUnknownState);
             }
         }
@@ -140,30 +140,30 @@ namespace SM.Dashboard
         /// </summary>
         public bool IsActiveCareEnabled
         {
-            get { return NDJEPHCNNJPLALIFJPIEBHHKAPFACOEEHKHE; }
+            get { return isActiveCareEnabled; }
             set
             {
-                NDJEPHCNNJPLALIFJPIEBHHKAPFACOEEHKHE = value;
+                isActiveCareEnabled = value;
                 this.RaisePropertyChanged(() => this.IsActiveCareEnabled);
             }
         }
 
         public bool IsOptiCoreEnabled
         {
-            get { return LAMNLBOMEIFEJIOADOKKKPPMJMNNHNOKOBND; }
+            get { return isOptiCoreEnabled; }
             set
             {
-                LAMNLBOMEIFEJIOADOKKKPPMJMNNHNOKOBND = value;
+                isOptiCoreEnabled = value;
                 this.RaisePropertyChanged(() => this.IsOptiCoreEnabled);
             }
         }
 
         public  bool IsRAMJetEnabled
         {
-            get { return IBLNBGBPCFMFIGOJHCGNMIMLNPBHJCEEMPMK; }
+            get { return isRAMJetEnabled; }
             set
             {
-                IBLNBGBPCFMFIGOJHCGNMIMLNPBHJCEEMPMK = value;
+                isRAMJetEnabled = value;
                 this.RaisePropertyChanged(() => this.IsRAMJetEnabled);
             }
         }
@@ -173,30 +173,30 @@ namespace SM.Dashboard
         /// </summary>
         public bool IsMKInstalled
         {
-            get { return DKNEKGKDINGPOMMHHFKFAGBGGCANGFBFNPCA; }
+            get { return mkInstalled; }
             set
             {
-                DKNEKGKDINGPOMMHHFKFAGBGGCANGFBFNPCA = value;
+                mkInstalled = value;
                 this.RaisePropertyChanged(() => this.IsMKInstalled);
             }
         }
 
         public bool IsMKFreeInstalled
         {
-            get { return FCJHOMDPBMKMLALJFFCEJOMDMLIKIIIBKMFI; }
+            get { return isMKFreeInstalled; }
             set
             {
-                FCJHOMDPBMKMLALJFFCEJOMDMLIKIIIBKMFI = value;
+                isMKFreeInstalled = value;
                 this.RaisePropertyChanged(() => this.IsMKFreeInstalled);
             }
         }
 
         public bool IsStoredPasswordsVisible
         {
-            get { return JEGHLGPANMKEIOPHIJPGOJDALAOKKGFHOGLC; }
+            get { return storedPasswordsVisible; }
             set
             {
-                JEGHLGPANMKEIOPHIJPGOJDALAOKKGFHOGLC = value;
+                storedPasswordsVisible = value;
                 this.RaisePropertyChanged(() => this.IsStoredPasswordsVisible);
             }
         }
@@ -207,20 +207,20 @@ namespace SM.Dashboard
         /// </summary>
         public bool IsOverviewVisible
         {
-            get { return LKPCKDFMECMIOKFAMNGCPHOBNMLOCEBKBFCM; }
+            get { return isOverviewVisible; }
             set
             {
-                LKPCKDFMECMIOKFAMNGCPHOBNMLOCEBKBFCM = value;
+                isOverviewVisible = value;
                 this.RaisePropertyChanged(()=>this.IsOverviewVisible);
             }
         }
 
         public bool IsProblemsVisible
         {
-            get { return IOANOAANDAHIBDKNOEMFKEDGBNLBHOPIJAEB; }
+            get { return isProblemsVisible; }
             set
             {
-                IOANOAANDAHIBDKNOEMFKEDGBNLBHOPIJAEB = value;
+                isProblemsVisible = value;
                 this.RaisePropertyChanged(() => this.IsProblemsVisible);
             }
         }
@@ -231,20 +231,20 @@ namespace SM.Dashboard
        /// </summary>
        public bool PromptRepairWarning
        {
-            get { return NCPJOPMHCMPIFHLKCIMOFBAGJGJLEPPHANLB; }
+            get { return promptRepairWarning; }
             set
             {
-                NCPJOPMHCMPIFHLKCIMOFBAGJGJLEPPHANLB = value;
+                promptRepairWarning = value;
                 this.RaisePropertyChanged(() => this.PromptRepairWarning);
             }
         }
 
         public bool DontPromptAgain
         {
-            get { return PIKNIPAFMPLENBEPALEBKJMOFPBNJGDIKIJK; }
+            get { return dontPromptAgain; }
             set
             {
-                PIKNIPAFMPLENBEPALEBKJMOFPBNJGDIKIJK = value;
+                dontPromptAgain = value;
                 this.RaisePropertyChanged(()=>this.DontPromptAgain);
             }
         }
@@ -258,13 +258,13 @@ namespace SM.Dashboard
         {
             get
             {
-                return NIIKJDOPGCCNAMLKEDJEDFEOGJIFDOBAGNCM;
+                return browsersItems;
             }
             set
             {   
-                if (NIIKJDOPGCCNAMLKEDJEDFEOGJIFDOBAGNCM != value)
+                if (browsersItems != value)
                 {
-                    NIIKJDOPGCCNAMLKEDJEDFEOGJIFDOBAGNCM = value;
+                    browsersItems = value;
                     this.RaisePropertyChanged(() => this.BrowsersItems);
                 }
             }
@@ -278,11 +278,11 @@ namespace SM.Dashboard
         {
             get
             {
-                return this.INHEIKFCEFAAMBOCBIBGCIAEKJJOHCNHNLMA;
+                return this.internetJunkCannotCleanOverlayVisibility;
             }
             set
             {
-                this.INHEIKFCEFAAMBOCBIBGCIAEKJJOHCNHNLMA = value;
+                this.internetJunkCannotCleanOverlayVisibility = value;
                 this.RaisePropertyChanged(() => this.InternetJunkCannotCleanOverlayVisibility);
             }
         }
@@ -294,12 +294,12 @@ namespace SM.Dashboard
                 // Reads UserSettingsTable on every get and overwrites the backing field with the
                 // result, so the database, not the field, is the source of truth. A value written
                 // elsewhere appears on the next read, and each binding read costs a query.
-                MNKIOCPIMIPPPIDKHNNEKAMJLOJBBAODJKAE = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.InternetJunkCannotCleanOverlayDontPromptAgain);
-                return MNKIOCPIMIPPPIDKHNNEKAMJLOJBBAODJKAE;
+                internetJunkCannotCleanOverlayDontPromptAgainChecked = UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.InternetJunkCannotCleanOverlayDontPromptAgain);
+                return internetJunkCannotCleanOverlayDontPromptAgainChecked;
             }
             set
             {
-                MNKIOCPIMIPPPIDKHNNEKAMJLOJBBAODJKAE = value;
+                internetJunkCannotCleanOverlayDontPromptAgainChecked = value;
                 // The value is written to the settings table before the event is raised, so a
                 // binding that re-reads the getter in response already finds the new value.
                 UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable, UserDataTableColumns.InternetJunkCannotCleanOverlayDontPromptAgain, value, true);
@@ -313,10 +313,10 @@ namespace SM.Dashboard
         /// </summary>
         public int RepairToolId
         {
-            get { return MHGAKKLBIFBINCJHMJIEABEGILPAMONHKNIO; }
+            get { return repairToolId; }
             set
             {
-                MHGAKKLBIFBINCJHMJIEABEGILPAMONHKNIO = value;
+                repairToolId = value;
                 this.RaisePropertyChanged(() => this.RepairToolId);
             }
         }

@@ -19,12 +19,12 @@ namespace SM.Dashboard
         /// </summary>
         public string TotalProblemsText
         {
-            get { return this.PIIAEAGJHDCFOHBAPIMAIFBJOPCDAALKIJIN; }
+            get { return this.totalProblemsText; }
             private set
             {
-                if (this.PIIAEAGJHDCFOHBAPIMAIFBJOPCDAALKIJIN != value)
+                if (this.totalProblemsText != value)
                 {
-                    this.PIIAEAGJHDCFOHBAPIMAIFBJOPCDAALKIJIN = value;
+                    this.totalProblemsText = value;
                     this.RaisePropertyChanged(() => this.TotalProblemsText);
                 }
             }
@@ -36,10 +36,10 @@ namespace SM.Dashboard
         /// </summary>
         public int TotalRecommendations
         {
-            get { return this.NLIGAHNGAGENBFIKGAOLFBCKEALCGEGCOOKI; }
+            get { return this.totalRecommendations; }
             private set
             {
-                if (this.NLIGAHNGAGENBFIKGAOLFBCKEALCGEGCOOKI != value)
+                if (this.totalRecommendations != value)
                 {
                     // The inequality check runs before this clamp, so assigning -3 while the
                     // stored value is 0 still stores 0 and raises a notification for an unchanged
@@ -48,7 +48,7 @@ namespace SM.Dashboard
                     {
                         value = 0;
                     }
-                    this.NLIGAHNGAGENBFIKGAOLFBCKEALCGEGCOOKI = value;
+                    this.totalRecommendations = value;
                     this.RaisePropertyChanged(() => this.TotalRecommendations);
                 }
             }
@@ -56,12 +56,12 @@ namespace SM.Dashboard
 
         public string StringTemplateHPTunnecessaryDangerousStartup
         {
-            get { return this.OLMIPFHMNGCBGNPBFNFCCAKMBPBMBDIIANEB; }
+            get { return this.stringTemplateHPTunnecessaryDangerousStartup; }
             private set
             {
-                if (this.OLMIPFHMNGCBGNPBFNFCCAKMBPBMBDIIANEB != value)
+                if (this.stringTemplateHPTunnecessaryDangerousStartup != value)
                 {
-                    this.OLMIPFHMNGCBGNPBFNFCCAKMBPBMBDIIANEB = value;
+                    this.stringTemplateHPTunnecessaryDangerousStartup = value;
                     this.RaisePropertyChanged(() => this.StringTemplateHPTunnecessaryDangerousStartup);
                 }
             }
@@ -69,12 +69,12 @@ namespace SM.Dashboard
 
         public string StringTemplateStoredPasswordsDetected
         {
-            get { return this.DPOEMPHGOAKPMLIFNHHLGDEMIFOOMEBJLKOA; }
+            get { return this.stringTemplateStoredPasswordsDetected; }
             private set
             {
-                if (this.DPOEMPHGOAKPMLIFNHHLGDEMIFOOMEBJLKOA != value)
+                if (this.stringTemplateStoredPasswordsDetected != value)
                 {
-                    this.DPOEMPHGOAKPMLIFNHHLGDEMIFOOMEBJLKOA = value;
+                    this.stringTemplateStoredPasswordsDetected = value;
                     this.RaisePropertyChanged(() => this.StringTemplateStoredPasswordsDetected);
                 }
             }
@@ -82,12 +82,12 @@ namespace SM.Dashboard
 
         public string StringTemplateHPTpotentiallyUnwantedStartup
         {
-            get { return this.KIGPCCEMHJFJIKANCLNNGCIDBLFGHIONIBAE; }
+            get { return this.stringTemplateHPTpotentiallyUnwantedStartup; }
             private set
             {
-                if (this.KIGPCCEMHJFJIKANCLNNGCIDBLFGHIONIBAE != value)
+                if (this.stringTemplateHPTpotentiallyUnwantedStartup != value)
                 {
-                    this.KIGPCCEMHJFJIKANCLNNGCIDBLFGHIONIBAE = value;
+                    this.stringTemplateHPTpotentiallyUnwantedStartup = value;
                     this.RaisePropertyChanged(() => this.StringTemplateHPTpotentiallyUnwantedStartup);
                 }
             }
@@ -99,12 +99,12 @@ namespace SM.Dashboard
         /// </summary>
         public string TotalRecommendationsText
         {
-            get { return this.JOFHOCONNAIEFHMIGEAGJMEPPKGFAIMDGDGJ; }
+            get { return this.totalRecommendationsText; }
             private set
             {
-                if (this.JOFHOCONNAIEFHMIGEAGJMEPPKGFAIMDGDGJ != value)
+                if (this.totalRecommendationsText != value)
                 {
-                    this.JOFHOCONNAIEFHMIGEAGJMEPPKGFAIMDGDGJ = value;
+                    this.totalRecommendationsText = value;
                     this.RaisePropertyChanged(() => this.TotalRecommendationsText);
                 }
             }
@@ -116,13 +116,13 @@ namespace SM.Dashboard
         /// </summary>
         public bool IsIssueTabVisible
         {
-            get { return this.BFNNEHOCHMJBKNPHILDGOFNILIDFOGLHKDIE; }
+            get { return this.isIssueTabVisible; }
             private set
             {
-                this.BFNNEHOCHMJBKNPHILDGOFNILIDFOGLHKDIE = value;
+                this.isIssueTabVisible = value;
                 // True selects tab index 0 and false selects index 1, and the index is updated
                 // before this flag's own notification is raised.
-                this.SelectedTabIndex = this.BFNNEHOCHMJBKNPHILDGOFNILIDFOGLHKDIE ? 0 : 1;
+                this.SelectedTabIndex = this.isIssueTabVisible ? 0 : 1;
                 // Cleared first so the flag ends true only when both problems and recommendations
                 // are present, and a true left over from an earlier call cannot survive.
                 IsRecommendationVisible = false;
@@ -157,20 +157,20 @@ namespace SM.Dashboard
         /// </summary>
         public bool IsRecommendationVisible
         {
-            get { return this.OOKBPLPBPPJHNGFEDODBFKPAHLFCCOKOJCNA; }
+            get { return this.isRecommendationVisible; }
             private set
             {
-                this.OOKBPLPBPPJHNGFEDODBFKPAHLFCCOKOJCNA = value;
+                this.isRecommendationVisible = value;
                 this.RaisePropertyChanged(() => this.IsRecommendationVisible);
             }
         }
 
         public string IssueTabHeaderText
         {
-            get { return this.MCOLLNHOKBLHHJJFOHOOJONAFIEFGCOJNMDD; }
+            get { return this.issueTabHeaderText; }
             private set
             {
-                this.MCOLLNHOKBLHHJJFOHOOJONAFIEFGCOJNMDD = value;
+                this.issueTabHeaderText = value;
                 this.RaisePropertyChanged(() => this.IssueTabHeaderText);
             }
         }
@@ -181,10 +181,10 @@ namespace SM.Dashboard
         /// </summary>
         public int SelectedTabIndex
         {
-            get { return this.HCBOLFGGMJPAMJNHFDJIOLOKOBDHFKJIPMJG; }
+            get { return this.selectedTabIndex; }
             private set
             {
-                this.HCBOLFGGMJPAMJNHFDJIOLOKOBDHFKJIPMJG = value;
+                this.selectedTabIndex = value;
                 this.RaisePropertyChanged(() => this.SelectedTabIndex);
             }
         }
@@ -195,16 +195,16 @@ namespace SM.Dashboard
         /// </summary>
         public int StartupOptimizerIssueCount
         {
-            get { return this.DAIGCJFDOBCGMGBAEPNEBHJFJCMKCNFJKDKH; }
+            get { return this.startupOptimizerIssueCount; }
             private set
             {
-                if (this.DAIGCJFDOBCGMGBAEPNEBHJFJCMKCNFJKDKH != value)
+                if (this.startupOptimizerIssueCount != value)
                 {
                     if (value < 0)
                     {
                         value = 0;
                     }
-                    this.DAIGCJFDOBCGMGBAEPNEBHJFJCMKCNFJKDKH = value;
+                    this.startupOptimizerIssueCount = value;
                     this.RaisePropertyChanged(() => this.StartupOptimizerIssueCount);
                 }
             }
@@ -212,16 +212,16 @@ namespace SM.Dashboard
 
         public int StoredPasswordsCount
         {
-            get { return this.CGDMLHDGOJKHGFPGCNNLLPLNJJJLPEJIHKHA; }
+            get { return this.storedPasswordsCount; }
             private set
             {
-                if (this.CGDMLHDGOJKHGFPGCNNLLPLNJJJLPEJIHKHA != value)
+                if (this.storedPasswordsCount != value)
                 {
                     if (value < 0)
                     {
                         value = 0;
                     }
-                    this.CGDMLHDGOJKHGFPGCNNLLPLNJJJLPEJIHKHA = value;
+                    this.storedPasswordsCount = value;
                     this.RaisePropertyChanged(() => this.StoredPasswordsCount);
                 }
             }
@@ -229,16 +229,16 @@ namespace SM.Dashboard
 
         public int StartupOptimizerPotentialIssueCount
         {
-            get { return this.FGCACOBOLECGKFMBLLIDLBHCKCEMCAFPJIBO; }
+            get { return this.startupOptimizerPotentialIssueCount; }
             private set
             {
-                if (this.FGCACOBOLECGKFMBLLIDLBHCKCEMCAFPJIBO != value)
+                if (this.startupOptimizerPotentialIssueCount != value)
                 {
                     if (value < 0)
                     {
                         value = 0;
                     }
-                    this.FGCACOBOLECGKFMBLLIDLBHCKCEMCAFPJIBO = value;
+                    this.startupOptimizerPotentialIssueCount = value;
                     this.RaisePropertyChanged(() => this.StartupOptimizerPotentialIssueCount);
                 }
             }
@@ -250,12 +250,12 @@ namespace SM.Dashboard
         /// </summary>
         public string StatusText
         {
-            get { return this.EJACBGFCBNAFCODLAJBDPLKKBFOMAIKPLDHE; }
+            get { return this.statusText; }
             private set
             {
-                if (this.EJACBGFCBNAFCODLAJBDPLKKBFOMAIKPLDHE != value)
+                if (this.statusText != value)
                 {
-                    this.EJACBGFCBNAFCODLAJBDPLKKBFOMAIKPLDHE = value;
+                    this.statusText = value;
                     this.RaisePropertyChanged(() => this.StatusText);
                 }
             }
@@ -263,12 +263,12 @@ namespace SM.Dashboard
 
         public string StatusTextColor
         {
-            get { return this.AKMGKCKMEGLIBKFBGJMEOFOANGOCFGABBDDE; }
+            get { return this.statusTextColor; }
             private set
             {
-                if (this.AKMGKCKMEGLIBKFBGJMEOFOANGOCFGABBDDE != value)
+                if (this.statusTextColor != value)
                 {
-                    this.AKMGKCKMEGLIBKFBGJMEOFOANGOCFGABBDDE = value;
+                    this.statusTextColor = value;
                     this.RaisePropertyChanged(() => this.StatusTextColor);
                 }
             }
@@ -276,12 +276,12 @@ namespace SM.Dashboard
 
         public string StatusBackgroundImagePath
         {
-            get { return this.MKEKIHIJHFCINFKIMANMGECPJHPAIIOMOGOD; }
+            get { return this.statusBackgroundImagePath; }
             private set
             {
-                if (this.MKEKIHIJHFCINFKIMANMGECPJHPAIIOMOGOD != value)
+                if (this.statusBackgroundImagePath != value)
                 {
-                    this.MKEKIHIJHFCINFKIMANMGECPJHPAIIOMOGOD = value;
+                    this.statusBackgroundImagePath = value;
                     this.RaisePropertyChanged(() => this.StatusBackgroundImagePath);
                 }
             }
@@ -289,12 +289,12 @@ namespace SM.Dashboard
 
         public string BoostStatusHeading
         {
-            get { return this.IILPAAGEOCEPBDEHBJIPFPANLAIJDKEIHKDG; }
+            get { return this.boostStatusHeading; }
             private set
             {
-                if (this.IILPAAGEOCEPBDEHBJIPFPANLAIJDKEIHKDG != value)
+                if (this.boostStatusHeading != value)
                 {
-                    this.IILPAAGEOCEPBDEHBJIPFPANLAIJDKEIHKDG = value;
+                    this.boostStatusHeading = value;
                     this.RaisePropertyChanged(() => this.BoostStatusHeading);
                 }
             }
@@ -306,12 +306,12 @@ namespace SM.Dashboard
         /// </summary>
         public string StatusGaugeImagePath
         {
-            get { return this.BCCJHJINKOLODIPEBIFPIOLDLCDKECHBCGBO; }
+            get { return this.statusGaugeImagePath; }
             private set
             {
-                if (this.BCCJHJINKOLODIPEBIFPIOLDLCDKECHBCGBO != value)
+                if (this.statusGaugeImagePath != value)
                 {
-                    this.BCCJHJINKOLODIPEBIFPIOLDLCDKECHBCGBO = value;
+                    this.statusGaugeImagePath = value;
                     this.RaisePropertyChanged(() => this.StatusGaugeImagePath);
                 }
             }
@@ -325,11 +325,11 @@ namespace SM.Dashboard
         {
             get
             {
-                return this.JDPEELGKDPKMBJKGBHPFNFBKJNALMLDDPPDG;
+                return this.isProgressVisible;
             }
             set
             {
-                this.JDPEELGKDPKMBJKGBHPFNFBKJNALMLDDPPDG = value;
+                this.isProgressVisible = value;
                 this.RaisePropertyChanged(() => this.IsProgressVisible);
                 // Keeps the paired flag as the exact inverse, so setting true here sets false
                 // there within the same call.
@@ -345,11 +345,11 @@ namespace SM.Dashboard
         {
             get
             {
-                return this.LMKHEPPFKNNGJEEIODDADCOCGLHOCJKOMGHN;
+                return this.isProgressNotVisible;
             }
             set
             {
-                this.LMKHEPPFKNNGJEEIODDADCOCGLHOCJKOMGHN = value;
+                this.isProgressNotVisible = value;
                 this.RaisePropertyChanged(() => this.IsProgressNotVisible);
             }
         }
@@ -361,11 +361,11 @@ namespace SM.Dashboard
         {
             get
             {
-                return this.LANFDGDIGAKBKHKKIEIPHELBEAJMIBIAKHGI;
+                return this.isFirstTimeUse;
             }
             set
             {
-                this.LANFDGDIGAKBKHKKIEIPHELBEAJMIBIAKHGI = value;
+                this.isFirstTimeUse = value;
                 this.RaisePropertyChanged(() => this.IsFirstTimeUse);
             }
         }
@@ -376,12 +376,12 @@ namespace SM.Dashboard
         /// </summary>
         public string ActionText
         {
-            get { return this.KJHKJBGNNJCGLNJJNCLHEAGMCKLHGPAOLHOA; }
+            get { return this.actionText; }
             set
             {
-                if (this.KJHKJBGNNJCGLNJJNCLHEAGMCKLHGPAOLHOA != value)
+                if (this.actionText != value)
                 {
-                    this.KJHKJBGNNJCGLNJJNCLHEAGMCKLHGPAOLHOA = value;
+                    this.actionText = value;
                     this.RaisePropertyChanged(() => this.ActionText);
                 }
             }
