@@ -43,7 +43,7 @@ namespace SystemMechanic
 				if (runningInstances.Length > 0)
 				{
 					// 9 = restore the window
-					CDEGPMNIPLJMFKHLLFDDMKAKGECCEFPLMDCO.NMELEKIAFCAPEDDOGIGNDGINOAPEIKLAFCOH.ShowWindow(runningInstances[0].MainWindowHandle, 9u);
+					NativeMethods.ShowWindow(runningInstances[0].MainWindowHandle, 9u);
 				}
 				// Exits even when no process was found, so a stale running check still ends this
 				// launch.

@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using talnenia.SDK.Interop;
 using talnenia.Common;
 using talnenia.SDKModels;
-using CDEGPMNIPLJMFKHLLFDDMKAKGECCEFPLMDCO;
 
 namespace SystemMechanic
 {
@@ -24,7 +23,7 @@ namespace SystemMechanic
             AnalayzeToolModel = null;
             // Allocates a console so the Console output in this class is visible when the process
             // starts as a windowed app.
-            NMELEKIAFCAPEDDOGIGNDGINOAPEIKLAFCOH.AllocConsole();
+            NativeMethods.AllocConsole();
             var logFilePath = Path.Combine(AppProperties.Instance.AppDataFolder, MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(266));
             Console.WriteLine(MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(296));
 

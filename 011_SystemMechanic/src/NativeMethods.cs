@@ -108,16 +108,7 @@ namespace SystemMechanic
             }
             return IntPtr.Zero;
         }
-    }
-}
 
-namespace CDEGPMNIPLJMFKHLLFDDMKAKGECCEFPLMDCO
-{
-    /// <summary>
-    /// The start-up's native calls, under the name its callers use.
-    /// </summary>
-    public static class NMELEKIAFCAPEDDOGIGNDGINOAPEIKLAFCOH
-    {
         [DllImport("user32.dll")]
         public static extern bool ShowWindow(IntPtr hWnd, uint nCmdShow);
 

@@ -33,14 +33,14 @@ namespace SM.LiveBoost
         {
             get
             {
-                return this.BCECEANGFJOFFMDEMGBBNBLGLCPGMDLMBLAN;
+                return this.showAcceleWriteMessage;
             }
 
             set
             {
-                if (this.BCECEANGFJOFFMDEMGBBNBLGLCPGMDLMBLAN != value)
+                if (this.showAcceleWriteMessage != value)
                 {
-                    this.BCECEANGFJOFFMDEMGBBNBLGLCPGMDLMBLAN = value;
+                    this.showAcceleWriteMessage = value;
                     base.RaisePropertyChanged(() => this.ShowAcceleWriteMessage);
                 }
             }

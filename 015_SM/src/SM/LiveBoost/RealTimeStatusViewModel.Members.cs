@@ -16,7 +16,7 @@ namespace SM.LiveBoost
     {
         private double _CachedMemory, _FreeMemory, _FrequencyPercentage, _MaxFrequency, _CurrentFrequency, _CurrentMemory, _TotalMemory;
         private bool _IsOptiCore, _IsPowerSense, _IsRamJet, _IsAcceleWrite, _IsAutoSwitchVisible, _PeakPerformance, _IsDetailVisible, _IsAutoSwitchPowerSense;
-        private bool BCECEANGFJOFFMDEMGBBNBLGLCPGMDLMBLAN;
+        private bool showAcceleWriteMessage;
         private ulong _MemoryRecovered;
         private long _AcceleWritePreventedSinceReset, _AcceleWritePreventedSinceInstall;
         private string _AcceleWritePreventedSinceResetTxt, _AcceleWritePreventedSinceInstallTxt, _DriveList, _FrequencyTxt, _RuntimeStatus, _PowerSenseMode, _ProcessorName;
