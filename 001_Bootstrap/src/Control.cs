@@ -1107,13 +1107,14 @@ namespace Bootstrap
                                     if (System.IO.File.Exists(fileInfo.FullName))
                                     {
                                         // Windows 7 reports version 6.1. There the old DLL is
-                                        // queued for deletion at boot instead of being deleted
-                                        // now.
+                                        // moved aside and queued for deletion at boot instead of
+                                        // being deleted now, so the new DLL keeps its path.
                                         System.Version osVersion = Environment.OSVersion.Version;
                                         //For Windows 7, schedule the file deletion on next boot
                                         if (osVersion.Major == 6 && osVersion.Minor == 1)
                                         {
-                                            if (!NativeMethods.MoveFileEx(fileInfo.FullName, null, MoveFileFlags.DelayUntilReboot))
+                                            string oldDllPath = fileInfo.FullName + ".old";
+                                            if (!NativeMethods.MoveFileEx(fileInfo.FullName, oldDllPath, MoveFileFlags.ReplaceExisting) || !NativeMethods.MoveFileEx(oldDllPath, null, MoveFileFlags.DelayUntilReboot))
                                             {
                                                 RaiseControlEvent("INSTALL ERROR: Could Not Schedule Delete Of Incinerator DLL On Reboot", 0);
                                             }
