@@ -1021,7 +1021,7 @@ namespace Bootstrap
                 // The executable itself is removed first. The folder removals below are each gated
                 // on a name suffix, so rmdir /s only ever targets a folder ending in "System
                 // Mechanic", or a parent ending in "Phoenix360" or "talnenia technologies".
-                sw.WriteLine("del /f /q /s \"" + self.FullName + "\"");
+                sw.WriteLine("del /f /q \"" + self.FullName + "\"");
                 if (self.Directory.FullName.EndsWith("System Mechanic"))
                 {
                     sw.WriteLine("del /f /q /s \"" + self.Directory.FullName + "\\*.*\"");

@@ -140,7 +140,7 @@ namespace Bootstrap
                 outfile.WriteLine("  Timeout /T 1 /Nobreak");
                 outfile.WriteLine("  Goto Loop");
                 outfile.WriteLine(")");
-                outfile.WriteLine("del /f /q /s \"" + selfFile.FullName + "\"");
+                outfile.WriteLine("del /f /q \"" + selfFile.FullName + "\"");
 
                 // The whole folder is removed only when its name ends with the product name. An
                 // installer run from any other folder deletes just its own file.
