@@ -86,9 +86,9 @@ namespace talnenia.SDKModels
                 RebootRequired = RawData.RebootRequired;
                 Provider = RawData.Provider;
                 Title = RawData.Title;
-                // The size is cast to long before formatting because FormatBytes is called with a
-                // long.
-                DownloadSize = Utils.FormatBytes((long)RawData.DownloadSize);
+                // The size is cast to long? before formatting because FormatBytes takes a long?; a
+                // missing or null size gives empty text.
+                DownloadSize = Utils.FormatBytes((long?)RawData.DownloadSize);
                 Type = RawData.Type;
                 Eula = RawData.Eula;
 

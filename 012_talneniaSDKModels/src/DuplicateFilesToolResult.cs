@@ -60,9 +60,9 @@ namespace talnenia.SDKModels
             // keep their default of zero.
             if (base.RawData is JObject)
             {
-                this.FilesScanned = (long)base.RawData.Item;
-                this.DuplicatesFound = (int)base.RawData.Item;
-                this.WastedSpace = (long)base.RawData.Item;
+                this.FilesScanned = (long)base.RawData.FilesScanned;
+                this.DuplicatesFound = (int)base.RawData.DuplicatesFound;
+                this.WastedSpace = (long)base.RawData.WastedSpace;
             }
         }
 
@@ -71,10 +71,10 @@ namespace talnenia.SDKModels
         {
             base.DeserializeItems();
             // If the value is not a JArray, nothing is added here.
-            if (base.RawData.Item is JArray)
+            if (base.RawData.Items is JArray)
             {
                 // Elements are wrapped in array order, one problem item each.
-                foreach (dynamic obj in base.RawData.Item)
+                foreach (dynamic obj in base.RawData.Items)
                 {
                     ProblemItemList items = this.Items;
                     items.Add(new DuplicateFilesItem(obj));

@@ -530,7 +530,7 @@ namespace talnenia.SDKModels
       set
       {
         // Unlike the ON and DELAY setters, the change block does not return early, so the keep-on
-        // removal below also runs when the value is unchanged.
+        // removal below also runs when true is set again.
         if (this.offRadioButton != value)
         {
           this.offRadioButton = value;
@@ -548,9 +548,9 @@ namespace talnenia.SDKModels
               this.isTogglingSelection = false;
           }
         }
-        // Runs on every assignment while a handle exists, true, false or unchanged. For example,
-        // setting false on an already false button still removes the keep-on row.
-        if (this.ToolResultSelectionHandle == null)
+        // Runs on every assignment of true while a handle exists. Clearing OFF, as a switch to
+        // keep-on does, leaves the keep-on row alone.
+        if (this.ToolResultSelectionHandle == null || !value)
           return;
         this.DeleteAsKeepOn(this.DisplayName);
       }
@@ -582,7 +582,7 @@ namespace talnenia.SDKModels
       set
       {
         // Same structure as OFFRadioButton: the notify and toggle block runs only on a change,
-        // while the save below runs on every assignment.
+        // while the save or removal below runs on every assignment.
         if (this.keepOnRadioButton != value)
         {
           this.keepOnRadioButton = value;
@@ -598,11 +598,13 @@ namespace talnenia.SDKModels
               this.isTogglingSelection = false;
           }
         }
-        // Saves a keep-on row whenever a handle exists, even when the button is being set to
-        // false.
+        // While a handle exists, choosing keep-on saves its row and leaving keep-on removes it.
         if (this.ToolResultSelectionHandle == null)
           return;
-        this.SaveAsKeepOn(this.DisplayName, "");
+        if (value)
+          this.SaveAsKeepOn(this.DisplayName, "");
+        else
+          this.DeleteAsKeepOn(this.DisplayName);
       }
     }
     [MethodImpl(MethodImplOptions.NoInlining)]

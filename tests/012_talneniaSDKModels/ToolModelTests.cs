@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Prism.Logging;
+using Newtonsoft.Json.Linq;
 using talnenia.Common;
 using talnenia.Controller.SQLite;
 using talnenia.SDK.Interop;
@@ -165,6 +166,42 @@ namespace talnenia.Tests.SDKModels
                 all.ActiveProfileName = null;
                 all.ToolSelectionEvent = null;
             }
+        }
+
+        [Fact]
+        public void ResultsAndItemsReadTheFieldsTheEngineSends()
+        {
+            var duplicates = new DuplicateFilesToolResult(JObject.Parse(@"{ ToolID: " + (int)ToolEnum.CMD + @", ErrorCode: 0, Action: 0, ElapsedTime: 0, TimeStamp: '2026-01-01T00:00:00',
+                FilesScanned: 40, DuplicatesFound: 2, WastedSpace: 2048,
+                Items: [ { FileName: 'a.txt', Folder: 'C:\\x', Size: 1024, TimeStamp: '2026-01-01T00:00:00' }, { FileName: 'a.txt', Folder: 'C:\\y', Size: 1024, TimeStamp: '2026-01-01T00:00:00' } ] }"));
+
+            Assert.Equal(40, duplicates.FilesScanned);
+            Assert.Equal(2, duplicates.DuplicatesFound);
+            Assert.Equal(2048, duplicates.WastedSpace);
+            Assert.Equal(new[] { "C:\\x", "C:\\y" }, duplicates.Items.Cast<DuplicateFilesItem>().Select(i => i.Folder).ToArray());
+
+            // A driver whose size is not known yet still reads the fields after the size.
+            var driver = new DriverUpdaterItem(JObject.Parse("{ Title: 'Audio', DownloadSize: null, Eula: 'terms' }"));
+            Assert.Equal("", driver.DownloadSize);
+            Assert.Equal("terms", driver.Eula);
+        }
+
+        [Fact]
+        public void AStartupItemIsKeptOnOnlyWhileItsKeepOnButtonIsChosen()
+        {
+            var item = new StartupItemBase(new JObject()) { DisplayName = "Keep-on test item", ToolResultSelectionHandle = (i, selected) => { } };
+            bool KeptOn() => UserDBController.Instance.UserData.StartupOptimizerKeepOnTable.Any(r => r.Name == item.DisplayName);
+            item.OFFRadioButton = true;
+
+            // From OFF to keep-on: the OFF button is cleared after keep-on is chosen.
+            item.KeepONRadioButton = true;
+            item.OFFRadioButton = false;
+            Assert.True(KeptOn());
+
+            // From keep-on to ON.
+            item.ONRadioButton = true;
+            item.KeepONRadioButton = false;
+            Assert.False(KeptOn());
         }
     }
 }
