@@ -56,7 +56,7 @@ namespace talnenia.SDKModels
 		#region [Public Methods]
 		public override ToolProgressModel GetToolProgressModel(string profileName, bool isWrapper, bool selectedOnly)
 		{
-			ToolProgressModel toolProgressModel = base.GetToolProgressModel(this.ActiveProfileName, isWrapper, selectedOnly);
+			ToolProgressModel toolProgressModel = base.GetToolProgressModel(profileName, isWrapper, selectedOnly);
 			if (!isWrapper)
 			{
 				return (toolProgressModel);
