@@ -57,7 +57,11 @@ namespace talnenia.SDKModels
             ToolResultModelBase result = null;
             int cookie = 0;
             ToolManager tm = SDKModel.GetToolManagerInstance();
-            if (tm == null) return false;
+            if (tm == null)
+            {
+                GlobalSDKEvents.FirePendingActionEvent(model.ToolID, action, false);
+                return null;
+            }
             // The sink GUID names the ToolManagerEvents connection point, so the model's sink gets
             // the tool's events while the action runs.
             Guid sinkId = typeof(ToolManagerEvents).GUID;
@@ -69,23 +73,29 @@ namespace talnenia.SDKModels
                 cpc.FindConnectionPoint(ref sinkId, out cp);
                 // The cookie identifies this subscription for the Unadvise below.
                 cp.Advise(model.ActionModule, out cookie);
-                // The action runs only when SetActiveProfile returns 0; otherwise result stays
-                // null.
-                if (myTool.SetActiveProfile(Name, Param) == 0)
+                try
                 {
-
-                    myTool.PerformAction((int)action, "", null);
-                    // The tool reports its result as JSON text, which is read into a dynamic for
-                    // GetResultModel.
-                    dynamic res = JsonConvert.DeserializeObject<object>(myTool.Result);
-                    result = model.GetResultModel(res);
-
-                    if (SaveResult)
+                    // The action runs only when SetActiveProfile returns 0; otherwise result stays
+                    // null.
+                    if (myTool.SetActiveProfile(Name, Param) == 0)
                     {
-                        (result as ToolResultModelBase).StoreToolResult(model.DBTable,"");
-                        result.RecordHistory(historyType);
+
+                        myTool.PerformAction((int)action, "", null);
+                        // The tool reports its result as JSON text, which is read into a dynamic for
+                        // GetResultModel.
+                        dynamic res = JsonConvert.DeserializeObject<object>(myTool.Result);
+                        result = model.GetResultModel(res);
+
+                        if (SaveResult)
+                        {
+                            (result as ToolResultModelBase).StoreToolResult(model.DBTable,"");
+                            result.RecordHistory(historyType);
+                        }
                     }
-                        
+                }
+                finally
+                {
+                    // The sink is unadvised and the objects released however the action ends.
                     cp.Unadvise(cookie);
                     // Only the engine's COM objects are released; the stand-in's are managed.
                     if (Marshal.IsComObject(myTool))
