@@ -83,8 +83,7 @@ namespace SM.InternetSecurity.ViewModels
 
         /// <summary>
         /// Set true by FirewallInfoAnalyzeThread when a listed firewall is enabled while the
-        /// Windows firewall is not. No code here sets it back to false, so once true it stays true
-        /// for the life of this instance.
+        /// Windows firewall is not. Each check clears it first, so it reflects the latest check.
         /// </summary>
         private bool _IsThirdPartyFwEnabled;
         /// <summary>
@@ -300,8 +299,10 @@ namespace SM.InternetSecurity.ViewModels
             {
                 SecurityInfoToolResult Result = ((SecurityInfoToolModel)SDKModel.Tools[ToolEnum.SecurityTool]).PerformAction(ActionEnum.FirewallCheck, "", false);
 
-                // With a null list, or with entries whose Enabled is null, the third-party flag
-                // keeps its earlier value, and the decision rests on the Windows flags alone.
+                // Each check starts without a third-party firewall. With a null list, or with
+                // entries whose Enabled is null, the flag stays false, and the decision rests on
+                // the Windows flags alone.
+                _IsThirdPartyFwEnabled = false;
                 if (Result.FWList != null)
                 {
                     foreach (var FwInfo in Result.FWList)
