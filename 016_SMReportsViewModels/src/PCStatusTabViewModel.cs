@@ -1289,10 +1289,9 @@ namespace SM.Reports.ViewModels
                     // their items to StartupFileItem.
                     case ToolEnum.StartupOptimizerRunKeys:
                     case ToolEnum.StartupOptimizerStartupFolder:
-                        // A null Items list returns from the whole method, not just from this
-                        // sub-result. Later sub-results are then left uncounted, and the final
-                        // block is skipped.
-                        if (subTool.Items == null) return;
+                        // A null Items list skips only this sub-result; later sub-results are
+                        // still counted.
+                        if (subTool.Items == null) break;
                         foreach (StartupFileItem startupFile in subTool.Items)
                         {
                             // Only IsRunning holding true adds to the running total; null and
@@ -1415,8 +1414,8 @@ namespace SM.Reports.ViewModels
                     // the same counters and lists as startup files, so each category mixes both
                     // kinds.
                     case ToolEnum.StartupOptimizerServices:
-                        // Same whole-method return on a null Items list as for startup files.
-                        if (subTool.Items == null) return;
+                        // Same skip of a null Items list as for startup files.
+                        if (subTool.Items == null) break;
                         foreach (StartupServiceItem service in subTool.Items)
                         {
                             if (service.IsRunning.HasValue)
