@@ -22,6 +22,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Security;
+using System.Text;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
@@ -163,17 +164,16 @@ namespace SM.LiveBoost {
         [SecurityCritical]
         [HandleProcessCorruptedStateExceptions]
         private PowerProfile GetCurrentPowerProfileName() {
-            // A 255-character buffer filled with nulls is handed to the native call with its
-            // length, and the text is then taken up to the first null. If no null remains,
-            // Substring throws and the catch returns null.
-            var profileName = new string('\0', 255);
+            // A 255-character buffer is handed to the native call with its length, and the text
+            // comes back up to the terminating null.
+            var profileNameBuffer = new StringBuilder(255);
             try {
                 // The profile ID, not the display name, is what PowerProfileManager looks up; the
                 // name is only a fallback label.
                 GovernorNativeMethods.GetCurrentPowerProfileID(out string profileID);
-                GovernorNativeMethods.GetCurrentPowerProfileName(profileName, 255);
+                GovernorNativeMethods.GetCurrentPowerProfileName(profileNameBuffer, 255);
                 //cut off at the terminating null
-                profileName = profileName.Substring(0, profileName.IndexOf('\0'));
+                string profileName = profileNameBuffer.ToString();
 
                 //get rid of everything in front of the '-'
                 if (profileName.IndexOf('-') > 0) {
@@ -199,17 +199,15 @@ namespace SM.LiveBoost {
         [HandleProcessCorruptedStateExceptions]
         [SecurityCritical]
         private string GetEnergySaverIdlePowerProfile() {
-            var name = new string('\0', 255);
+            var name = new StringBuilder(255);
             try {
+                // Cut at the terminating null as GetCurrentPowerProfileName does.
                 GovernorNativeMethods.GetEnergySaverIdlePowerProfile(name, 255);
-                // Trims at the first null as GetCurrentPowerProfileName does. If this throws, the
-                // full null-filled buffer is returned rather than an empty string.
-                name = name.Substring(0, name.IndexOf('\0'));
             } catch (Exception e) {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), e);
             }
 
-            return name;
+            return name.ToString();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -14,6 +14,7 @@ namespace SM.LiveBoost
   using System.Runtime.CompilerServices;
   using System.Runtime.ExceptionServices;
   using System.Security;
+  using System.Text;
   using System.Windows;
   using System.Windows.Threading;
   using System.ComponentModel.Composition;
@@ -46,17 +47,15 @@ namespace SM.LiveBoost
       {
         //1. json string size 가져오기
         Int32 sizeOfJson = GovernorNativeMethods.GetEnergyBoosterProfileInfo(true, null, 0);
-        // The helper writes into this preallocated buffer of null characters, so its length must
-        // equal the size just reported.
-        string profileJsonString = new string('\0', sizeOfJson);
-        Int32 filledBytes = GovernorNativeMethods.GetEnergyBoosterProfileInfo(true, profileJsonString, sizeOfJson);
-        // The text is cut at the first null only when more than two characters were filled;
-        // otherwise the buffer is parsed as it is.
+        // The helper writes into this buffer, so its capacity must equal the size just reported.
+        StringBuilder profileJson = new StringBuilder(sizeOfJson);
+        Int32 filledBytes = GovernorNativeMethods.GetEnergyBoosterProfileInfo(true, profileJson, sizeOfJson);
+        // The buffer's text already ends at the terminating null.
+        string profileJsonString = profileJson.ToString();
         if (filledBytes > 2)
         {
           if (profileJsonString.Length <= 2)
             return;
-          profileJsonString = profileJsonString.Substring(0, profileJsonString.IndexOf('\0'));
         }
         dynamic scprofileJsonString = JsonConvert.DeserializeObject<dynamic>(profileJsonString);
         dynamic profiles = scprofileJsonString["Profiles"]["Profile"];

@@ -12,6 +12,7 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
+using System.Text;
 
 namespace SM.LiveBoost.Interop
 {
@@ -303,7 +304,7 @@ namespace SM.LiveBoost.Interop
         *      nCCH                    : Specifies the size in characters of the output buffer (PATH_MAX)
         */
         [DllImport("GvrMgr.dll", EntryPoint = "GetEnergySaverIdlePowerProfile", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        internal static extern bool GetEnergySaverIdlePowerProfile([In][Out][MarshalAs(UnmanagedType.LPWStr)] string pwszIdlePowerProfile, int nCCH);
+        internal static extern bool GetEnergySaverIdlePowerProfile([In][Out][MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwszIdlePowerProfile, int nCCH);
 
         /*
         * SetEnergySaverIdlePowerProfile 
@@ -356,7 +357,7 @@ namespace SM.LiveBoost.Interop
         *          nCCH            : Specifies the size in characters of the output buffer pwszProfileName ([CCH=PATH_MAX])
         */
         [DllImport("GvrMgr.dll", EntryPoint = "GetCurrentEnergyBoosterProfile", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
-        internal static extern bool GetCurrentEnergyBoosterProfile([Out][MarshalAs(UnmanagedType.LPWStr)] string pwszProfileName, int nCCH);
+        internal static extern bool GetCurrentEnergyBoosterProfile([Out][MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwszProfileName, int nCCH);
 
         /*
         * GetCurrentEnergyBoosterProfileDisplayName 
@@ -366,7 +367,7 @@ namespace SM.LiveBoost.Interop
         *           nCCH                    : Specifies the size in characters of the output buffer pwszProfileDisplayName (NCCH=PATH_MAX)
         */
         [DllImport("GvrMgr.dll", EntryPoint = "GetCurrentEnergyBoosterProfileDisplayName", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        internal static extern bool GetCurrentEnergyBoosterProfileDisplayName([In][Out][MarshalAs(UnmanagedType.LPWStr)] string pwszProfileDisplayName, int nCCH);
+        internal static extern bool GetCurrentEnergyBoosterProfileDisplayName([In][Out][MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwszProfileDisplayName, int nCCH);
 
         /*
         * GetCurrentlyEngagedTriggerEx 
@@ -378,7 +379,7 @@ namespace SM.LiveBoost.Interop
         *          pftTriggerTime      : Pointer to the FILETIME structure that contains the time all information is referring to.
         */
         [DllImport("GvrMgr.dll", EntryPoint = "GetCurrentlyEngagedTriggerEx", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        internal static extern bool GetCurrentlyEngagedTriggerEx([In][Out][MarshalAs(UnmanagedType.LPWStr)] string pwszTriggerDesc, int nCCH, ref System.Runtime.InteropServices.ComTypes.FILETIME pftTriggerTime);
+        internal static extern bool GetCurrentlyEngagedTriggerEx([In][Out][MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwszTriggerDesc, int nCCH, ref System.Runtime.InteropServices.ComTypes.FILETIME pftTriggerTime);
 
         /*
         * GetEnergyBoosterProfileInfo 
@@ -390,7 +391,7 @@ namespace SM.LiveBoost.Interop
         */
         [DllImport("GvrMgr.dll", EntryPoint = "GetEnergyBoosterProfileInfo", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         internal static extern int GetEnergyBoosterProfileInfo(bool bGetStockProfilesInsteadOfUserProfiles, 
-            [In][Out][MarshalAs(UnmanagedType.LPWStr)] string pwszJSON, 
+            [In][Out][MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwszJSON, 
             int nCCH);
 
         /*
@@ -420,7 +421,7 @@ namespace SM.LiveBoost.Interop
         *          nCCH                          : Specifies the number of chars in output buffer.
         */
         [DllImport("GvrMgr.dll", EntryPoint = "GetCurrentPowerProfileName", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        internal static extern bool GetCurrentPowerProfileName([In][Out][MarshalAs(UnmanagedType.LPWStr)] string pwszPowerProfileName , int nCCH);
+        internal static extern bool GetCurrentPowerProfileName([In][Out][MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwszPowerProfileName , int nCCH);
 
         /*
         * IsEnergyBoosterProfileEnabled 
