@@ -207,6 +207,20 @@ namespace talnenia.Tests.Tools
         }
 
         [Fact]
+        public void AToolOpenedForTheFirstTimeKeepsItsDefaultSelectionBesideAnotherToolsSavedRows()
+        {
+            var wizard = Compose(new EventAggregator(), new Journal()).GetExportedValue<WizardParentViewModel>();
+            // Only another tool's row is saved.
+            UserDBController.Instance.UserData.WizardToolSelection = new[] { new talnenia.Controller.NameValueColumns { Name = ((int)ToolEnum.CMD).ToString(), Value = "True" } };
+
+            wizard.Init(ToolEnum.junkCleanup);
+
+            Assert.All(Walk(wizard.ToolModel), t => Assert.True(t.IsSelected));
+            Assert.True(wizard.IsAnalyzeEnabled);
+            wizard.ExitButtonCommand.Execute(null);
+        }
+
+        [Fact]
         public void MemoryMechanicAndTheDiskToolsOpenOnTheirToolAndMode()
         {
             var events = new EventAggregator();

@@ -509,9 +509,9 @@ namespace SM.Tools.Wizards.ViewModels
                 // selection and goes straight into an analysis further down.
                 if (toolId != ToolEnum.javaCookies)
                 {
-                    // With no saved rows, UpdateUserDB records the tool tree's current selection
-                    // as the default and saves it.
-                    if (UserDBController.Instance.UserData.WizardToolSelection == null || UserDBController.Instance.UserData.WizardToolSelection.Count() == 0)
+                    // With no saved row for this tool, UpdateUserDB records the tool tree's current
+                    // selection as the default and saves it.
+                    if (UserDBController.Instance.UserData.WizardToolSelection == null || !UserDBController.Instance.UserData.WizardToolSelection.Any(row => row.Name == ((int) toolId).ToString()))
                     {
                         // Sets Default Selected and unselected tools and saves to UserDB
                         UpdateUserDB();
@@ -1020,8 +1020,8 @@ namespace SM.Tools.Wizards.ViewModels
         /// <summary>
         /// Runs on a worker thread. When _canCleanUp is true it analyses with the active profile;
         /// otherwise it repairs the selected parts of ToolResultModel. A non-null result goes to
-        /// ShowResultPage. A null result, or a repair with nothing selected, only switches to the
-        /// results screen.
+        /// ShowResultPage. A null result, a repair with nothing selected, or a failure only switches
+        /// to the results screen.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void PerformToolAction()
@@ -1071,6 +1071,9 @@ namespace SM.Tools.Wizards.ViewModels
             catch (Exception ex)
             {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Category.Exception, Priority.Low, true);
+                // A failed action leaves the progress screen as a null result does.
+                SetResultState();
+                _isCleanUpProcess = false;
             }
         }
 
