@@ -1041,7 +1041,7 @@ namespace Bootstrap
 
             // Sends the uninstall event before closing. The completion flag stops Closed from
             // sending it again.
-            UninstallCompleteButton.Click += (object t, RoutedEventArgs s) =>
+            UninstallCompleteButton.Click += (object se, RoutedEventArgs s) =>
             {
                 ExitTelemetry();
                 Close();

@@ -78,7 +78,7 @@ namespace SM.LiveBoost.Interop
         *      nMaxCharCount    : Specifies the maximum number of characters including the NULL terminator to copy into *pwszGovernorPath
         */
         [DllImport("GvrMgr.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        internal static extern bool GetGovernorInstalledPath([In][Out][MarshalAs(UnmanagedType.LPWStr)] ref string pwszGovernorPath,
+        internal static extern bool GetGovernorInstalledPath([In][Out][MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwszGovernorPath,
             UInt32 nMaxCharCount);
 
         /*
